@@ -1,6 +1,5 @@
 using IXTEREN.Dados;
 using IXTEREN.Util;
-using ExcelFinancialFunctions;
 using System;
 using System.Collections.Generic;
 using System.Data;

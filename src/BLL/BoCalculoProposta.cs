@@ -5,9 +5,6 @@ using IXTEREN.Util.DML;
 
 using IXTEREN.Calculos.BLL.Bibliotecas;
 using IXTEREN.Calculos.BLL.Despesas;
-using Financial.BO.Taxacao;
-using Financial.BO;
-using Financial.BO.TaxaSeguro;
 using IXTEREN.Util;
 
 namespace IXTEREN.Calculos.BLL

@@ -874,7 +874,7 @@ namespace IXTEREN.Calculos.BLL
             Double pValorSolicitado,
             Double pValorLiberacao,
             Double pIOF,
-            Despesas pDespesas,
+            DML.Despesas pDespesas,
             Comissoes pComissoes,
             DateTime pDatabase,
             Double[] pVtVlrParc,

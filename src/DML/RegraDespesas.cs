@@ -1,4 +1,4 @@
-using IXTEREN.Util.DML.JDEnum;
+using static IXTEREN.Util.DML.JDEnum;
 namespace IXTEREN.Calculos.DML
 {
     /// <summary>

@@ -1,5 +1,5 @@
 using System;
-using IXTEREN.Util.DML.JDEnum;
+using static IXTEREN.Util.DML.JDEnum;
 
 namespace IXTEREN.Calculos.DML
 {
@@ -18,6 +18,7 @@ namespace IXTEREN.Calculos.DML
         private RegraRefinRenegCriterioCalculo criterioCalculo;
         private RegraRefinRenegDadosBaixa dadosBaixa;
         private string codigoHistFinLiberacao;
+        private RegraFuncionamentoRotina funcionamentoRotina;
 
         /// <summary>
         /// Id
@@ -101,6 +102,19 @@ namespace IXTEREN.Calculos.DML
                 return this.dadosBaixa;
             }
             set { this.dadosBaixa = value; }
+        }
+        /// <summary>
+        /// Funcionamento da Rotina
+        /// </summary>
+        public RegraFuncionamentoRotina FuncionamentoRotina
+        {
+            get
+            {
+                if (this.funcionamentoRotina == null)
+                    this.funcionamentoRotina = new RegraFuncionamentoRotina();
+                return this.funcionamentoRotina;
+            }
+            set { this.funcionamentoRotina = value; }
         }
         /// <summary>
         /// Código Historico Financeiro da Liberação

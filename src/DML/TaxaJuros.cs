@@ -18,7 +18,7 @@ namespace IXTEREN.Calculos.DML
         /// Created in the constructor, but the setter accepts null, so a null can still be read
         /// back afterwards.
         /// </summary>
-        public TaxaMesAno AdvanceRate
+        public TaxaMesAno Ap
         {
             get { return ap; }
             set { ap = value; }
@@ -29,16 +29,16 @@ namespace IXTEREN.Calculos.DML
         private TaxaMesAno cl;
 
         /// <summary>
-        /// Like AdvanceRate, built in the constructor and replaceable with null through the setter.
+        /// Like Ap, built in the constructor and replaceable with null through the setter.
         /// </summary>
-        public TaxaMesAno ClientRate
+        public TaxaMesAno Cl
         {
             get { return cl; }
             set { cl = value; }
         }
         private TaxaMesAno cet;
 
-        public TaxaMesAno EffectiveCostRate
+        public TaxaMesAno Cet
         {
             get { return cet; }
             set { cet = value; }

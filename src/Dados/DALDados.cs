@@ -1,0 +1,132 @@
+using System;
+using System.Data;
+using System.Text;
+using System.Text.RegularExpressions;
+using Npgsql;
+
+namespace IXTEREN.Dados
+{
+	/// <summary>
+	/// The data layer on PostgreSQL. The connection string is read from the environment variable
+	/// IXTEREN_DB (for example "Host=...;Database=ixteren;Username=ixteren;Password=...").
+	/// </summary>
+	internal class DALDados : IDALDados
+	{
+		public const string VARIAVEL_CONEXAO = "IXTEREN_DB";
+
+		/// <summary>
+		/// Routine names cannot be parameters, so only plain identifiers are accepted. They are
+		/// written unquoted, and PostgreSQL folds them to lower case like the schema's.
+		/// </summary>
+		private static readonly Regex NomeRotina = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
+
+		public DataSet GetDataSet(string proc, ref object[] p)
+		{
+			DataSet ds = new DataSet();
+			using (NpgsqlConnection conexao = AbrirConexao())
+			{
+				try
+				{
+					using (NpgsqlCommand cmd = MontarComando(conexao, "SELECT * FROM ", proc, p))
+					using (NpgsqlDataAdapter adaptador = new NpgsqlDataAdapter(cmd))
+					{
+						adaptador.Fill(ds);
+					}
+				}
+				catch (Exception ex)
+				{
+					throw Falha(proc, ex);
+				}
+			}
+			return ds;
+		}
+
+		/// <summary>
+		/// PostgreSQL answers a CALL with one row holding the procedure's OUT/INOUT parameters, in
+		/// order. Its k columns are written to p[p.Length - k] ... p[p.Length - 1].
+		/// </summary>
+		public void ExecuteCmd(string proc, ref object[] p)
+		{
+			using (NpgsqlConnection conexao = AbrirConexao())
+			{
+				try
+				{
+					using (NpgsqlCommand cmd = MontarComando(conexao, "CALL ", proc, p))
+					using (NpgsqlDataReader leitor = cmd.ExecuteReader())
+					{
+						if (leitor.Read())
+						{
+							int k = leitor.FieldCount;
+							if (k > p.Length)
+							{
+								throw new InvalidOperationException("devolveu " + k + " valores para " + p.Length + " parâmetros.");
+							}
+							for (int i = 0; i < k; i++)
+							{
+								p[p.Length - k + i] = leitor.GetValue(i);
+							}
+						}
+					}
+				}
+				catch (Exception ex)
+				{
+					throw Falha(proc, ex);
+				}
+			}
+		}
+
+		private static NpgsqlConnection AbrirConexao()
+		{
+			string texto = Environment.GetEnvironmentVariable(VARIAVEL_CONEXAO);
+			if (string.IsNullOrWhiteSpace(texto))
+			{
+				throw new InvalidOperationException("A variável de ambiente " + VARIAVEL_CONEXAO + " (string de conexão do banco) não está definida.");
+			}
+			NpgsqlConnection conexao = null;
+			try
+			{
+				conexao = new NpgsqlConnection(texto);
+				conexao.Open();
+			}
+			catch (Exception ex)
+			{
+				conexao?.Dispose();
+				throw new InvalidOperationException("Falha ao conectar ao banco (" + VARIAVEL_CONEXAO + "): " + ex.Message, ex);
+			}
+			return conexao;
+		}
+
+		/// <summary>
+		/// Builds "verb name($1, ..., $n)" with p as the positional parameters. A DateTime is sent
+		/// as a timestamp without time zone whatever its Kind; null is sent as NULL.
+		/// </summary>
+		private static NpgsqlCommand MontarComando(NpgsqlConnection conexao, string verbo, string proc, object[] p)
+		{
+			if (proc == null || !NomeRotina.IsMatch(proc))
+			{
+				throw new InvalidOperationException("Nome de rotina inválido: '" + proc + "'.");
+			}
+			p = p ?? new object[0];
+			StringBuilder sql = new StringBuilder(verbo).Append(proc).Append('(');
+			NpgsqlCommand cmd = new NpgsqlCommand();
+			cmd.Connection = conexao;
+			for (int i = 0; i < p.Length; i++)
+			{
+				sql.Append(i == 0 ? "$" : ", $").Append(i + 1);
+				object valor = p[i] ?? DBNull.Value;
+				if (valor is DateTime data)
+				{
+					valor = DateTime.SpecifyKind(data, DateTimeKind.Unspecified);
+				}
+				cmd.Parameters.Add(new NpgsqlParameter { Value = valor });
+			}
+			cmd.CommandText = sql.Append(')').ToString();
+			return cmd;
+		}
+
+		private static InvalidOperationException Falha(string proc, Exception ex)
+		{
+			return new InvalidOperationException("Falha ao executar a rotina " + proc + ": " + ex.Message, ex);
+		}
+	}
+}
