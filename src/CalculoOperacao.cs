@@ -319,7 +319,10 @@ namespace IXTEREN.Calculos
 
                 if (!parcelaInformada)
                     CalcularParcelas();
-                else if (!liberadoDaParcela && TpCalculo.TpClcTaxa == ClTaxa.C_ClcIRR)
+                // Com C_ClcIRR a taxa do cliente é a TIR do principal contra as parcelas, salvo
+                // quando a própria parcela vem da taxa (TxFixa_ClcIRR) ou o principal vem das
+                // parcelas à taxa (meta valor solicitado).
+                if (TpCalculo.TpClcTaxa == ClTaxa.C_ClcIRR && TpCalculo.TpClcParc != ClParcela.TxFixa_ClcIRR && !liberadoDaParcela)
                     TxJurosCL = Taxa(VlrOpcz, TpJr.BaseClc);
 
                 VlrBruto = 0;
