@@ -56,6 +56,8 @@ namespace IXTEREN.Calculos
             }
 
             DateTime primeiro;
+            // Dia do mês que os vencimentos por meses mantêm (um mês mais curto não o muda).
+            int dia = pDtBase.Day;
             if (pDt1Vcto > pDtBase)
                 primeiro = pDt1Vcto.Date;
             else if (pParam.QtddPer > 0)
@@ -64,11 +66,14 @@ namespace IXTEREN.Calculos
                 primeiro = pDtBase.Date.AddMonths(pParam.NMesCar);
             else
                 primeiro = SomarPeriodos(pDtBase.Date, pParam, 1);
+            if (pDt1Vcto > pDtBase || pParam.QtddPer > 0)
+                dia = primeiro.Day;
 
             if (pParam.DiaDF > 0 && pParam.TpPer != RegParamVcto.ClPeriodo.C_30Dias)
             {
                 DateTime noDia = new DateTime(primeiro.Year, primeiro.Month, Math.Min(pParam.DiaDF, DateTime.DaysInMonth(primeiro.Year, primeiro.Month)));
                 primeiro = noDia < primeiro ? noDia.AddMonths(1) : noDia;
+                dia = pParam.DiaDF;
             }
 
             List<int> mesesPular = new List<int>();
@@ -84,6 +89,8 @@ namespace IXTEREN.Calculos
             for (int i = 0; i < pQtdParc; k++)
             {
                 DateTime vencimento = SomarPeriodos(primeiro, pParam, k * passo);
+                if (pParam.TpPer != RegParamVcto.ClPeriodo.C_30Dias)
+                    vencimento = new DateTime(vencimento.Year, vencimento.Month, Math.Min(dia, DateTime.DaysInMonth(vencimento.Year, vencimento.Month)));
                 if (mesesPular.Contains(vencimento.Month) && k < pQtdParc + 24)
                     continue;
                 if (pParam.AjustDU == RegParamVcto.ClAjustDU.C_AjustaPU)
