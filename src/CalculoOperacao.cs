@@ -13,10 +13,24 @@ namespace IXTEREN.Calculos
     {
         private int qtdParc;
         private DateTime[] vtDtVcto = new DateTime[0];
+        private DateTime dt1Vcto;
+        private DateTime dt1VctoInformado;
 
         public DateTime DtBase { get; set; }
 
-        public DateTime Dt1Vcto { get; set; }
+        /// <summary>
+        /// O primeiro vencimento informado; depois do cálculo, o calculado. Um novo cálculo parte
+        /// do informado, não do calculado antes.
+        /// </summary>
+        public DateTime Dt1Vcto
+        {
+            get { return dt1Vcto; }
+            set
+            {
+                dt1Vcto = value;
+                dt1VctoInformado = value;
+            }
+        }
 
         public DateTime DtUVcto { get; set; }
 
@@ -200,16 +214,16 @@ namespace IXTEREN.Calculos
         {
             if (ParamVcto.TpVctos != RegParamVcto.ClVcto.C_VctoVari || VtDtVcto.Length != QtdParc || (QtdParc > 0 && VtDtVcto[0] == DateTime.MinValue))
             {
-                DateTime dt1Vcto = Dt1Vcto;
+                DateTime primeiro = dt1VctoInformado;
                 DateTime[] vencimentos = new DateTime[QtdParc];
                 if (ParamVcto.TpVctos == RegParamVcto.ClVcto.C_VctoVari)
                     Array.Copy(VtDtVcto, vencimentos, Math.Min(QtdParc, VtDtVcto.Length));
-                Datas.Dt_ClcVctos(DtBase, ParamVcto, QtdParc, ref dt1Vcto, ref vencimentos);
+                Datas.Dt_ClcVctos(DtBase, ParamVcto, QtdParc, ref primeiro, ref vencimentos);
                 VtDtVcto = vencimentos;
             }
             if (QtdParc > 0)
             {
-                Dt1Vcto = VtDtVcto[0];
+                dt1Vcto = VtDtVcto[0];
                 DtUVcto = VtDtVcto[QtdParc - 1];
             }
         }
@@ -231,6 +245,9 @@ namespace IXTEREN.Calculos
                 case ClParcela.FluxoVarCEmb:
                 case ClParcela.FluxoVarSEmb3030:
                 case ClParcela.FluxoVarCAdiVRG:
+                    // O fluxo variável calcula as parcelas à taxa TxJurosAP (a 3030, à TxJurosCL):
+                    // a taxa do cliente, sobre o principal.
+                    TxJurosAP = TxJurosCL;
                     VtVlrParc = (double[])parcelasInformadas.Clone();
                     double[] fluxo = CalculoIRR.Calc_FluxoVar(TpCalculo, this, CalculoIRR.DayCountBasis.CalendarDays, ParamVcto.CodPrc);
                     for (int i = 0; i < QtdParc; i++)
@@ -280,11 +297,13 @@ namespace IXTEREN.Calculos
 
         /// <summary>
         /// Calcula a operação. Com parcela informada e liberado a apurar (meta valor solicitado),
-        /// o principal é o valor presente das parcelas à taxa do cliente e o liberado é o principal
-        /// menos o IOC e as despesas financiadas. Com parcela informada e liberado próprio (meta
-        /// taxa), a taxa do cliente é a TIR do principal. Nos demais casos a parcela é calculada
-        /// sobre o principal. O IOC depende do principal, que inclui o IOC financiado, por isso o
-        /// cálculo se repete até o principal ficar estável.
+        /// o principal é a parcela dividida pelo fator price (C_FatorPricePreDefOpCzMenosIoc) ou
+        /// o valor presente das parcelas à taxa do cliente, e o liberado é o principal menos o IOC
+        /// e as despesas financiados; com C_FatorPricePreDefOpCz o fator price se aplica ao
+        /// liberado, que é a parcela dividida pelo fator. Com parcela informada e liberado próprio
+        /// (meta taxa), a taxa do cliente é a TIR do principal. Nos demais casos a parcela é
+        /// calculada sobre o principal. O IOC depende do principal, que inclui o IOC financiado,
+        /// por isso o cálculo se repete até o principal ficar estável.
         /// </summary>
         public void Calcular()
         {
@@ -298,6 +317,8 @@ namespace IXTEREN.Calculos
 
             bool parcelaInformada = TpCalculo.TpClcParc == ClParcela.ProprioVlrPar || TpCalculo.TpClcParc == ClParcela.ProprioVtParc;
             bool liberadoDaParcela = parcelaInformada && (TpCalculo.TpClcLib != ClLiberado.C_ProprioLiberado || TpCalculo.TpClcOpCz == ClPrincipal.C_IRRBase360);
+            bool principalDoPrice = liberadoDaParcela && TpCalculo.TpClcOpCz != ClPrincipal.C_IRRBase360 && TpCalculo.TpClcLib == ClLiberado.C_FatorPricePreDefOpCzMenosIoc;
+            bool liberadoDoPrice = liberadoDaParcela && TpCalculo.TpClcOpCz != ClPrincipal.C_IRRBase360 && TpCalculo.TpClcLib == ClLiberado.C_FatorPricePreDefOpCz;
             if (TpCalculo.TpClcParc == ClParcela.ProprioVlrPar)
                 PreencherParcelas(VlrParc);
             else if (VtVlrParc.Length != QtdParc)
@@ -312,7 +333,11 @@ namespace IXTEREN.Calculos
             double principalAnterior = double.NaN, liberadoAnterior = double.NaN;
             for (int passo = 0; passo < 100; passo++)
             {
-                if (liberadoDaParcela)
+                if (liberadoDoPrice)
+                    VlrSol = Matemati.L_Round(VlrParc / Price.price, 2);
+                if (principalDoPrice)
+                    VlrOpcz = Matemati.L_Round(VlrParc / Price.price, 2);
+                else if (liberadoDaParcela && !liberadoDoPrice)
                     VlrOpcz = Matemati.L_Round(ValorPresente(TxJurosCL), 2);
                 else
                     VlrOpcz = Matemati.L_Round(VlrSol + SomarFinanciado(true), 2);
@@ -320,9 +345,9 @@ namespace IXTEREN.Calculos
                 if (!parcelaInformada)
                     CalcularParcelas();
                 // Com C_ClcIRR a taxa do cliente é a TIR do principal contra as parcelas, salvo
-                // quando a própria parcela vem da taxa (TxFixa_ClcIRR) ou o principal vem das
-                // parcelas à taxa (meta valor solicitado).
-                if (TpCalculo.TpClcTaxa == ClTaxa.C_ClcIRR && TpCalculo.TpClcParc != ClParcela.TxFixa_ClcIRR && !liberadoDaParcela)
+                // quando a própria parcela vem da taxa (TxFixa_ClcIRR) ou o principal é o valor
+                // presente das parcelas à taxa.
+                if (TpCalculo.TpClcTaxa == ClTaxa.C_ClcIRR && TpCalculo.TpClcParc != ClParcela.TxFixa_ClcIRR && (!liberadoDaParcela || principalDoPrice || liberadoDoPrice))
                     TxJurosCL = Taxa(VlrOpcz, TpJr.BaseClc);
 
                 VlrBruto = 0;
@@ -334,7 +359,7 @@ namespace IXTEREN.Calculos
                 IOC.Calcular();
                 CalcularDespesas();
 
-                if (liberadoDaParcela)
+                if (liberadoDaParcela && !liberadoDoPrice)
                     VlrSol = Matemati.L_Round(VlrOpcz - SomarFinanciado(true), 2);
 
                 double principal = Matemati.L_Round(VlrSol + SomarFinanciado(true), 2);
@@ -424,9 +449,14 @@ namespace IXTEREN.Calculos
         /// </summary>
         public double ValorFixoIOC { get; private set; }
 
+        /// <summary>
+        /// O porte da empresa é Normal, como na alíquota que a parametrização do IOC consulta: sem
+        /// isso o CalculoIOC toma o primeiro do enum (micro e pequena empresa) e dá a alíquota
+        /// reduzida a toda pessoa jurídica com operação até o limite da reduzida.
+        /// </summary>
         public DespesaIOC(IDadosCalc pCalc) : base(pCalc, Debita.Nao, Financia.Nao)
         {
-            this.addCalcDesp(new CalculoIOC(ClIoc.Ioc2219));
+            this.addCalcDesp(new CalculoIOC(ClIoc.Ioc2219) { PorteEmpresa = CalculoIOC.PmEmpr.Normal });
         }
 
         public void AtribuirValorIOC(double pValor)

@@ -256,6 +256,7 @@ namespace IXTEREN.Calculos.BLL
                         // ConfiguraFinanciaDebita overwrites both flags from the policy item.
                         objCalcOper.Despesa.Add(new Despesa(objCalcOper, Debita.Sim, Financia.Sim));
                         IDespesa despesa = objCalcOper.Despesa[objCalcOper.Despesa.Count - 1];
+                        despesa.RegraPolitica = regraPoliticaDespesa;
                         if (pesquisaDespesa >= 0)
                         {
                             despesa.Isentar = pDespesas[pesquisaDespesa].Isentar;
@@ -1102,7 +1103,7 @@ namespace IXTEREN.Calculos.BLL
                     * Matemati.L_Fin(pCondicoes.MoraTaxaJurosAM, Matemati.TpRetFin.Ano, tpJurosClc, Matemati.TpRetFin.Mes, 1 / 12.0);
 
                 mesAno.Ano = Matemati.L_Fin(taxaJuroMoraMes, Matemati.TpRetFin.Mes, tpJurosClc, Matemati.TpRetFin.Ano, 12);
-                mesAno.Mes = Matemati.L_Fin(taxaJuroMoraMes, Matemati.TpRetFin.Mes, tpJurosClc, Matemati.TpRetFin.Ano, (1 / 12.0));
+                mesAno.Mes = Matemati.L_Fin(taxaJuroMoraMes, Matemati.TpRetFin.Mes, tpJurosClc, Matemati.TpRetFin.Ano, 1);
             }
             else if (pCondicoes.MoraTipo == TiposMoraProduto.TaxaContrato_Mais_TaxaInformada)
             {
@@ -1110,7 +1111,7 @@ namespace IXTEREN.Calculos.BLL
                     * Matemati.L_Fin(pCondicoes.MoraTaxaJurosAM, Matemati.TpRetFin.Ano, tpJurosClc, Matemati.TpRetFin.Mes, 1 / 12.0);
 
                 mesAno.Ano = Matemati.L_Fin(taxaJuroMoraMes, Matemati.TpRetFin.Mes, tpJurosClc, Matemati.TpRetFin.Ano, 12);
-                mesAno.Mes = Matemati.L_Fin(taxaJuroMoraMes, Matemati.TpRetFin.Mes, tpJurosClc, Matemati.TpRetFin.Ano, (1 / 12.0));
+                mesAno.Mes = Matemati.L_Fin(taxaJuroMoraMes, Matemati.TpRetFin.Mes, tpJurosClc, Matemati.TpRetFin.Ano, 1);
             }
             else if (pCondicoes.MoraTipo == TiposMoraProduto.TaxaJurosContratual)
             {
