@@ -439,9 +439,12 @@ namespace IXTEREN.Calculos
             set { Calculo.DtBaseOrig = value; }
         }
 
+        /// <summary>
+        /// Uma cópia: quem a guarda não a vê zerada pelo cálculo seguinte.
+        /// </summary>
         public double[] VtIoc
         {
-            get { return Calculo.VtIoc; }
+            get { return (double[])Calculo.VtIoc.Clone(); }
         }
 
         /// <summary>

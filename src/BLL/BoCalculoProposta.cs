@@ -991,7 +991,7 @@ namespace IXTEREN.Calculos.BLL
                 despesaCalculada.TipoDespesa.Descricao = pCalcOper.Despesa[i].RegraPolitica.Descricao;
 
                 despesaCalculada.TipoCalculo = JDEnum.ConverterTipoCalculo(pCalcOper.Despesa[i].RegraPolitica.TipoCalculo);
-                despesaCalculada.TipoCalculoOriginal = JDEnum.ConverterTipoCalculo(pCalcOper.Despesa[i].RegraPolitica.TipoCalculo);
+                despesaCalculada.TipoCalculoOriginal = JDEnum.ConverterTipoCalculo(pCalcOper.Despesa[i].RegraPolitica.TipoCalculoOriginal);
 
                 despesaCalculada.TipoIntervaloCobranca = JDEnum.ConverterTipoIntervaloCobrancaDesp(pCalcOper.Despesa[i].RegraPolitica.TipoIntervaloCobranca);
 
