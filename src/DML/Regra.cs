@@ -285,11 +285,6 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class RegraTiposOperacao
     {
-        public bool Normal { get; set; }
-
-        public bool Refinanciamento { get; set; }
-
-        public bool Renegociacao { get; set; }
     }
 
     [Serializable]
