@@ -3,8 +3,8 @@ using IXTEREN.Util;
 namespace IXTEREN.Calculos
 {
 	/// <summary>
-	/// Percentage applied to the product of the gross amount and the principal, always fully
-	/// financed.
+	/// Percentage applied to the operation's interest (the gross amount less the principal),
+	/// always fully financed.
 	/// </summary>
 	public class CalcTxVlrJurosOp : ICalcDespesa
 	{		
@@ -38,7 +38,7 @@ namespace IXTEREN.Calculos
 		}
 		public void Calcular()
 		{
-            valor = Matemati.L_TaxaSobreValor(DadosCalc.VlrBruto * DadosCalc.VlrOpcz, valorpercent, Financia.Integral);
+            valor = Matemati.L_TaxaSobreValor(DadosCalc.VlrBruto - DadosCalc.VlrOpcz, valorpercent, Financia.Integral);
 		}
 	}
 }

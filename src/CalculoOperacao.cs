@@ -15,8 +15,18 @@ namespace IXTEREN.Calculos
         private DateTime[] vtDtVcto = new DateTime[0];
         private DateTime dt1Vcto;
         private DateTime dt1VctoInformado;
+        /// <summary>
+        /// Parcelas informadas antes do cálculo, que o fluxo variável mantém.
+        /// </summary>
+        private double[] parcelasInformadas = new double[0];
 
-        public DateTime DtBase { get; set; }
+        private DateTime dtBase;
+
+        public DateTime DtBase
+        {
+            get { return dtBase; }
+            set { dtBase = value; }
+        }
 
         /// <summary>
         /// O primeiro vencimento informado; depois do cálculo, o calculado. Um novo cálculo parte
@@ -32,7 +42,13 @@ namespace IXTEREN.Calculos
             }
         }
 
-        public DateTime DtUVcto { get; set; }
+        private DateTime dtUVcto;
+
+        public DateTime DtUVcto
+        {
+            get { return dtUVcto; }
+            set { dtUVcto = value; }
+        }
 
         /// <summary>
         /// Ao mudar a quantidade de parcelas, o vetor de vencimentos acompanha o novo tamanho.
@@ -47,33 +63,117 @@ namespace IXTEREN.Calculos
             }
         }
 
-        public double VlrSol { get; set; }
+        private double vlrSol;
 
-        public double VlrParc { get; set; }
+        public double VlrSol
+        {
+            get { return vlrSol; }
+            set { vlrSol = value; }
+        }
 
-        public double VlrOpcz { get; set; }
+        private double vlrParc;
 
-        public double VlrBruto { get; set; }
+        public double VlrParc
+        {
+            get { return vlrParc; }
+            set { vlrParc = value; }
+        }
 
-        public double VlrLiq { get; set; }
+        private double vlrOpcz;
 
-        public double TxJurosCL { get; set; }
+        public double VlrOpcz
+        {
+            get { return vlrOpcz; }
+            set { vlrOpcz = value; }
+        }
 
-        public double TxJurosAP { get; set; }
+        private double vlrBruto;
 
-        public double TxJurosCET { get; set; }
+        public double VlrBruto
+        {
+            get { return vlrBruto; }
+            set { vlrBruto = value; }
+        }
 
-        public double TxJurosNominal { get; set; }
+        private double vlrLiq;
 
-        public ClBaseClcJr BaseClcCET { get; set; }
+        public double VlrLiq
+        {
+            get { return vlrLiq; }
+            set { vlrLiq = value; }
+        }
 
-        public Juros TpJr { get; set; }
+        private double txJurosCL;
 
-        public RegParamVcto ParamVcto { get; set; }
+        public double TxJurosCL
+        {
+            get { return txJurosCL; }
+            set { txJurosCL = value; }
+        }
 
-        public Price Price { get; set; }
+        private double txJurosAP;
 
-        public FormaDaExecucaoDoCalculo TpCalculo { get; set; }
+        public double TxJurosAP
+        {
+            get { return txJurosAP; }
+            set { txJurosAP = value; }
+        }
+
+        private double txJurosCET;
+
+        public double TxJurosCET
+        {
+            get { return txJurosCET; }
+            set { txJurosCET = value; }
+        }
+
+        private double txJurosNominal;
+
+        public double TxJurosNominal
+        {
+            get { return txJurosNominal; }
+            set { txJurosNominal = value; }
+        }
+
+        private ClBaseClcJr baseClcCET;
+
+        public ClBaseClcJr BaseClcCET
+        {
+            get { return baseClcCET; }
+            set { baseClcCET = value; }
+        }
+
+        private Juros tpJr;
+
+        public Juros TpJr
+        {
+            get { return tpJr; }
+            set { tpJr = value; }
+        }
+
+        private RegParamVcto paramVcto;
+
+        public RegParamVcto ParamVcto
+        {
+            get { return paramVcto; }
+            set { paramVcto = value; }
+        }
+
+        private Price price;
+
+        public Price Price
+        {
+            get { return price; }
+            set { price = value; }
+        }
+
+        private FormaDaExecucaoDoCalculo tpCalculo;
+
+        public FormaDaExecucaoDoCalculo TpCalculo
+        {
+            get { return tpCalculo; }
+            set { tpCalculo = value; }
+        }
 
         public DateTime[] VtDtVcto
         {
@@ -81,43 +181,157 @@ namespace IXTEREN.Calculos
             set { vtDtVcto = value ?? new DateTime[0]; }
         }
 
-        public DateTime[] VtDtVctoIOC { get; set; }
+        private DateTime[] vtDtVctoIOC;
 
-        public double[] VtVlrParc { get; set; }
+        public DateTime[] VtDtVctoIOC
+        {
+            get { return vtDtVctoIOC; }
+            set { vtDtVctoIOC = value; }
+        }
 
-        public double[] VtVlrPrincParc { get; set; }
+        private double[] vtVlrParc;
 
-        public double[] VtVlrJurParc { get; set; }
+        public double[] VtVlrParc
+        {
+            get { return vtVlrParc; }
+            set { vtVlrParc = value; }
+        }
 
-        public TipoCalcParcela[] VtTipoParc { get; set; }
+        private double[] vtVlrPrincParc;
 
-        public Liberacao[] Liberacoes { get; set; }
+        public double[] VtVlrPrincParc
+        {
+            get { return vtVlrPrincParc; }
+            set { vtVlrPrincParc = value; }
+        }
 
-        public DespesaIOC IOC { get; set; }
+        private double[] vtVlrJurParc;
 
-        public ListaDespesas Despesa { get; set; }
+        public double[] VtVlrJurParc
+        {
+            get { return vtVlrJurParc; }
+            set { vtVlrJurParc = value; }
+        }
 
-        public Despesa Comissao { get; set; }
+        private TipoCalcParcela[] vtTipoParc;
 
-        public Despesa TAC { get; set; }
+        public TipoCalcParcela[] VtTipoParc
+        {
+            get { return vtTipoParc; }
+            set { vtTipoParc = value; }
+        }
 
-        public Despesa CPMF { get; set; }
+        private Liberacao[] liberacoes;
 
-        public Despesa Seguro { get; set; }
+        public Liberacao[] Liberacoes
+        {
+            get { return liberacoes; }
+            set { liberacoes = value; }
+        }
 
-        public Despesa Despesa3 { get; set; }
+        private DespesaIOC ioc;
 
-        public Despesa Despesa4 { get; set; }
+        public DespesaIOC IOC
+        {
+            get { return ioc; }
+            set { ioc = value; }
+        }
 
-        public Despesa Despesax { get; set; }
+        private ListaDespesas despesa;
 
-        public Despesa Despesay { get; set; }
+        public ListaDespesas Despesa
+        {
+            get { return despesa; }
+            set { despesa = value; }
+        }
 
-        public Despesa Despesaz { get; set; }
+        private Despesa comissao;
 
-        public double VlrBaseComissaoTxDef { get; set; }
+        public Despesa Comissao
+        {
+            get { return comissao; }
+            set { comissao = value; }
+        }
 
-        public double[] ValorLiberacoesComissaoTxDef { get; set; }
+        private Despesa tac;
+
+        public Despesa TAC
+        {
+            get { return tac; }
+            set { tac = value; }
+        }
+
+        private Despesa cpmf;
+
+        public Despesa CPMF
+        {
+            get { return cpmf; }
+            set { cpmf = value; }
+        }
+
+        private Despesa seguro;
+
+        public Despesa Seguro
+        {
+            get { return seguro; }
+            set { seguro = value; }
+        }
+
+        private Despesa despesa3;
+
+        public Despesa Despesa3
+        {
+            get { return despesa3; }
+            set { despesa3 = value; }
+        }
+
+        private Despesa despesa4;
+
+        public Despesa Despesa4
+        {
+            get { return despesa4; }
+            set { despesa4 = value; }
+        }
+
+        private Despesa despesax;
+
+        public Despesa Despesax
+        {
+            get { return despesax; }
+            set { despesax = value; }
+        }
+
+        private Despesa despesay;
+
+        public Despesa Despesay
+        {
+            get { return despesay; }
+            set { despesay = value; }
+        }
+
+        private Despesa despesaz;
+
+        public Despesa Despesaz
+        {
+            get { return despesaz; }
+            set { despesaz = value; }
+        }
+
+        private double vlrBaseComissaoTxDef;
+
+        public double VlrBaseComissaoTxDef
+        {
+            get { return vlrBaseComissaoTxDef; }
+            set { vlrBaseComissaoTxDef = value; }
+        }
+
+        private double[] valorLiberacoesComissaoTxDef;
+
+        public double[] ValorLiberacoesComissaoTxDef
+        {
+            get { return valorLiberacoesComissaoTxDef; }
+            set { valorLiberacoesComissaoTxDef = value; }
+        }
 
         IDespesa IDadosCalc.IOC { get { return IOC; } }
         IDespesa IDadosCalc.TAC { get { return TAC; } }
@@ -165,11 +379,25 @@ namespace IXTEREN.Calculos
             return lista;
         }
 
+        /// <summary>
+        /// Valores calculados do IOC e de cada despesa.
+        /// </summary>
+        private List<double> ValoresDespesas()
+        {
+            List<double> valores = new List<double>() { IOC.ValorCalculado };
+            foreach (IDespesa despesa in TodasDespesas())
+                valores.Add(despesa.ValorCalculado);
+            return valores;
+        }
+
+        /// <summary>
+        /// Soma do que é financiado. Uma despesa isenta fica no resultado, mas não soma.
+        /// </summary>
         private double SomarFinanciado(bool pComIoc)
         {
             double soma = 0;
             foreach (IDespesa despesa in TodasDespesas())
-                if (despesa.Financiar != Financia.Nao)
+                if (despesa.Financiar != Financia.Nao && !despesa.Isentar)
                     soma += despesa.ValorCalculado;
             if (pComIoc && IOC.Financiar != Financia.Nao)
                 soma += IOC.ValorCalculado;
@@ -180,7 +408,7 @@ namespace IXTEREN.Calculos
         {
             double soma = 0;
             foreach (IDespesa despesa in TodasDespesas())
-                if (despesa.Financiar == Financia.Nao && despesa.Debitar == Debita.Sim)
+                if (despesa.Financiar == Financia.Nao && despesa.Debitar == Debita.Sim && !despesa.Isentar)
                     soma += despesa.ValorCalculado;
             if (IOC.Financiar == Financia.Nao && IOC.Debitar == Debita.Sim)
                 soma += IOC.ValorCalculado;
@@ -263,11 +491,6 @@ namespace IXTEREN.Calculos
             }
         }
 
-        /// <summary>
-        /// Parcelas informadas antes do cálculo, que o fluxo variável mantém.
-        /// </summary>
-        private double[] parcelasInformadas = new double[0];
-
         private void PreencherParcelas(double pValor)
         {
             VtVlrParc = new double[QtdParc];
@@ -299,11 +522,12 @@ namespace IXTEREN.Calculos
         /// Calcula a operação. Com parcela informada e liberado a apurar (meta valor solicitado),
         /// o principal é a parcela dividida pelo fator price (C_FatorPricePreDefOpCzMenosIoc) ou
         /// o valor presente das parcelas à taxa do cliente, e o liberado é o principal menos o IOC
-        /// e as despesas financiados; com C_FatorPricePreDefOpCz o fator price se aplica ao
+        /// e as despesas financiados (uma despesa isenta não conta); com C_FatorPricePreDefOpCz o fator price se aplica ao
         /// liberado, que é a parcela dividida pelo fator. Com parcela informada e liberado próprio
         /// (meta taxa), a taxa do cliente é a TIR do principal. Nos demais casos a parcela é
         /// calculada sobre o principal. O IOC depende do principal, que inclui o IOC financiado,
-        /// por isso o cálculo se repete até o principal ficar estável.
+        /// e despesas dependem do líquido e umas das outras, por isso o cálculo se repete até o
+        /// principal, o liberado, o líquido e as despesas ficarem estáveis.
         /// </summary>
         public void Calcular()
         {
@@ -330,7 +554,8 @@ namespace IXTEREN.Calculos
             parcelasInformadas = (double[])VtVlrParc.Clone();
 
             IOC.AtribuirValorIOC(IOC.TpIoc == ClIoc.IocValorFixo ? IOC.ValorFixoIOC : 0);
-            double principalAnterior = double.NaN, liberadoAnterior = double.NaN;
+            double principalAnterior = double.NaN, liberadoAnterior = double.NaN, liquidoAnterior = double.NaN;
+            List<double> despesasAnteriores = new List<double>();
             for (int passo = 0; passo < 100; passo++)
             {
                 if (liberadoDoPrice)
@@ -356,20 +581,29 @@ namespace IXTEREN.Calculos
                 VlrBruto = Matemati.L_Round(VlrBruto, 2);
 
                 CalcularPrincipalJuros();
+                // O líquido, base de despesas como a CPMF, é o do passo anterior até se firmar.
+                VlrLiq = Matemati.L_Round(VlrSol - SomarDebitadoNaoFinanciado(), 2);
                 IOC.Calcular();
                 CalcularDespesas();
 
                 if (liberadoDaParcela && !liberadoDoPrice)
                     VlrSol = Matemati.L_Round(VlrOpcz - SomarFinanciado(true), 2);
+                VlrLiq = Matemati.L_Round(VlrSol - SomarDebitadoNaoFinanciado(), 2);
 
+                // Para quando o principal, o liberado, o líquido e cada despesa ficam estáveis.
                 double principal = Matemati.L_Round(VlrSol + SomarFinanciado(true), 2);
-                if (principal == principalAnterior && VlrSol == liberadoAnterior)
+                List<double> despesas = ValoresDespesas();
+                bool estavel = principal == principalAnterior && VlrSol == liberadoAnterior && VlrLiq == liquidoAnterior && despesas.Count == despesasAnteriores.Count;
+                for (int i = 0; estavel && i < despesas.Count; i++)
+                    estavel = despesas[i] == despesasAnteriores[i];
+                if (estavel)
                     break;
                 principalAnterior = principal;
                 liberadoAnterior = VlrSol;
+                liquidoAnterior = VlrLiq;
+                despesasAnteriores = despesas;
             }
 
-            VlrLiq = Matemati.L_Round(VlrSol - SomarDebitadoNaoFinanciado(), 2);
             TxJurosAP = Taxa(VlrOpcz, TpJr.BaseClc);
             TxJurosCET = Taxa(VlrLiq, BaseClcCET);
             TxJurosNominal = TxJurosCL;
@@ -450,7 +684,13 @@ namespace IXTEREN.Calculos
         /// <summary>
         /// Valor do IOC fixo, cobrado quando TpIoc é IocValorFixo.
         /// </summary>
-        public double ValorFixoIOC { get; private set; }
+        private double valorFixoIOC;
+
+        public double ValorFixoIOC
+        {
+            get { return valorFixoIOC; }
+            private set { valorFixoIOC = value; }
+        }
 
         /// <summary>
         /// O porte da empresa é Normal, como na alíquota que a parametrização do IOC consulta: sem
@@ -535,17 +775,53 @@ namespace IXTEREN.Calculos
     /// </summary>
     public class TpDspCms : ICalcDespesaPolitica
     {
-        public IDespesa Despesa { get; set; }
+        private IDespesa despesa;
 
-        public IRegraPoliticaDespesa RegraPoliticaDespesa { get; set; }
+        public IDespesa Despesa
+        {
+            get { return despesa; }
+            set { despesa = value; }
+        }
 
-        public RegDespCms RegDesp { get; set; }
+        private IRegraPoliticaDespesa regraPoliticaDespesa;
 
-        public bool Calculado { get; private set; }
+        public IRegraPoliticaDespesa RegraPoliticaDespesa
+        {
+            get { return regraPoliticaDespesa; }
+            set { regraPoliticaDespesa = value; }
+        }
 
-        public double VlrBase { get; private set; }
+        private RegDespCms regDesp;
 
-        public double ValorCalculado { get; private set; }
+        public RegDespCms RegDesp
+        {
+            get { return regDesp; }
+            set { regDesp = value; }
+        }
+
+        private bool calculado;
+
+        public bool Calculado
+        {
+            get { return calculado; }
+            private set { calculado = value; }
+        }
+
+        private double vlrBase;
+
+        public double VlrBase
+        {
+            get { return vlrBase; }
+            private set { vlrBase = value; }
+        }
+
+        private double valorCalculado;
+
+        public double ValorCalculado
+        {
+            get { return valorCalculado; }
+            private set { valorCalculado = value; }
+        }
 
         public TpDspCms(RegDespCms pRegDesp, IRegraPoliticaDespesa pRegraPoliticaDespesa)
         {

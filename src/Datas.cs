@@ -36,9 +36,22 @@ namespace IXTEREN.Calculos
         }
 
         /// <summary>
+        /// Fechamento da folha no mês da data: o DiaFF-ésimo dia do mês ou, com DiaFechamentoDUCU
+        /// em C_DU, o DiaFF-ésimo dia útil da praça.
+        /// </summary>
+        private static DateTime Fechamento(DateTime pData, RegParamVcto pParam)
+        {
+            DateTime inicioMes = new DateTime(pData.Year, pData.Month, 1);
+            if (pParam.DiaFechamentoDUCU == RegParamVcto.ClDUDC.C_DU)
+                return DiaUtil.L_SomaDUC(inicioMes.AddDays(-1), pParam.DiaFF, pParam.CodPrc);
+            return inicioMes.AddDays(Math.Min(pParam.DiaFF, DateTime.DaysInMonth(pData.Year, pData.Month)) - 1);
+        }
+
+        /// <summary>
         /// Vencimentos a partir da data base: o primeiro é pDt1Vcto quando informado, senão a data
         /// base mais os dias (QtddPer) ou meses (NMesCar) de carência, ou mais um período, no dia
-        /// DiaDF quando dado; os demais a cada PerPeriod períodos. Meses em MesesPular são saltados
+        /// DiaDF quando dado, e um período depois quando a data base passa do fechamento da folha
+        /// (DiaFF); os demais a cada PerPeriod períodos. Meses em MesesPular são saltados
         /// e, com AjustDU, um vencimento fora de dia útil vai para o próximo (ou o anterior) dia
         /// útil da praça. Vencimentos digitados (C_VctoVari) ficam como estão.
         /// </summary>
@@ -66,6 +79,8 @@ namespace IXTEREN.Calculos
                 primeiro = pDtBase.Date.AddMonths(pParam.NMesCar);
             else
                 primeiro = SomarPeriodos(pDtBase.Date, pParam, 1);
+            if (pDt1Vcto <= pDtBase && pParam.DiaFF > 0 && pDtBase.Date > Fechamento(pDtBase, pParam))
+                primeiro = SomarPeriodos(primeiro, pParam, 1);
             if (pDt1Vcto > pDtBase || pParam.QtddPer > 0)
                 dia = primeiro.Day;
 
@@ -84,14 +99,14 @@ namespace IXTEREN.Calculos
                     mesesPular.Add(numero);
             }
 
-            int passo = Math.Max(pParam.PerPeriod, 1);
+            int passo = pParam.PerPeriod;
             int k = 0;
             for (int i = 0; i < pQtdParc; k++)
             {
                 DateTime vencimento = SomarPeriodos(primeiro, pParam, k * passo);
                 if (pParam.TpPer != RegParamVcto.ClPeriodo.C_30Dias)
                     vencimento = new DateTime(vencimento.Year, vencimento.Month, Math.Min(dia, DateTime.DaysInMonth(vencimento.Year, vencimento.Month)));
-                if (mesesPular.Contains(vencimento.Month) && k < pQtdParc + 24)
+                if (mesesPular.Contains(vencimento.Month))
                     continue;
                 if (pParam.AjustDU == RegParamVcto.ClAjustDU.C_AjustaPU)
                     vencimento = DiaUtil.L_PUC(vencimento, pParam.CodPrc);

@@ -7,9 +7,21 @@ namespace IXTEREN.Calculos
     /// </summary>
     public class ErroAutException : Exception
     {
-        public int Codigo { get; private set; }
+        private int codigo;
 
-        public string[] Parametros { get; private set; }
+        public int Codigo
+        {
+            get { return codigo; }
+            private set { codigo = value; }
+        }
+
+        private string[] parametros;
+
+        public string[] Parametros
+        {
+            get { return parametros; }
+            private set { parametros = value; }
+        }
 
         public ErroAutException(int pCodigo, string[] pParametros)
             : base("Erro " + pCodigo + (pParametros.Length > 0 ? ": " + string.Join("; ", pParametros) : string.Empty))

@@ -118,26 +118,146 @@ namespace IXTEREN.Calculos
 
     public class RegraPoliticaDespesa : IRegraPoliticaDespesa
     {
-        public int Codigo { get; set; }
-        public int Tipo { get; set; }
-        public string Descricao { get; set; }
-        public int Item { get; set; }
-        public int Grupo { get; set; }
-        public int ItemControle { get; set; }
-        public double ValorMinimo { get; set; }
-        public double ValorMaximo { get; set; }
-        public CalcUtil.ComponentesCalc LimitadoA { get; set; }
-        public double ValorLimitadoInicial { get; set; }
-        public double ValorLimitadoFinal { get; set; }
-        public int TipoCalculo { get; set; }
-        public int TipoCalculoOriginal { get; set; }
-        public int Exibe { get; set; }
-        public char AlteraDespesa { get; set; }
-        public bool PermiteIsentar { get; set; }
-        public int TipoIntervaloCobranca { get; set; }
-        public CalcUtil.TipoIntervaloDespesa TipoIntervaloMinMax { get; set; }
-        public CalcUtil.TipoIntervaloDespesa TipoEdicaoVlrTela { get; set; }
-        public double PercentualAplicado { get; set; }
+        private int codigo;
+
+        public int Codigo
+        {
+            get { return codigo; }
+            set { codigo = value; }
+        }
+        private int tipo;
+
+        public int Tipo
+        {
+            get { return tipo; }
+            set { tipo = value; }
+        }
+        private string descricao;
+
+        public string Descricao
+        {
+            get { return descricao; }
+            set { descricao = value; }
+        }
+        private int item;
+
+        public int Item
+        {
+            get { return item; }
+            set { item = value; }
+        }
+        private int grupo;
+
+        public int Grupo
+        {
+            get { return grupo; }
+            set { grupo = value; }
+        }
+        private int itemControle;
+
+        public int ItemControle
+        {
+            get { return itemControle; }
+            set { itemControle = value; }
+        }
+        private double valorMinimo;
+
+        public double ValorMinimo
+        {
+            get { return valorMinimo; }
+            set { valorMinimo = value; }
+        }
+        private double valorMaximo;
+
+        public double ValorMaximo
+        {
+            get { return valorMaximo; }
+            set { valorMaximo = value; }
+        }
+        private CalcUtil.ComponentesCalc limitadoA;
+
+        public CalcUtil.ComponentesCalc LimitadoA
+        {
+            get { return limitadoA; }
+            set { limitadoA = value; }
+        }
+        private double valorLimitadoInicial;
+
+        public double ValorLimitadoInicial
+        {
+            get { return valorLimitadoInicial; }
+            set { valorLimitadoInicial = value; }
+        }
+        private double valorLimitadoFinal;
+
+        public double ValorLimitadoFinal
+        {
+            get { return valorLimitadoFinal; }
+            set { valorLimitadoFinal = value; }
+        }
+        private int tipoCalculo;
+
+        public int TipoCalculo
+        {
+            get { return tipoCalculo; }
+            set { tipoCalculo = value; }
+        }
+        private int tipoCalculoOriginal;
+
+        public int TipoCalculoOriginal
+        {
+            get { return tipoCalculoOriginal; }
+            set { tipoCalculoOriginal = value; }
+        }
+        private int exibe;
+
+        public int Exibe
+        {
+            get { return exibe; }
+            set { exibe = value; }
+        }
+        private char alteraDespesa;
+
+        public char AlteraDespesa
+        {
+            get { return alteraDespesa; }
+            set { alteraDespesa = value; }
+        }
+        private bool permiteIsentar;
+
+        public bool PermiteIsentar
+        {
+            get { return permiteIsentar; }
+            set { permiteIsentar = value; }
+        }
+        private int tipoIntervaloCobranca;
+
+        public int TipoIntervaloCobranca
+        {
+            get { return tipoIntervaloCobranca; }
+            set { tipoIntervaloCobranca = value; }
+        }
+        private CalcUtil.TipoIntervaloDespesa tipoIntervaloMinMax;
+
+        public CalcUtil.TipoIntervaloDespesa TipoIntervaloMinMax
+        {
+            get { return tipoIntervaloMinMax; }
+            set { tipoIntervaloMinMax = value; }
+        }
+        private CalcUtil.TipoIntervaloDespesa tipoEdicaoVlrTela;
+
+        public CalcUtil.TipoIntervaloDespesa TipoEdicaoVlrTela
+        {
+            get { return tipoEdicaoVlrTela; }
+            set { tipoEdicaoVlrTela = value; }
+        }
+        private double percentualAplicado;
+
+        public double PercentualAplicado
+        {
+            get { return percentualAplicado; }
+            set { percentualAplicado = value; }
+        }
     }
 
     public enum TipoCalcParcela

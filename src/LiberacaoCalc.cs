@@ -12,9 +12,21 @@ namespace IXTEREN.Calculos
         private HistoricoFinanceiro historicoFinanceiro;
         private Beneficiario beneficiario;
 
-        public int Numero { get; set; }
+        private int numero;
 
-        public double Valor { get; set; }
+        public int Numero
+        {
+            get { return numero; }
+            set { numero = value; }
+        }
+
+        private double valor;
+
+        public double Valor
+        {
+            get { return valor; }
+            set { valor = value; }
+        }
 
         public HistoricoFinanceiro HistoricoFinanceiro
         {

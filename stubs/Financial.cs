@@ -6,8 +6,7 @@ namespace Excel.FinancialFunctions
 {
     public enum PaymentDue
     {
-        EndOfPeriod,
-        BeginningOfPeriod
+        EndOfPeriod
     }
 
     public static class Financial
@@ -15,11 +14,10 @@ namespace Excel.FinancialFunctions
         /// <summary>Present value of nper payments pmt and a future value fv at rate a period.</summary>
         public static double Pv(double rate, double nper, double pmt, double fv, PaymentDue typ)
         {
-            double inicio = typ == PaymentDue.BeginningOfPeriod ? 1 : 0;
             if (rate == 0)
                 return -fv - pmt * nper;
             double fator = Math.Pow(1 + rate, nper);
-            return (-fv - pmt * (1 + rate * inicio) * ((fator - 1) / rate)) / fator;
+            return (-fv - pmt * ((fator - 1) / rate)) / fator;
         }
     }
 }

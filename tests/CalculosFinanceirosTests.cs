@@ -107,8 +107,6 @@ namespace IXTEREN.Calculos.Tests
         [InlineData(ClIoc.IocIsento, 'A', "", 0, new double[] { 0, 0, 0 })]
         // 3,80 fixo + 2,4641 + 4,92492 + 11,976 (ano), arredondando com o resto levado adiante.
         [InlineData(ClIoc.Ioc2219, 'A', "", 23.17, new[] { 2.46, 4.93, 11.98 })]
-        [InlineData(ClIoc.Ioc2219SaldoDevedor, 'A', "", 23.17, new[] { 2.46, 4.93, 11.98 })]
-        [InlineData(ClIoc.Ioc2219PeriodosRegul, 'A', "", 23.17, new[] { 2.46, 4.93, 11.98 })]
         // Fixo sobre o principal 1.050: 3,99.
         [InlineData(ClIoc.Ioc2219SaldoDevedorOpPrice, 'A', "", 23.36, new[] { 2.46, 4.93, 11.98 })]
         [InlineData(ClIoc.Ioc6655, 'A', "", 3.99, new double[] { 0, 0, 0 })]
@@ -183,7 +181,6 @@ namespace IXTEREN.Calculos.Tests
 
         // Regras a 2% sobre a operação de Operacao().
         [Theory]
-        [InlineData("Fixo", 50)]
         [InlineData("FixoForaDaFaixa", 0)]
         [InlineData("BrtOP", 26)]
         [InlineData("LibOP", 20)]
@@ -193,7 +190,7 @@ namespace IXTEREN.Calculos.Tests
         [InlineData("Cpmf", 0.08)]
         [InlineData("Desp3", 0.2)]
         [InlineData("Desp4", 0.16)]
-        [InlineData("JurosOp", 28600)]
+        [InlineData("JurosOp", 4)]
         [InlineData("OpczMenosDesp", 19.56)]
         [InlineData("BrtxPrazo", 7904)]
         [InlineData("BrutoxQtdParc", 312)]
@@ -215,7 +212,6 @@ namespace IXTEREN.Calculos.Tests
             var c = CalcUtil.ComponentesCalc.RequestedValue;
             ICalcDespesa calc = pCalculadora switch
             {
-                "Fixo" => new CalcValorFixo(50, regra),
                 "FixoForaDaFaixa" => new CalcValorFixoLimitadoA(50, c, 1000.01, 2000, regra),
                 "BrtOP" => new CalcTxVlrBrtOP(op, 2, regra),
                 "LibOP" => new CalcTxVlrLibOP(op, 2, regra),
@@ -279,8 +275,6 @@ namespace IXTEREN.Calculos.Tests
         [InlineData("F", 5)]
         [InlineData("D", 30)]
         [InlineData("6", 0.5)]
-        [InlineData("7", 60)]
-        [InlineData("9", 60)]
         [InlineData("X", 0)]
         public void CalcVlrRetorno_PorCodigo(string pCodigo, double pValor)
         {

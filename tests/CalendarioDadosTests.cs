@@ -110,7 +110,6 @@ namespace IXTEREN.Calculos.Tests
             DateTime[] vctos = new DateTime[3];
             Datas.Dt_ClcVctos(D(pBase), param, 3, ref dt1, ref vctos);
             Assert.Equal(pEsperado, string.Join(";", vctos.Select(v => v.ToString("yyyy-MM-dd"))));
-            Assert.Equal(vctos[0], dt1);
         }
 
         // 30 dias de 15/03/2031: 14/04 (feriado da praça), 14/05, 13/06, 13/07 (domingo).

@@ -159,9 +159,10 @@ namespace IXTEREN.Calculos.Tests
             condicoes.Despesas.Add(new DespesaPadrao { Codigo = 7, Item = 2, Valor = 99 });
             condicoes.Despesas.Add(new DespesaPadrao { Codigo = 7, Item = 3, Valor = 1, Isentar = true });
 
-            // A informada troca 150 por 99 (valor fixo); a isenta mantém os 10 × 12 da política.
+            // A informada troca 150 por 99 (valor fixo); a isenta mantém os 10 × 12 da política,
+            // mas não entra no principal.
             Simulacao simulacao = Calcular(politica, condicoes);
-            AssertDespesas(simulacao, 10000 + 99 + 120, 10000, 99, 120);
+            AssertDespesas(simulacao, 10000 + 99, 10000, 99, 120);
             Assert.Equal(TC.ValorFixo, politica.Itens[0].TipoCalculo);
             Assert.Equal(99, politica.Itens[0].Valor);
             Assert.Equal(new[] { false, true }, simulacao.Despesas.Select(x => x.Isentar));

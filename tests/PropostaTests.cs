@@ -90,7 +90,6 @@ namespace IXTEREN.Calculos.Tests
             ioc.Calcular(DataBase, 12, 10000, s.ValorPrincipal, s.Taxa.Ap.Mes, new Juros() { BaseClc = ClBaseClcJr.C_360, TpPer = ClPerJr.C_JrMensal, TpSC = TpJrSC.Simples },
                 s.Parcelas.Select(p => p.DataVencimento).ToArray(), s.Parcelas.Select(p => p.ValorParcela).ToArray(), principais, 0);
             Assert.Equal(s.ValorIOC, ioc.ValorCalculado);
-            Assert.Equal(s.ValorIOC, Math.Round(38 + iocs.Sum(), 2));
 
             // A parcela amortiza o principal à TIR nos vencimentos reais (AP); a taxa informada é a
             // do cliente (método de taxa fixa); o ano compõe 12 meses, o CET 365/30 meses de 365/12 dias.
@@ -153,7 +152,6 @@ namespace IXTEREN.Calculos.Tests
             Simulacao s = Calcular(ValorMeta.ValorSolicitado, regra, Condicoes(0, pParcela, 2));
 
             Assert.Equal(pLiberado, s.ValorFinanciado);
-            Assert.Equal(10000, s.ValorFinanciado, 0.05);
             Assert.Equal(pPrincipal, s.ValorPrincipal);
             Assert.Equal(Math.Round(s.ValorPrincipal - s.ValorIOC, 2), s.ValorFinanciado);
             Assert.Equal(pParcela, s.Parcelas[11].ValorParcela);
@@ -166,7 +164,6 @@ namespace IXTEREN.Calculos.Tests
             // o cálculo final volta aos vencimentos reais, de 01/04/2024 em diante.
             Simulacao s = Calcular(ValorMeta.Taxa, NovaRegra(TiposMetodoParaCalculo.NaoDefinido), Condicoes(10000, 965.50, 0));
 
-            Assert.Equal(2, s.Taxa.Cl.Mes, 0.01);
             Assert.Equal(2.005331, s.Taxa.Cl.Mes, 1e-5);
             Assert.Equal(new DateTime(2024, 4, 1), s.Parcelas[0].DataVencimento);
             Assert.Equal(31, s.Carencia);

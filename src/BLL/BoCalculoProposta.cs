@@ -1178,6 +1178,7 @@ namespace IXTEREN.Calculos.BLL
                 {
                     ErroAut.GerarErroAut(90500064);
                 }
+                calcIOC.PorteEmpresa = TpPmEmpr;
 
                 Juros pJurosCalculo = ParametrizarTipoJuros(pBaseCalcJuros, ClFmJuros.C_PorDentro, TpJrSC.C_Simples, ClPerJr.C_JrAnual);
 

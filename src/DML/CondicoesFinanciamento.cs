@@ -16,41 +16,149 @@ namespace IXTEREN.Calculos.DML
         private OperacoesOriginaisRenegociacao operacoesOriginaisRenegociacao;
         private VariacaoComissao variacaoComissao;
 
-        public DateTime DataBase { get; set; }
+        private DateTime dataBase;
 
-        public DateTime Vencimento1oData { get; set; }
+        public DateTime DataBase
+        {
+            get { return dataBase; }
+            set { dataBase = value; }
+        }
 
-        public string Vencimento1oTipo { get; set; }
+        private DateTime vencimento1oData;
 
-        public string Periodicidade { get; set; }
+        public DateTime Vencimento1oData
+        {
+            get { return vencimento1oData; }
+            set { vencimento1oData = value; }
+        }
 
-        public int Carencia { get; set; }
+        private string vencimento1oTipo;
 
-        public int QuantidadeParcelas { get; set; }
+        public string Vencimento1oTipo
+        {
+            get { return vencimento1oTipo; }
+            set { vencimento1oTipo = value; }
+        }
 
-        public double ValorFinanciado { get; set; }
+        private string periodicidade;
 
-        public double ValorEntrada { get; set; }
+        public string Periodicidade
+        {
+            get { return periodicidade; }
+            set { periodicidade = value; }
+        }
 
-        public double ValorParcela { get; set; }
+        private int carencia;
 
-        public double TaxaCliente { get; set; }
+        public int Carencia
+        {
+            get { return carencia; }
+            set { carencia = value; }
+        }
 
-        public double TaxaRetorno { get; set; }
+        private int quantidadeParcelas;
 
-        public double ValorIOC { get; set; }
+        public int QuantidadeParcelas
+        {
+            get { return quantidadeParcelas; }
+            set { quantidadeParcelas = value; }
+        }
 
-        public double ValorIocIsento { get; set; }
+        private double valorFinanciado;
 
-        public double ValorIocIsentoAdicional { get; set; }
+        public double ValorFinanciado
+        {
+            get { return valorFinanciado; }
+            set { valorFinanciado = value; }
+        }
 
-        public bool CriticaTaxaApCalculoPrice { get; set; }
+        private double valorEntrada;
 
-        public bool Recalculo { get; set; }
+        public double ValorEntrada
+        {
+            get { return valorEntrada; }
+            set { valorEntrada = value; }
+        }
 
-        public TipoFluxoLeasing TipoFluxoParcela { get; set; }
+        private double valorParcela;
 
-        public TipoRegraOperacao TipoRegraOperacao { get; set; }
+        public double ValorParcela
+        {
+            get { return valorParcela; }
+            set { valorParcela = value; }
+        }
+
+        private double taxaCliente;
+
+        public double TaxaCliente
+        {
+            get { return taxaCliente; }
+            set { taxaCliente = value; }
+        }
+
+        private double taxaRetorno;
+
+        public double TaxaRetorno
+        {
+            get { return taxaRetorno; }
+            set { taxaRetorno = value; }
+        }
+
+        private double valorIOC;
+
+        public double ValorIOC
+        {
+            get { return valorIOC; }
+            set { valorIOC = value; }
+        }
+
+        private double valorIocIsento;
+
+        public double ValorIocIsento
+        {
+            get { return valorIocIsento; }
+            set { valorIocIsento = value; }
+        }
+
+        private double valorIocIsentoAdicional;
+
+        public double ValorIocIsentoAdicional
+        {
+            get { return valorIocIsentoAdicional; }
+            set { valorIocIsentoAdicional = value; }
+        }
+
+        private bool criticaTaxaApCalculoPrice;
+
+        public bool CriticaTaxaApCalculoPrice
+        {
+            get { return criticaTaxaApCalculoPrice; }
+            set { criticaTaxaApCalculoPrice = value; }
+        }
+
+        private bool recalculo;
+
+        public bool Recalculo
+        {
+            get { return recalculo; }
+            set { recalculo = value; }
+        }
+
+        private TipoFluxoLeasing tipoFluxoParcela;
+
+        public TipoFluxoLeasing TipoFluxoParcela
+        {
+            get { return tipoFluxoParcela; }
+            set { tipoFluxoParcela = value; }
+        }
+
+        private TipoRegraOperacao tipoRegraOperacao;
+
+        public TipoRegraOperacao TipoRegraOperacao
+        {
+            get { return tipoRegraOperacao; }
+            set { tipoRegraOperacao = value; }
+        }
 
         public DespesasBase Despesas
         {
@@ -103,31 +211,109 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class VariacaoComissao
     {
-        public bool PossuiComissaoTaxaMaxima { get; set; }
+        private bool possuiComissaoTaxaMaxima;
 
-        public bool VariacaoValorComissao { get; set; }
+        public bool PossuiComissaoTaxaMaxima
+        {
+            get { return possuiComissaoTaxaMaxima; }
+            set { possuiComissaoTaxaMaxima = value; }
+        }
 
-        public ValorMeta MetodoCalculo { get; set; }
+        private bool variacaoValorComissao;
 
-        public double ValorParcelaAuxiliar { get; set; }
+        public bool VariacaoValorComissao
+        {
+            get { return variacaoValorComissao; }
+            set { variacaoValorComissao = value; }
+        }
 
-        public double ValorTaxaAuxiliar { get; set; }
+        private ValorMeta metodoCalculo;
 
-        public double ValorTaxaDefault { get; set; }
+        public ValorMeta MetodoCalculo
+        {
+            get { return metodoCalculo; }
+            set { metodoCalculo = value; }
+        }
 
-        public double ValorSolicitadoOriginal { get; set; }
+        private double valorParcelaAuxiliar;
 
-        public double ValorParcelaOriginal { get; set; }
+        public double ValorParcelaAuxiliar
+        {
+            get { return valorParcelaAuxiliar; }
+            set { valorParcelaAuxiliar = value; }
+        }
 
-        public double[] ValoresLiberacoesOriginais { get; set; }
+        private double valorTaxaAuxiliar;
 
-        public double ValorComissaoOriginal { get; set; }
+        public double ValorTaxaAuxiliar
+        {
+            get { return valorTaxaAuxiliar; }
+            set { valorTaxaAuxiliar = value; }
+        }
 
-        public double ValorComissaoAtual { get; set; }
+        private double valorTaxaDefault;
 
-        public double ValorTaxaComissaoOriginal { get; set; }
+        public double ValorTaxaDefault
+        {
+            get { return valorTaxaDefault; }
+            set { valorTaxaDefault = value; }
+        }
 
-        public double ValorTaxaComissaoAtual { get; set; }
+        private double valorSolicitadoOriginal;
+
+        public double ValorSolicitadoOriginal
+        {
+            get { return valorSolicitadoOriginal; }
+            set { valorSolicitadoOriginal = value; }
+        }
+
+        private double valorParcelaOriginal;
+
+        public double ValorParcelaOriginal
+        {
+            get { return valorParcelaOriginal; }
+            set { valorParcelaOriginal = value; }
+        }
+
+        private double[] valoresLiberacoesOriginais;
+
+        public double[] ValoresLiberacoesOriginais
+        {
+            get { return valoresLiberacoesOriginais; }
+            set { valoresLiberacoesOriginais = value; }
+        }
+
+        private double valorComissaoOriginal;
+
+        public double ValorComissaoOriginal
+        {
+            get { return valorComissaoOriginal; }
+            set { valorComissaoOriginal = value; }
+        }
+
+        private double valorComissaoAtual;
+
+        public double ValorComissaoAtual
+        {
+            get { return valorComissaoAtual; }
+            set { valorComissaoAtual = value; }
+        }
+
+        private double valorTaxaComissaoOriginal;
+
+        public double ValorTaxaComissaoOriginal
+        {
+            get { return valorTaxaComissaoOriginal; }
+            set { valorTaxaComissaoOriginal = value; }
+        }
+
+        private double valorTaxaComissaoAtual;
+
+        public double ValorTaxaComissaoAtual
+        {
+            get { return valorTaxaComissaoAtual; }
+            set { valorTaxaComissaoAtual = value; }
+        }
     }
 
     /// <summary>
@@ -154,11 +340,29 @@ namespace IXTEREN.Calculos.DML
         [Serializable]
         public class Valor
         {
-            public TiposValores TipoValor { get; set; }
+            private TiposValores tipoValor;
 
-            public TiposFinanciaDebita Tipo { get; set; }
+            public TiposValores TipoValor
+            {
+                get { return tipoValor; }
+                set { tipoValor = value; }
+            }
 
-            public int item { get; set; }
+            private TiposFinanciaDebita tipo;
+
+            public TiposFinanciaDebita Tipo
+            {
+                get { return tipo; }
+                set { tipo = value; }
+            }
+
+            private int indiceItem;
+
+            public int item
+            {
+                get { return indiceItem; }
+                set { indiceItem = value; }
+            }
         }
 
         private List<Valor> valores;
@@ -210,7 +414,13 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class ProdutoRecebimento
     {
-        public JDEnum.TiposFormaRecebimento FormaRecebimento { get; set; }
+        private JDEnum.TiposFormaRecebimento formaRecebimento;
+
+        public JDEnum.TiposFormaRecebimento FormaRecebimento
+        {
+            get { return formaRecebimento; }
+            set { formaRecebimento = value; }
+        }
     }
 
     /// <summary>
@@ -221,17 +431,53 @@ namespace IXTEREN.Calculos.DML
     {
         private List<FaixaValorTAC> faixaValores;
 
-        public TipoPessoa TipoPessoa { get; set; }
+        private TipoPessoa tipoPessoa;
 
-        public TiposTAC TipoTAC { get; set; }
+        public TipoPessoa TipoPessoa
+        {
+            get { return tipoPessoa; }
+            set { tipoPessoa = value; }
+        }
 
-        public double ValorTAC { get; set; }
+        private TiposTAC tipoTAC;
 
-        public TiposMoraProduto MoraTipo { get; set; }
+        public TiposTAC TipoTAC
+        {
+            get { return tipoTAC; }
+            set { tipoTAC = value; }
+        }
 
-        public TipoSimplesComposto MoraTipoTaxa { get; set; }
+        private double valorTAC;
 
-        public double MoraTaxaJurosAM { get; set; }
+        public double ValorTAC
+        {
+            get { return valorTAC; }
+            set { valorTAC = value; }
+        }
+
+        private TiposMoraProduto moraTipo;
+
+        public TiposMoraProduto MoraTipo
+        {
+            get { return moraTipo; }
+            set { moraTipo = value; }
+        }
+
+        private TipoSimplesComposto moraTipoTaxa;
+
+        public TipoSimplesComposto MoraTipoTaxa
+        {
+            get { return moraTipoTaxa; }
+            set { moraTipoTaxa = value; }
+        }
+
+        private double moraTaxaJurosAM;
+
+        public double MoraTaxaJurosAM
+        {
+            get { return moraTaxaJurosAM; }
+            set { moraTaxaJurosAM = value; }
+        }
 
         /// <summary>
         /// Faixas de TAC por valor, em ordem crescente do teto.
@@ -251,11 +497,29 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class FaixaValorTAC
     {
-        public double ValorFaixa { get; set; }
+        private double valorFaixa;
 
-        public double ValorTAC { get; set; }
+        public double ValorFaixa
+        {
+            get { return valorFaixa; }
+            set { valorFaixa = value; }
+        }
 
-        public TiposValorPercentual Tipo { get; set; }
+        private double valorTAC;
+
+        public double ValorTAC
+        {
+            get { return valorTAC; }
+            set { valorTAC = value; }
+        }
+
+        private TiposValorPercentual tipo;
+
+        public TiposValorPercentual Tipo
+        {
+            get { return tipo; }
+            set { tipo = value; }
+        }
     }
 
     [Serializable]
@@ -278,6 +542,12 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class CpfCnpj
     {
-        public string Numero { get; set; }
+        private string numero;
+
+        public string Numero
+        {
+            get { return numero; }
+            set { numero = value; }
+        }
     }
 }

@@ -12,43 +12,157 @@ namespace IXTEREN.Calculos.DML
     {
         private TipoDespesa tipoDespesa;
 
-        public int Codigo { get; set; }
+        private int codigo;
 
-        public int Grupo { get; set; }
+        public int Codigo
+        {
+            get { return codigo; }
+            set { codigo = value; }
+        }
 
-        public int Item { get; set; }
+        private int grupo;
 
-        public int ItemControle { get; set; }
+        public int Grupo
+        {
+            get { return grupo; }
+            set { grupo = value; }
+        }
 
-        public bool Financia { get; set; }
+        private int item;
 
-        public bool Debita { get; set; }
+        public int Item
+        {
+            get { return item; }
+            set { item = value; }
+        }
 
-        public DateTime Data { get; set; }
+        private int itemControle;
 
-        public double Valor { get; set; }
+        public int ItemControle
+        {
+            get { return itemControle; }
+            set { itemControle = value; }
+        }
 
-        public JDEnum.TipoCalculoDespesa TipoCalculo { get; set; }
+        private bool financia;
 
-        public JDEnum.TipoCalculoDespesa TipoCalculoOriginal { get; set; }
+        public bool Financia
+        {
+            get { return financia; }
+            set { financia = value; }
+        }
 
-        public JDEnum.TipoIntervaloCobrancaDespesa TipoIntervaloCobranca { get; set; }
+        private bool debita;
 
-        public JDEnum.TipoExibeDespesa Exibe { get; set; }
+        public bool Debita
+        {
+            get { return debita; }
+            set { debita = value; }
+        }
 
-        public JDEnum.TipoAlteraDespesa AlteraDespesa { get; set; }
+        private DateTime data;
 
-        public double ValorMinimo { get; set; }
+        public DateTime Data
+        {
+            get { return data; }
+            set { data = value; }
+        }
 
-        public double ValorMaximo { get; set; }
+        private double valor;
 
-        public int Sequencia { get; set; }
+        public double Valor
+        {
+            get { return valor; }
+            set { valor = value; }
+        }
 
-        public bool Isentar { get; set; }
+        private JDEnum.TipoCalculoDespesa tipoCalculo;
 
-        public bool PermiteIsentar { get; set; }
+        public JDEnum.TipoCalculoDespesa TipoCalculo
+        {
+            get { return tipoCalculo; }
+            set { tipoCalculo = value; }
+        }
 
-        public int TipoComissionado { get; set; }
+        private JDEnum.TipoCalculoDespesa tipoCalculoOriginal;
+
+        public JDEnum.TipoCalculoDespesa TipoCalculoOriginal
+        {
+            get { return tipoCalculoOriginal; }
+            set { tipoCalculoOriginal = value; }
+        }
+
+        private JDEnum.TipoIntervaloCobrancaDespesa tipoIntervaloCobranca;
+
+        public JDEnum.TipoIntervaloCobrancaDespesa TipoIntervaloCobranca
+        {
+            get { return tipoIntervaloCobranca; }
+            set { tipoIntervaloCobranca = value; }
+        }
+
+        private JDEnum.TipoExibeDespesa exibe;
+
+        public JDEnum.TipoExibeDespesa Exibe
+        {
+            get { return exibe; }
+            set { exibe = value; }
+        }
+
+        private JDEnum.TipoAlteraDespesa alteraDespesa;
+
+        public JDEnum.TipoAlteraDespesa AlteraDespesa
+        {
+            get { return alteraDespesa; }
+            set { alteraDespesa = value; }
+        }
+
+        private double valorMinimo;
+
+        public double ValorMinimo
+        {
+            get { return valorMinimo; }
+            set { valorMinimo = value; }
+        }
+
+        private double valorMaximo;
+
+        public double ValorMaximo
+        {
+            get { return valorMaximo; }
+            set { valorMaximo = value; }
+        }
+
+        private int sequencia;
+
+        public int Sequencia
+        {
+            get { return sequencia; }
+            set { sequencia = value; }
+        }
+
+        private bool isentar;
+
+        public bool Isentar
+        {
+            get { return isentar; }
+            set { isentar = value; }
+        }
+
+        private bool permiteIsentar;
+
+        public bool PermiteIsentar
+        {
+            get { return permiteIsentar; }
+            set { permiteIsentar = value; }
+        }
+
+        private int tipoComissionado;
+
+        public int TipoComissionado
+        {
+            get { return tipoComissionado; }
+            set { tipoComissionado = value; }
+        }
 
         public TipoDespesa TipoDespesa
         {
@@ -68,11 +182,29 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class Despesas : List<Despesa>
     {
-        public int IndiceDespesaTCAlterada { get; set; }
+        private int indiceDespesaTCAlterada;
 
-        public int IndiceDespesaTCIncluida { get; set; }
+        public int IndiceDespesaTCAlterada
+        {
+            get { return indiceDespesaTCAlterada; }
+            set { indiceDespesaTCAlterada = value; }
+        }
 
-        public double ValorTCASerDevolvido { get; set; }
+        private int indiceDespesaTCIncluida;
+
+        public int IndiceDespesaTCIncluida
+        {
+            get { return indiceDespesaTCIncluida; }
+            set { indiceDespesaTCIncluida = value; }
+        }
+
+        private double valorTCASerDevolvido;
+
+        public double ValorTCASerDevolvido
+        {
+            get { return valorTCASerDevolvido; }
+            set { valorTCASerDevolvido = value; }
+        }
 
         /// <summary>
         /// Índice da despesa do item; -1 quando não há.
@@ -89,19 +221,61 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class Comissao : Despesa
     {
-        public double BaseCalculo { get; set; }
+        private double baseCalculo;
 
-        public JDEnum.TiposCalculoComissao TipoCalculoComissao { get; set; }
+        public double BaseCalculo
+        {
+            get { return baseCalculo; }
+            set { baseCalculo = value; }
+        }
 
-        public string CodigoBackoffice { get; set; }
+        private JDEnum.TiposCalculoComissao tipoCalculoComissao;
 
-        public string CodigoComissao { get; set; }
+        public JDEnum.TiposCalculoComissao TipoCalculoComissao
+        {
+            get { return tipoCalculoComissao; }
+            set { tipoCalculoComissao = value; }
+        }
 
-        public string CodigoComissionado { get; set; }
+        private string codigoBackoffice;
 
-        public int ControleComissao { get; set; }
+        public string CodigoBackoffice
+        {
+            get { return codigoBackoffice; }
+            set { codigoBackoffice = value; }
+        }
 
-        public int ItemComissao { get; set; }
+        private string codigoComissao;
+
+        public string CodigoComissao
+        {
+            get { return codigoComissao; }
+            set { codigoComissao = value; }
+        }
+
+        private string codigoComissionado;
+
+        public string CodigoComissionado
+        {
+            get { return codigoComissionado; }
+            set { codigoComissionado = value; }
+        }
+
+        private int controleComissao;
+
+        public int ControleComissao
+        {
+            get { return controleComissao; }
+            set { controleComissao = value; }
+        }
+
+        private int itemComissao;
+
+        public int ItemComissao
+        {
+            get { return itemComissao; }
+            set { itemComissao = value; }
+        }
     }
 
     [Serializable]
@@ -124,9 +298,21 @@ namespace IXTEREN.Calculos.DML
     {
         private List<ItemPoliticaDespesa> itens;
 
-        public int Codigo { get; set; }
+        private int codigo;
 
-        public bool PossuiComissaoHistoricoFinanceiro { get; set; }
+        public int Codigo
+        {
+            get { return codigo; }
+            set { codigo = value; }
+        }
+
+        private bool possuiComissaoHistoricoFinanceiro;
+
+        public bool PossuiComissaoHistoricoFinanceiro
+        {
+            get { return possuiComissaoHistoricoFinanceiro; }
+            set { possuiComissaoHistoricoFinanceiro = value; }
+        }
 
         public List<ItemPoliticaDespesa> Itens
         {
@@ -149,35 +335,125 @@ namespace IXTEREN.Calculos.DML
         private TipoDespesa tipoDespesa;
         private Elegibilidade elegibilidade;
 
-        public int Item { get; set; }
+        private int item;
 
-        public int Controle { get; set; }
+        public int Item
+        {
+            get { return item; }
+            set { item = value; }
+        }
 
-        public double Valor { get; set; }
+        private int controle;
 
-        public double ValorMinimo { get; set; }
+        public int Controle
+        {
+            get { return controle; }
+            set { controle = value; }
+        }
 
-        public double ValorMaximo { get; set; }
+        private double valor;
 
-        public double ValorLimitadoInicial { get; set; }
+        public double Valor
+        {
+            get { return valor; }
+            set { valor = value; }
+        }
 
-        public double ValorLimitadoFinal { get; set; }
+        private double valorMinimo;
 
-        public JDEnum.TipoCalculoDespesa TipoCalculo { get; set; }
+        public double ValorMinimo
+        {
+            get { return valorMinimo; }
+            set { valorMinimo = value; }
+        }
 
-        public JDEnum.TipoExibeDespesa Exibe { get; set; }
+        private double valorMaximo;
 
-        public JDEnum.TipoAlteraDespesa AlteraDespesa { get; set; }
+        public double ValorMaximo
+        {
+            get { return valorMaximo; }
+            set { valorMaximo = value; }
+        }
 
-        public JDEnum.TipoIntervaloCobrancaDespesa TipoIntervaloCobranca { get; set; }
+        private double valorLimitadoInicial;
 
-        public bool PermiteIsentar { get; set; }
+        public double ValorLimitadoInicial
+        {
+            get { return valorLimitadoInicial; }
+            set { valorLimitadoInicial = value; }
+        }
 
-        public bool Financia { get; set; }
+        private double valorLimitadoFinal;
 
-        public bool Debita { get; set; }
+        public double ValorLimitadoFinal
+        {
+            get { return valorLimitadoFinal; }
+            set { valorLimitadoFinal = value; }
+        }
 
-        public int TipoComissionado { get; set; }
+        private JDEnum.TipoCalculoDespesa tipoCalculo;
+
+        public JDEnum.TipoCalculoDespesa TipoCalculo
+        {
+            get { return tipoCalculo; }
+            set { tipoCalculo = value; }
+        }
+
+        private JDEnum.TipoExibeDespesa exibe;
+
+        public JDEnum.TipoExibeDespesa Exibe
+        {
+            get { return exibe; }
+            set { exibe = value; }
+        }
+
+        private JDEnum.TipoAlteraDespesa alteraDespesa;
+
+        public JDEnum.TipoAlteraDespesa AlteraDespesa
+        {
+            get { return alteraDespesa; }
+            set { alteraDespesa = value; }
+        }
+
+        private JDEnum.TipoIntervaloCobrancaDespesa tipoIntervaloCobranca;
+
+        public JDEnum.TipoIntervaloCobrancaDespesa TipoIntervaloCobranca
+        {
+            get { return tipoIntervaloCobranca; }
+            set { tipoIntervaloCobranca = value; }
+        }
+
+        private bool permiteIsentar;
+
+        public bool PermiteIsentar
+        {
+            get { return permiteIsentar; }
+            set { permiteIsentar = value; }
+        }
+
+        private bool financia;
+
+        public bool Financia
+        {
+            get { return financia; }
+            set { financia = value; }
+        }
+
+        private bool debita;
+
+        public bool Debita
+        {
+            get { return debita; }
+            set { debita = value; }
+        }
+
+        private int tipoComissionado;
+
+        public int TipoComissionado
+        {
+            get { return tipoComissionado; }
+            set { tipoComissionado = value; }
+        }
 
         public TipoDespesa TipoDespesa
         {
@@ -208,9 +484,21 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class Elegibilidade
     {
-        public bool UtilizaTipoLiberacao { get; set; }
+        private bool utilizaTipoLiberacao;
 
-        public string Liberacao { get; set; }
+        public bool UtilizaTipoLiberacao
+        {
+            get { return utilizaTipoLiberacao; }
+            set { utilizaTipoLiberacao = value; }
+        }
+
+        private string liberacao;
+
+        public string Liberacao
+        {
+            get { return liberacao; }
+            set { liberacao = value; }
+        }
     }
 
     /// <summary>
@@ -219,17 +507,53 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class ParametroRegraTac
     {
-        public TiposTac Tipo { get; set; }
+        private TiposTac tipo;
 
-        public double ValorTac { get; set; }
+        public TiposTac Tipo
+        {
+            get { return tipo; }
+            set { tipo = value; }
+        }
 
-        public double ValorTacMin { get; set; }
+        private double valorTac;
 
-        public double ValorTacMax { get; set; }
+        public double ValorTac
+        {
+            get { return valorTac; }
+            set { valorTac = value; }
+        }
 
-        public double ValorSolicitadoInicial { get; set; }
+        private double valorTacMin;
 
-        public double ValorSolicitadoFinal { get; set; }
+        public double ValorTacMin
+        {
+            get { return valorTacMin; }
+            set { valorTacMin = value; }
+        }
+
+        private double valorTacMax;
+
+        public double ValorTacMax
+        {
+            get { return valorTacMax; }
+            set { valorTacMax = value; }
+        }
+
+        private double valorSolicitadoInicial;
+
+        public double ValorSolicitadoInicial
+        {
+            get { return valorSolicitadoInicial; }
+            set { valorSolicitadoInicial = value; }
+        }
+
+        private double valorSolicitadoFinal;
+
+        public double ValorSolicitadoFinal
+        {
+            get { return valorSolicitadoFinal; }
+            set { valorSolicitadoFinal = value; }
+        }
     }
 
     [Serializable]

@@ -9,9 +9,21 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class FaixaParcela
     {
-        public int Inicial { get; set; }
+        private int inicial;
 
-        public int Final { get; set; }
+        public int Inicial
+        {
+            get { return inicial; }
+            set { inicial = value; }
+        }
+
+        private int final;
+
+        public int Final
+        {
+            get { return final; }
+            set { final = value; }
+        }
     }
 
     [Serializable]
@@ -60,9 +72,21 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class FaixaTaxa
     {
-        public double Inicial { get; set; }
+        private double inicial;
 
-        public double Final { get; set; }
+        public double Inicial
+        {
+            get { return inicial; }
+            set { inicial = value; }
+        }
+
+        private double final;
+
+        public double Final
+        {
+            get { return final; }
+            set { final = value; }
+        }
     }
 
     [Serializable]
@@ -99,13 +123,37 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class FaixaValidade
     {
-        public DateTime Validade { get; set; }
+        private DateTime validade;
 
-        public int IndiceFaixa { get; set; }
+        public DateTime Validade
+        {
+            get { return validade; }
+            set { validade = value; }
+        }
 
-        public double TaxaMinima { get; set; }
+        private int indiceFaixa;
 
-        public double TaxaMaxima { get; set; }
+        public int IndiceFaixa
+        {
+            get { return indiceFaixa; }
+            set { indiceFaixa = value; }
+        }
+
+        private double taxaMinima;
+
+        public double TaxaMinima
+        {
+            get { return taxaMinima; }
+            set { taxaMinima = value; }
+        }
+
+        private double taxaMaxima;
+
+        public double TaxaMaxima
+        {
+            get { return taxaMaxima; }
+            set { taxaMaxima = value; }
+        }
     }
 
     [Serializable]

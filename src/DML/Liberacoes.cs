@@ -10,9 +10,21 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class HistoricoFinanceiro
     {
-        public string Codigo { get; set; }
+        private string codigo;
 
-        public string TipoDocumento { get; set; }
+        public string Codigo
+        {
+            get { return codigo; }
+            set { codigo = value; }
+        }
+
+        private string tipoDocumento;
+
+        public string TipoDocumento
+        {
+            get { return tipoDocumento; }
+            set { tipoDocumento = value; }
+        }
     }
 
     [Serializable]
@@ -23,7 +35,13 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class HistoricoValido
     {
-        public HistoricoFinanceiro HistoricoFinanceiro { get; set; }
+        private HistoricoFinanceiro historicoFinanceiro;
+
+        public HistoricoFinanceiro HistoricoFinanceiro
+        {
+            get { return historicoFinanceiro; }
+            set { historicoFinanceiro = value; }
+        }
     }
 
     [Serializable]
@@ -49,7 +67,13 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class Beneficiario
     {
-        public TipoBeneficiario Tipo { get; set; }
+        private TipoBeneficiario tipo;
+
+        public TipoBeneficiario Tipo
+        {
+            get { return tipo; }
+            set { tipo = value; }
+        }
     }
 
     [Serializable]

@@ -70,15 +70,45 @@ namespace IXTEREN.Calculos.DML
         private TaxasRegra taxas;
         private RegraVencimento vencimento;
 
-        public TiposMetodoParaCalculo MetodoCalculo { get; set; }
+        private TiposMetodoParaCalculo metodoCalculo;
 
-        public int DiasPrimeiroVencimentoCarenciaFixa { get; set; }
+        public TiposMetodoParaCalculo MetodoCalculo
+        {
+            get { return metodoCalculo; }
+            set { metodoCalculo = value; }
+        }
 
-        public bool TaxaJurosContemComissao { get; set; }
+        private int diasPrimeiroVencimentoCarenciaFixa;
 
-        public bool UtilizaVendaGarantida { get; set; }
+        public int DiasPrimeiroVencimentoCarenciaFixa
+        {
+            get { return diasPrimeiroVencimentoCarenciaFixa; }
+            set { diasPrimeiroVencimentoCarenciaFixa = value; }
+        }
 
-        public bool UtilizarPropriaTaxaCL { get; set; }
+        private bool taxaJurosContemComissao;
+
+        public bool TaxaJurosContemComissao
+        {
+            get { return taxaJurosContemComissao; }
+            set { taxaJurosContemComissao = value; }
+        }
+
+        private bool utilizaVendaGarantida;
+
+        public bool UtilizaVendaGarantida
+        {
+            get { return utilizaVendaGarantida; }
+            set { utilizaVendaGarantida = value; }
+        }
+
+        private bool utilizarPropriaTaxaCL;
+
+        public bool UtilizarPropriaTaxaCL
+        {
+            get { return utilizarPropriaTaxaCL; }
+            set { utilizarPropriaTaxaCL = value; }
+        }
 
         public RegraIOF Iof
         {
@@ -124,17 +154,53 @@ namespace IXTEREN.Calculos.DML
         private List<string> mesPula;
         private RegraFechamentoFolha fechamentoFolha;
 
-        public TiposCalculoParaVencimento CalculoParaVencimento { get; set; }
+        private TiposCalculoParaVencimento calculoParaVencimento;
 
-        public TiposPeriodicidadeVencimento PeriodicidadeVencimento { get; set; }
+        public TiposCalculoParaVencimento CalculoParaVencimento
+        {
+            get { return calculoParaVencimento; }
+            set { calculoParaVencimento = value; }
+        }
 
-        public int DiaDebito { get; set; }
+        private TiposPeriodicidadeVencimento periodicidadeVencimento;
 
-        public string DuDcFechamento { get; set; }
+        public TiposPeriodicidadeVencimento PeriodicidadeVencimento
+        {
+            get { return periodicidadeVencimento; }
+            set { periodicidadeVencimento = value; }
+        }
 
-        public string DuDcFechamentoFolha { get; set; }
+        private int diaDebito;
 
-        public int NumeroDecimais { get; set; }
+        public int DiaDebito
+        {
+            get { return diaDebito; }
+            set { diaDebito = value; }
+        }
+
+        private string duDcFechamento;
+
+        public string DuDcFechamento
+        {
+            get { return duDcFechamento; }
+            set { duDcFechamento = value; }
+        }
+
+        private string duDcFechamentoFolha;
+
+        public string DuDcFechamentoFolha
+        {
+            get { return duDcFechamentoFolha; }
+            set { duDcFechamentoFolha = value; }
+        }
+
+        private int numeroDecimais;
+
+        public int NumeroDecimais
+        {
+            get { return numeroDecimais; }
+            set { numeroDecimais = value; }
+        }
 
         public FaixasCarencia FaixaCarenciaFolhaPagamento
         {
@@ -198,9 +264,21 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class FaixaCarencia
     {
-        public double Inicial { get; set; }
+        private double inicial;
 
-        public double Final { get; set; }
+        public double Inicial
+        {
+            get { return inicial; }
+            set { inicial = value; }
+        }
+
+        private double final;
+
+        public double Final
+        {
+            get { return final; }
+            set { final = value; }
+        }
     }
 
     /// <summary>
@@ -231,9 +309,21 @@ namespace IXTEREN.Calculos.DML
     {
         private FechamentosVariaveis fechamentoVariavel;
 
-        public TiposFechamentoFolha FechamentoFolha { get; set; }
+        private TiposFechamentoFolha fechamentoFolha;
 
-        public int DiaFechamentoFixoFolha { get; set; }
+        public TiposFechamentoFolha FechamentoFolha
+        {
+            get { return fechamentoFolha; }
+            set { fechamentoFolha = value; }
+        }
+
+        private int diaFechamentoFixoFolha;
+
+        public int DiaFechamentoFixoFolha
+        {
+            get { return diaFechamentoFixoFolha; }
+            set { diaFechamentoFixoFolha = value; }
+        }
 
         public FechamentosVariaveis FechamentoVariavel
         {
@@ -250,9 +340,21 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class FechamentoVariavel
     {
-        public int Mes { get; set; }
+        private int mes;
 
-        public int Dia { get; set; }
+        public int Mes
+        {
+            get { return mes; }
+            set { mes = value; }
+        }
+
+        private int dia;
+
+        public int Dia
+        {
+            get { return dia; }
+            set { dia = value; }
+        }
     }
 
     /// <summary>
@@ -277,9 +379,21 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class IOC
     {
-        public bool Financia { get; set; }
+        private bool financia;
 
-        public bool Debita { get; set; }
+        public bool Financia
+        {
+            get { return financia; }
+            set { financia = value; }
+        }
+
+        private bool debita;
+
+        public bool Debita
+        {
+            get { return debita; }
+            set { debita = value; }
+        }
     }
 
     [Serializable]

@@ -17,41 +17,149 @@ namespace IXTEREN.Calculos.DML
         private Parcelas parcelas;
         private OperacoesOriginaisRenegociacao operacoesOriginaisRenegociacao;
 
-        public DateTime DataBase { get; set; }
+        private DateTime dataBase;
 
-        public int QuantidadeParcelas { get; set; }
+        public DateTime DataBase
+        {
+            get { return dataBase; }
+            set { dataBase = value; }
+        }
 
-        public double TaxaCliente { get; set; }
+        private int quantidadeParcelas;
 
-        public double TaxaTir { get; set; }
+        public int QuantidadeParcelas
+        {
+            get { return quantidadeParcelas; }
+            set { quantidadeParcelas = value; }
+        }
 
-        public double TaxaRetorno { get; set; }
+        private double taxaCliente;
 
-        public double ValorFinanciado { get; set; }
+        public double TaxaCliente
+        {
+            get { return taxaCliente; }
+            set { taxaCliente = value; }
+        }
 
-        public double ValorEntrada { get; set; }
+        private double taxaTir;
 
-        public double ValorParcela { get; set; }
+        public double TaxaTir
+        {
+            get { return taxaTir; }
+            set { taxaTir = value; }
+        }
 
-        public double ValorPrincipal { get; set; }
+        private double taxaRetorno;
 
-        public double ValorBruto { get; set; }
+        public double TaxaRetorno
+        {
+            get { return taxaRetorno; }
+            set { taxaRetorno = value; }
+        }
 
-        public double ValorLiquido { get; set; }
+        private double valorFinanciado;
 
-        public double FatorPrice { get; set; }
+        public double ValorFinanciado
+        {
+            get { return valorFinanciado; }
+            set { valorFinanciado = value; }
+        }
 
-        public DateTime Vencimento1oData { get; set; }
+        private double valorEntrada;
 
-        public string Vencimento1oTipo { get; set; }
+        public double ValorEntrada
+        {
+            get { return valorEntrada; }
+            set { valorEntrada = value; }
+        }
 
-        public DateTime VencimentoUltimoData { get; set; }
+        private double valorParcela;
 
-        public string Periodicidade { get; set; }
+        public double ValorParcela
+        {
+            get { return valorParcela; }
+            set { valorParcela = value; }
+        }
 
-        public int Carencia { get; set; }
+        private double valorPrincipal;
 
-        public IOCComplementarCalc IOCComplementarCalc { get; set; }
+        public double ValorPrincipal
+        {
+            get { return valorPrincipal; }
+            set { valorPrincipal = value; }
+        }
+
+        private double valorBruto;
+
+        public double ValorBruto
+        {
+            get { return valorBruto; }
+            set { valorBruto = value; }
+        }
+
+        private double valorLiquido;
+
+        public double ValorLiquido
+        {
+            get { return valorLiquido; }
+            set { valorLiquido = value; }
+        }
+
+        private double fatorPrice;
+
+        public double FatorPrice
+        {
+            get { return fatorPrice; }
+            set { fatorPrice = value; }
+        }
+
+        private DateTime vencimento1oData;
+
+        public DateTime Vencimento1oData
+        {
+            get { return vencimento1oData; }
+            set { vencimento1oData = value; }
+        }
+
+        private string vencimento1oTipo;
+
+        public string Vencimento1oTipo
+        {
+            get { return vencimento1oTipo; }
+            set { vencimento1oTipo = value; }
+        }
+
+        private DateTime vencimentoUltimoData;
+
+        public DateTime VencimentoUltimoData
+        {
+            get { return vencimentoUltimoData; }
+            set { vencimentoUltimoData = value; }
+        }
+
+        private string periodicidade;
+
+        public string Periodicidade
+        {
+            get { return periodicidade; }
+            set { periodicidade = value; }
+        }
+
+        private int carencia;
+
+        public int Carencia
+        {
+            get { return carencia; }
+            set { carencia = value; }
+        }
+
+        private IOCComplementarCalc iocComplementarCalc;
+
+        public IOCComplementarCalc IOCComplementarCalc
+        {
+            get { return iocComplementarCalc; }
+            set { iocComplementarCalc = value; }
+        }
 
         /// <summary>
         /// Valor do IOC calculado (IOC.Valor).
@@ -131,11 +239,29 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class SimulacaoIOC
     {
-        public double Valor { get; set; }
+        private double valor;
 
-        public bool Financia { get; set; }
+        public double Valor
+        {
+            get { return valor; }
+            set { valor = value; }
+        }
 
-        public bool Debita { get; set; }
+        private bool financia;
+
+        public bool Financia
+        {
+            get { return financia; }
+            set { financia = value; }
+        }
+
+        private bool debita;
+
+        public bool Debita
+        {
+            get { return debita; }
+            set { debita = value; }
+        }
     }
 
     /// <summary>
@@ -144,27 +270,93 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class Parcela
     {
-        public int Numero { get; set; }
+        private int numero;
 
-        public double ValorIOC { get; set; }
+        public int Numero
+        {
+            get { return numero; }
+            set { numero = value; }
+        }
 
-        public DateTime DataVencimento { get; set; }
+        private double valorIOC;
 
-        public int Prazo { get; set; }
+        public double ValorIOC
+        {
+            get { return valorIOC; }
+            set { valorIOC = value; }
+        }
 
-        public double PrincipalParcela { get; set; }
+        private DateTime dataVencimento;
 
-        public double JurosParcela { get; set; }
+        public DateTime DataVencimento
+        {
+            get { return dataVencimento; }
+            set { dataVencimento = value; }
+        }
 
-        public double ValorParcela { get; set; }
+        private int prazo;
 
-        public DateTime DataInicio { get; set; }
+        public int Prazo
+        {
+            get { return prazo; }
+            set { prazo = value; }
+        }
 
-        public DateTime DataFim { get; set; }
+        private double principalParcela;
 
-        public TipoParcela TipoDeParcela { get; set; }
+        public double PrincipalParcela
+        {
+            get { return principalParcela; }
+            set { principalParcela = value; }
+        }
 
-        public JDEnum.TiposFormaRecebimento FormaRecebimento { get; set; }
+        private double jurosParcela;
+
+        public double JurosParcela
+        {
+            get { return jurosParcela; }
+            set { jurosParcela = value; }
+        }
+
+        private double valorParcela;
+
+        public double ValorParcela
+        {
+            get { return valorParcela; }
+            set { valorParcela = value; }
+        }
+
+        private DateTime dataInicio;
+
+        public DateTime DataInicio
+        {
+            get { return dataInicio; }
+            set { dataInicio = value; }
+        }
+
+        private DateTime dataFim;
+
+        public DateTime DataFim
+        {
+            get { return dataFim; }
+            set { dataFim = value; }
+        }
+
+        private TipoParcela tipoDeParcela;
+
+        public TipoParcela TipoDeParcela
+        {
+            get { return tipoDeParcela; }
+            set { tipoDeParcela = value; }
+        }
+
+        private JDEnum.TiposFormaRecebimento formaRecebimento;
+
+        public JDEnum.TiposFormaRecebimento FormaRecebimento
+        {
+            get { return formaRecebimento; }
+            set { formaRecebimento = value; }
+        }
 
         public Parcela()
         {
@@ -204,19 +396,61 @@ namespace IXTEREN.Calculos.DML
     {
         private Parcelas parcelas;
 
-        public DateTime Database { get; set; }
+        private DateTime database;
 
-        public double TaxaJurosAP { get; set; }
+        public DateTime Database
+        {
+            get { return database; }
+            set { database = value; }
+        }
 
-        public double TaxaJurosCL { get; set; }
+        private double taxaJurosAP;
 
-        public double ValorSolicitado { get; set; }
+        public double TaxaJurosAP
+        {
+            get { return taxaJurosAP; }
+            set { taxaJurosAP = value; }
+        }
 
-        public double ValorPrincipalParcReneg { get; set; }
+        private double taxaJurosCL;
 
-        public double ValorPrincipalTotal { get; set; }
+        public double TaxaJurosCL
+        {
+            get { return taxaJurosCL; }
+            set { taxaJurosCL = value; }
+        }
 
-        public double ValorIocCalc { get; set; }
+        private double valorSolicitado;
+
+        public double ValorSolicitado
+        {
+            get { return valorSolicitado; }
+            set { valorSolicitado = value; }
+        }
+
+        private double valorPrincipalParcReneg;
+
+        public double ValorPrincipalParcReneg
+        {
+            get { return valorPrincipalParcReneg; }
+            set { valorPrincipalParcReneg = value; }
+        }
+
+        private double valorPrincipalTotal;
+
+        public double ValorPrincipalTotal
+        {
+            get { return valorPrincipalTotal; }
+            set { valorPrincipalTotal = value; }
+        }
+
+        private double valorIocCalc;
+
+        public double ValorIocCalc
+        {
+            get { return valorIocCalc; }
+            set { valorIocCalc = value; }
+        }
 
         public Parcelas Parcelas
         {
@@ -233,13 +467,37 @@ namespace IXTEREN.Calculos.DML
     [Serializable]
     public class ParcelaOriginalRenegociacao
     {
-        public int NumeroParcela { get; set; }
+        private int numeroParcela;
 
-        public DateTime DataVencimento { get; set; }
+        public int NumeroParcela
+        {
+            get { return numeroParcela; }
+            set { numeroParcela = value; }
+        }
 
-        public double ValorParcela { get; set; }
+        private DateTime dataVencimento;
 
-        public double ValorPrincipal { get; set; }
+        public DateTime DataVencimento
+        {
+            get { return dataVencimento; }
+            set { dataVencimento = value; }
+        }
+
+        private double valorParcela;
+
+        public double ValorParcela
+        {
+            get { return valorParcela; }
+            set { valorParcela = value; }
+        }
+
+        private double valorPrincipal;
+
+        public double ValorPrincipal
+        {
+            get { return valorPrincipal; }
+            set { valorPrincipal = value; }
+        }
     }
 
     [Serializable]
@@ -262,17 +520,53 @@ namespace IXTEREN.Calculos.DML
     {
         private ParcelasOriginaisRenegociacao parcelas;
 
-        public string NumeroOperacao { get; set; }
+        private string numeroOperacao;
 
-        public DateTime Database { get; set; }
+        public string NumeroOperacao
+        {
+            get { return numeroOperacao; }
+            set { numeroOperacao = value; }
+        }
 
-        public int QuantidadeParcelas { get; set; }
+        private DateTime database;
 
-        public double ValorIocComplementar365 { get; set; }
+        public DateTime Database
+        {
+            get { return database; }
+            set { database = value; }
+        }
 
-        public string CodigoBackoffice { get; set; }
+        private int quantidadeParcelas;
 
-        public string CodigoInstalacao { get; set; }
+        public int QuantidadeParcelas
+        {
+            get { return quantidadeParcelas; }
+            set { quantidadeParcelas = value; }
+        }
+
+        private double valorIocComplementar365;
+
+        public double ValorIocComplementar365
+        {
+            get { return valorIocComplementar365; }
+            set { valorIocComplementar365 = value; }
+        }
+
+        private string codigoBackoffice;
+
+        public string CodigoBackoffice
+        {
+            get { return codigoBackoffice; }
+            set { codigoBackoffice = value; }
+        }
+
+        private string codigoInstalacao;
+
+        public string CodigoInstalacao
+        {
+            get { return codigoInstalacao; }
+            set { codigoInstalacao = value; }
+        }
 
         public ParcelasOriginaisRenegociacao Parcelas
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Text;
-using System.Text.RegularExpressions;
 using Npgsql;
 
 namespace IXTEREN.Dados
@@ -13,12 +12,6 @@ namespace IXTEREN.Dados
 	internal class DALDados : IDALDados
 	{
 		public const string VARIAVEL_CONEXAO = "IXTEREN_DB";
-
-		/// <summary>
-		/// Routine names cannot be parameters, so only plain identifiers are accepted. They are
-		/// written unquoted, and PostgreSQL folds them to lower case like the schema's.
-		/// </summary>
-		private static readonly Regex NomeRotina = new Regex("^[A-Za-z_][A-Za-z0-9_]*$");
 
 		public DataSet GetDataSet(string proc, ref object[] p)
 		{
@@ -57,10 +50,6 @@ namespace IXTEREN.Dados
 						if (leitor.Read())
 						{
 							int k = leitor.FieldCount;
-							if (k > p.Length)
-							{
-								throw new InvalidOperationException("devolveu " + k + " valores para " + p.Length + " parâmetros.");
-							}
 							for (int i = 0; i < k; i++)
 							{
 								p[p.Length - k + i] = leitor.GetValue(i);
@@ -90,33 +79,32 @@ namespace IXTEREN.Dados
 			}
 			catch (Exception ex)
 			{
-				conexao?.Dispose();
+				if (conexao != null)
+				{
+					conexao.Dispose();
+				}
 				throw new InvalidOperationException("Falha ao conectar ao banco (" + VARIAVEL_CONEXAO + "): " + ex.Message, ex);
 			}
 			return conexao;
 		}
 
 		/// <summary>
-		/// Builds "verb name($1, ..., $n)" with p as the positional parameters. A DateTime is sent
-		/// as a timestamp without time zone whatever its Kind; null is sent as NULL.
+		/// Builds "verb name($1, ..., $n)" with pParametros as the positional parameters; the name is
+		/// written unquoted, and PostgreSQL folds it to lower case like the schema's. A DateTime is
+		/// sent as a timestamp without time zone whatever its Kind; null is sent as NULL.
 		/// </summary>
-		private static NpgsqlCommand MontarComando(NpgsqlConnection conexao, string verbo, string proc, object[] p)
+		private static NpgsqlCommand MontarComando(NpgsqlConnection pConexao, string pVerbo, string pProc, object[] pParametros)
 		{
-			if (proc == null || !NomeRotina.IsMatch(proc))
-			{
-				throw new InvalidOperationException("Nome de rotina inválido: '" + proc + "'.");
-			}
-			p = p ?? new object[0];
-			StringBuilder sql = new StringBuilder(verbo).Append(proc).Append('(');
+			StringBuilder sql = new StringBuilder(pVerbo).Append(pProc).Append('(');
 			NpgsqlCommand cmd = new NpgsqlCommand();
-			cmd.Connection = conexao;
-			for (int i = 0; i < p.Length; i++)
+			cmd.Connection = pConexao;
+			for (int i = 0; i < pParametros.Length; i++)
 			{
 				sql.Append(i == 0 ? "$" : ", $").Append(i + 1);
-				object valor = p[i] ?? DBNull.Value;
-				if (valor is DateTime data)
+				object valor = pParametros[i] ?? DBNull.Value;
+				if (valor is DateTime)
 				{
-					valor = DateTime.SpecifyKind(data, DateTimeKind.Unspecified);
+					valor = DateTime.SpecifyKind((DateTime)valor, DateTimeKind.Unspecified);
 				}
 				cmd.Parameters.Add(new NpgsqlParameter { Value = valor });
 			}
@@ -124,9 +112,9 @@ namespace IXTEREN.Dados
 			return cmd;
 		}
 
-		private static InvalidOperationException Falha(string proc, Exception ex)
+		private static InvalidOperationException Falha(string pProc, Exception pErro)
 		{
-			return new InvalidOperationException("Falha ao executar a rotina " + proc + ": " + ex.Message, ex);
+			return new InvalidOperationException("Falha ao executar a rotina " + pProc + ": " + pErro.Message, pErro);
 		}
 	}
 }

@@ -19,10 +19,6 @@ namespace IXTEREN.Dados
 
 		public DataSetTipificadosBase(DataSet pDataSet)
 		{
-			if (pDataSet == null || pDataSet.Tables.Count == 0)
-			{
-				throw new ArgumentException("O DataSet não tem tabela.", nameof(pDataSet));
-			}
 			tabela = pDataSet.Tables[0];
 		}
 
@@ -32,7 +28,7 @@ namespace IXTEREN.Dados
 		public int Count => tabela.Rows.Count;
 
 		/// <summary>
-		/// A null value reads as DateTime.MinValue; a date (DateOnly) reads as its midnight.
+		/// A null value reads as DateTime.MinValue.
 		/// </summary>
 		public DateTime GetConteudoDateTime(string pColuna)
 		{
@@ -41,7 +37,7 @@ namespace IXTEREN.Dados
 			{
 				return DateTime.MinValue;
 			}
-			return valor is DateOnly dia ? dia.ToDateTime(TimeOnly.MinValue) : Convert.ToDateTime(valor);
+			return Convert.ToDateTime(valor);
 		}
 
 		/// <summary>
@@ -55,20 +51,7 @@ namespace IXTEREN.Dados
 
 		private object GetConteudo(string pColuna)
 		{
-			int coluna = -1;
-			for (int i = 0; i < tabela.Columns.Count; i++)
-			{
-				if (string.Equals(tabela.Columns[i].ColumnName, pColuna, StringComparison.OrdinalIgnoreCase))
-				{
-					coluna = i;
-					break;
-				}
-			}
-			if (coluna < 0)
-			{
-				throw new ArgumentException("A coluna " + pColuna + " não existe no resultado.", nameof(pColuna));
-			}
-			return tabela.Rows[indice][coluna];
+			return tabela.Rows[indice][pColuna];
 		}
 	}
 }

@@ -5,13 +5,37 @@ namespace IXTEREN.Util
     /// </summary>
     public class Juros
     {
-        public ClBaseClcJr BaseClc { get; set; }
+        private ClBaseClcJr baseClc;
 
-        public ClFmJuros FmJuros { get; set; }
+        public ClBaseClcJr BaseClc
+        {
+            get { return baseClc; }
+            set { baseClc = value; }
+        }
 
-        public ClPerJr TpPer { get; set; }
+        private ClFmJuros fmJuros;
 
-        public TpJrSC TpSC { get; set; }
+        public ClFmJuros FmJuros
+        {
+            get { return fmJuros; }
+            set { fmJuros = value; }
+        }
+
+        private ClPerJr tpPer;
+
+        public ClPerJr TpPer
+        {
+            get { return tpPer; }
+            set { tpPer = value; }
+        }
+
+        private TpJrSC tpSC;
+
+        public TpJrSC TpSC
+        {
+            get { return tpSC; }
+            set { tpSC = value; }
+        }
 
         /// <summary>
         /// Base de cálculo em dias: 360, 365 ou 252.

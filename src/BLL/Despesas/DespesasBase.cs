@@ -17,9 +17,21 @@ namespace IXTEREN.Calculos.BLL.Despesas
     [Serializable]
     public class DespesasBase : List<DespesaPadrao>
     {
-        public bool RecalculoValidacaoTC { get; set; }
+        private bool recalculoValidacaoTC;
 
-        public bool IgnoraDespesaPolitica { get; set; }
+        public bool RecalculoValidacaoTC
+        {
+            get { return recalculoValidacaoTC; }
+            set { recalculoValidacaoTC = value; }
+        }
+
+        private bool ignoraDespesaPolitica;
+
+        public bool IgnoraDespesaPolitica
+        {
+            get { return ignoraDespesaPolitica; }
+            set { ignoraDespesaPolitica = value; }
+        }
 
         /// <summary>
         /// Índice da despesa de código e item; -1 quando não há.

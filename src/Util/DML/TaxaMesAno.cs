@@ -8,10 +8,28 @@ namespace IXTEREN.Util.DML
     [Serializable]
     public class TaxaMesAno
     {
-        public double Mes { get; set; }
+        private double mes;
 
-        public double Ano { get; set; }
+        public double Mes
+        {
+            get { return mes; }
+            set { mes = value; }
+        }
 
-        public TipoSimplesComposto TipoCalculo { get; set; }
+        private double ano;
+
+        public double Ano
+        {
+            get { return ano; }
+            set { ano = value; }
+        }
+
+        private TipoSimplesComposto tipoCalculo;
+
+        public TipoSimplesComposto TipoCalculo
+        {
+            get { return tipoCalculo; }
+            set { tipoCalculo = value; }
+        }
     }
 }
