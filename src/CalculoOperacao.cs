@@ -581,13 +581,12 @@ namespace IXTEREN.Calculos
                 VlrBruto = Matemati.L_Round(VlrBruto, 2);
 
                 CalcularPrincipalJuros();
-                // O líquido, base de despesas como a CPMF, é o do passo anterior até se firmar.
-                VlrLiq = Matemati.L_Round(VlrSol - SomarDebitadoNaoFinanciado(), 2);
                 IOC.Calcular();
                 CalcularDespesas();
 
                 if (liberadoDaParcela && !liberadoDoPrice)
                     VlrSol = Matemati.L_Round(VlrOpcz - SomarFinanciado(true), 2);
+                // O líquido é a base de despesas como a CPMF no passo seguinte.
                 VlrLiq = Matemati.L_Round(VlrSol - SomarDebitadoNaoFinanciado(), 2);
 
                 // Para quando o principal, o liberado, o líquido e cada despesa ficam estáveis.

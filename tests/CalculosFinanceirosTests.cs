@@ -266,6 +266,39 @@ namespace IXTEREN.Calculos.Tests
             Assert.Equal(pValor, cpmf.ValorCalculado);
         }
 
+        private static Despesa Fixa(CalculoOperacao pOp, double pValor, Debita pDebita, Financia pFinancia, bool pIsentar = false)
+        {
+            var despesa = new Despesa(pOp, pDebita, pFinancia) { Isentar = pIsentar };
+            despesa.addCalcDesp(new CalcValorFixo(pValor, new RegraPoliticaDespesa()));
+            return despesa;
+        }
+
+        // 3.000 de 01/03/2024 em 5 parcelas a 3% a.m., sem IOC, num só Calcular. A CPMF tem o
+        // líquido 2.940 (Despesa4 de 60 debitada; as isentas não contam): 11,17. A despesa de 2%
+        // sobre o principal 3.045 menos as despesas, ela inclusive, firma em 57,06.
+        [Fact]
+        public void CalculoOperacao_DespesasFirmesNoPrimeiroCalcular()
+        {
+            var op = new CalculoOperacao() { DtBase = new DateTime(2024, 3, 1), QtdParc = 5, VlrSol = 3000, TxJurosCL = 3 };
+            op.IOC.TpIoc = ClIoc.IocIsento;
+            op.Despesa4 = Fixa(op, 60, Debita.Sim, Financia.Nao);
+            op.Despesax = Fixa(op, 70, Debita.Sim, Financia.Nao, true);
+            op.CPMF = new DespesaCPMF(op, Debita.Nao, Financia.Nao, 0, 0.38);
+            op.Calcular();
+            Assert.Equal(new[] { 11.17, 2940, 3000 }, new[] { op.CPMF.ValorCalculado, op.VlrLiq, op.VlrOpcz });
+
+            op = new CalculoOperacao() { DtBase = new DateTime(2024, 3, 1), QtdParc = 5, VlrSol = 3000, TxJurosCL = 3 };
+            op.IOC.TpIoc = ClIoc.IocIsento;
+            op.TAC = Fixa(op, 90, Debita.Nao, Financia.Nao);
+            op.Seguro = Fixa(op, 45, Debita.Nao, Financia.Sim);
+            op.Despesa3 = new Despesa(op, Debita.Nao, Financia.Nao);
+            op.Despesa3.addCalcDesp(new CalcTxVlrOpczMenosDesp(op, 2));
+            op.Calcular();
+            Assert.Equal(57.06, op.Despesa3.ValorCalculado);
+            op.Calcular();
+            Assert.Equal(57.06, op.Despesa3.ValorCalculado);
+        }
+
         // Solicitado 1.000, 15 parcelas, taxas 0,5% e 3%.
         [Theory]
         [InlineData("0", 0)]

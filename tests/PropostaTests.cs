@@ -317,6 +317,35 @@ namespace IXTEREN.Calculos.Tests
 
             Assert.Equal(new Dictionary<int, double>() { { 4, 2.54 }, { 5, 5.05 }, { 6, 7.47 } }, iocs);
             Assert.Empty(bo.CalcularIOCParcelas(new Parcelas(), TipoIOC.Regulamentar2219, TipoPessoa.F, DataBase, 3000, 2, 0, 0, ClBaseClcJr.C_360));
+
+            // Empresa de porte normal: 0,0041% ao dia, não a reduzida da micro e pequena empresa.
+            iocs = bo.CalcularIOCParcelas(parcelas, TipoIOC.Regulamentar2219, TipoPessoa.J, DataBase, 3000, 2, 0, 0, ClBaseClcJr.C_360);
+            Assert.Equal(new Dictionary<int, double>() { { 4, 1.27 }, { 5, 2.53 }, { 6, 3.73 } }, iocs);
+        }
+
+        [Theory]
+        [InlineData(0, "DC", "2024-04-15")]
+        [InlineData(15, "DC", "2024-04-15")]
+        [InlineData(14, "DC", "2024-05-15")]
+        [InlineData(10, "DU", "2024-05-15")]
+        [InlineData(11, "DU", "2024-04-15")]
+        public void FechamentoDaFolha_PassadoLevaOPrimeiroVencimentoUmMes(int pDiaFechamento, string pDuDc, string pPrimeiro)
+        {
+            // Base 15/03/2024, depois do dia 14 e do 10º dia útil (14/03), não do 15 nem do 11º dia útil.
+            Regra regra = NovaRegra(TiposMetodoParaCalculo.CarenciaVariavel_TaxaFixa);
+            regra.TaxaPrazos.Vencimento.FechamentoFolha.DiaFechamentoFixoFolha = pDiaFechamento;
+            regra.TaxaPrazos.Vencimento.DuDcFechamentoFolha = pDuDc;
+            CondicoesFinanciamento condicoes = Condicoes(10000, 0, 2);
+            condicoes.DataBase = new DateTime(2024, 3, 15);
+
+            Simulacao s = Calcular(ValorMeta.ValorParcela, regra, condicoes);
+
+            Assert.Equal(DateTime.Parse(pPrimeiro), s.Parcelas[0].DataVencimento);
+            Assert.Equal(DateTime.Parse(pPrimeiro).AddMonths(1), s.Parcelas[1].DataVencimento);
+
+            // O primeiro vencimento informado fica como está.
+            condicoes.Vencimento1oData = new DateTime(2024, 4, 20);
+            Assert.Equal(condicoes.Vencimento1oData, Calcular(ValorMeta.ValorParcela, regra, condicoes).Parcelas[0].DataVencimento);
         }
     }
 }
