@@ -522,12 +522,12 @@ namespace IXTEREN.Calculos
         /// Calcula a operação. Com parcela informada e liberado a apurar (meta valor solicitado),
         /// o principal é a parcela dividida pelo fator price (C_FatorPricePreDefOpCzMenosIoc) ou
         /// o valor presente das parcelas à taxa do cliente, e o liberado é o principal menos o IOC
-        /// e as despesas financiados (uma despesa isenta não conta); com C_FatorPricePreDefOpCz o fator price se aplica ao
+        /// e as despesas financiados; com C_FatorPricePreDefOpCz o fator price se aplica ao
         /// liberado, que é a parcela dividida pelo fator. Com parcela informada e liberado próprio
         /// (meta taxa), a taxa do cliente é a TIR do principal. Nos demais casos a parcela é
         /// calculada sobre o principal. O IOC depende do principal, que inclui o IOC financiado,
         /// e despesas dependem do líquido e umas das outras, por isso o cálculo se repete até o
-        /// principal, o liberado, o líquido e as despesas ficarem estáveis.
+        /// liberado e as despesas ficarem estáveis.
         /// </summary>
         public void Calcular()
         {
@@ -554,7 +554,7 @@ namespace IXTEREN.Calculos
             parcelasInformadas = (double[])VtVlrParc.Clone();
 
             IOC.AtribuirValorIOC(IOC.TpIoc == ClIoc.IocValorFixo ? IOC.ValorFixoIOC : 0);
-            double principalAnterior = double.NaN, liberadoAnterior = double.NaN, liquidoAnterior = double.NaN;
+            double liberadoAnterior = double.NaN;
             List<double> despesasAnteriores = new List<double>();
             for (int passo = 0; passo < 100; passo++)
             {
@@ -589,17 +589,15 @@ namespace IXTEREN.Calculos
                 // O líquido é a base de despesas como a CPMF no passo seguinte.
                 VlrLiq = Matemati.L_Round(VlrSol - SomarDebitadoNaoFinanciado(), 2);
 
-                // Para quando o principal, o liberado, o líquido e cada despesa ficam estáveis.
-                double principal = Matemati.L_Round(VlrSol + SomarFinanciado(true), 2);
+                // Para quando o liberado e cada despesa, o IOC inclusive, ficam estáveis: o
+                // principal e o líquido vêm deles.
                 List<double> despesas = ValoresDespesas();
-                bool estavel = principal == principalAnterior && VlrSol == liberadoAnterior && VlrLiq == liquidoAnterior && despesas.Count == despesasAnteriores.Count;
+                bool estavel = VlrSol == liberadoAnterior;
                 for (int i = 0; estavel && i < despesas.Count; i++)
                     estavel = despesas[i] == despesasAnteriores[i];
                 if (estavel)
                     break;
-                principalAnterior = principal;
                 liberadoAnterior = VlrSol;
-                liquidoAnterior = VlrLiq;
                 despesasAnteriores = despesas;
             }
 
