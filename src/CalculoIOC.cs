@@ -1,6 +1,7 @@
 using IXTEREN.Dados;
 using IXTEREN.Util;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 
@@ -70,7 +71,7 @@ namespace IXTEREN.Calculos
 
 		public AliqIoc aliqIoc;
 
-		private static List<AliquotaIOC> AliquotasIOC;
+		private static ConcurrentDictionary<ClTpOper, List<AliquotaIOC>> TabelasAliquotasIOC = new ConcurrentDictionary<ClTpOper, List<AliquotaIOC>>();
 
 		public IDespesa Despesa
 		{
@@ -103,8 +104,8 @@ namespace IXTEREN.Calculos
 		public double[] VtIocFlat => Ci_VtIOCFlat;
 
 		/// <summary>
-		/// Each read runs the stored procedure again. It is only read once, when the static table
-		/// is first filled.
+		/// Each read runs the stored procedure again. It is only read when the static table of an
+		/// operation type is first filled.
 		/// </summary>
 		public static DataSet DsAliquota
 		{
@@ -216,11 +217,12 @@ namespace IXTEREN.Calculos
 			result.Dia = 0.0;
 			result.Ano = 0.0;
 			ClFJ cLFJ = TpFJ;
-			// The rate table is loaded once per process and kept in a static list shared by every
-			// instance. Rows added to the stored table later are not seen until restart. The first
-			// call decides whether the flat, daily and annual columns are read: any type other
-			// than Comum leaves them at zero for all later calls. Loading is not synchronised.
-			if (AliquotasIOC == null)
+			// The rate table is loaded once per process and operation type, and kept in a static
+			// list shared by every instance. Rows added to the stored table later are not seen
+			// until restart. Any type other than Comum leaves the flat, daily and annual columns at
+			// zero. A list is shared only once it is filled.
+			List<AliquotaIOC> AliquotasIOC;
+			if (!TabelasAliquotasIOC.TryGetValue(TipoOperCalcIOC, out AliquotasIOC))
 			{
 				AliquotasIOC = new List<AliquotaIOC>();
 				DataSetTipificadosBase dataSetTipificadosBase = new DataSetTipificadosBase(DsAliquota);
@@ -251,6 +253,7 @@ namespace IXTEREN.Calculos
 					AliquotasIOC.Add(aliquotaIOC);
 					dataSetTipificadosBase.indice++;
 				}
+				TabelasAliquotasIOC[TipoOperCalcIOC] = AliquotasIOC;
 			}
 			int count = AliquotasIOC.Count;
 			if (count > 0)

@@ -284,7 +284,7 @@ namespace IXTEREN.Calculos
 				if (pCalcOper.TpJr.TpSC == TpJrSC.T_SIMPLES)
 				{
 					double perJur = CalcUtil.GetPeriodDays(pCalcOper.TpJr.BaseClc, pCalcOper.TpJr.TpPer);
-					Fv_Qdr = Calc_IrrS(Fv_VlrOpcz, pCalcOper.DtBase, VetVlrParc, pCalcOper.VtDtVcto, Fv_TxJurosCL, perJur, pDUDC, Fv_CodPrc, ClFmJuros.C_PorDentro);
+					Fv_Qdr = Calc_IrrS(Fv_VlrOpcz, pCalcOper.DtBase, VetVlrParc, Fv_DataVcto, Fv_TxJurosCL, perJur, pDUDC, Fv_CodPrc, ClFmJuros.C_PorDentro);
 				}
 				else
 				{

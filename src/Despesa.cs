@@ -235,7 +235,8 @@ namespace IXTEREN.Calculos
             }
             else if (pDespesa.ValorCalculado < valorMinimoCalculado)
             {
-                if (tipoIntervalorEdita)
+                // A computed value of zero gives no percentage to scale, so the rule keeps its own.
+                if (tipoIntervalorEdita && pDespesa.ValorCalculado != 0)
                 {
                     calcDespesaPolitica.RegraPoliticaDespesa.PercentualAplicado = this.RetornarPercentualAplicado(calculaPercentual, tipoIntervalorEdita, valorMinimoCalculado, pDespesa);
                 }
@@ -309,7 +310,7 @@ namespace IXTEREN.Calculos
                 // This recomputes the percentage from the clamp limit and the value before
                 // clamping. For example, a 2% rule that computed 50 and is capped at 30 gives 30 *
                 // 2 / 50 = 1.2. This runs before AlterarValorCalculado, because it needs the
-                // unclamped value. A computed value of zero divides by zero.
+                // unclamped value, and is not called when that value is zero.
                 vlrPercentualAplicado = Matemati.L_Round((pValor * vlrTotalPercentPolitica) / pDespesa.ValorCalculado, 2);
             }
 

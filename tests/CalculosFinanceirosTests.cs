@@ -52,13 +52,16 @@ namespace IXTEREN.Calculos.Tests
             Assert.Equal(105, erro.Codigo);
         }
 
-        // 1.000 a 2% em 6 parcelas mensais; a 3ª digitada (300) e a 6ª digitada com zero.
+        // 1.000 a 2% em 6 parcelas mensais; a 3ª digitada (300) e a 6ª digitada com zero. Em
+        // juros simples (T_SIMPLES) a parcela nivelada só cobre os vencimentos que não são digitados.
         [Theory]
-        [InlineData(ClParcela.FluxoVarSEmb, new double[] { 190.21, 190.21, 300, 190.21, 190.21, 0 })]
-        [InlineData(ClParcela.FluxoVarCEmb, new double[] { 128.06, 128.06, 428.06, 128.06, 128.06, 128.06 })]
-        public void Calc_FluxoVar_MantemDigitadasEPreencheAsDemais(ClParcela pTpClcParc, double[] pEsperado)
+        [InlineData(ClParcela.FluxoVarSEmb, TpJrSC.T_COMPOSTO, new double[] { 190.21, 190.21, 300, 190.21, 190.21, 0 })]
+        [InlineData(ClParcela.FluxoVarCEmb, TpJrSC.T_COMPOSTO, new double[] { 128.06, 128.06, 428.06, 128.06, 128.06, 128.06 })]
+        [InlineData(ClParcela.FluxoVarSEmb, TpJrSC.T_SIMPLES, new double[] { 189.83, 189.83, 300, 189.83, 189.83, 0 })]
+        public void Calc_FluxoVar_MantemDigitadasEPreencheAsDemais(ClParcela pTpClcParc, TpJrSC pTpSC, double[] pEsperado)
         {
             var op = new CalculoOperacao() { DtBase = Base, QtdParc = 6, VlrOpcz = 1000, TxJurosAP = 2 };
+            op.TpJr.TpSC = pTpSC;
             op.VtDtVcto = Vctos(30, 60, 90, 120, 150, 180);
             op.VtVlrParc = new double[] { 0, 0, 300, 0, 0, 0 };
             op.VtTipoParc = new TipoCalcParcela[6];
@@ -361,6 +364,11 @@ namespace IXTEREN.Calculos.Tests
 
             Assert.Equal(15, Calcular(Operacao(), new CalcValorPercentualSobre(2, CalcUtil.ComponentesCalc.RequestedValue, regra)));
             Assert.Equal(1.5, regra.PercentualAplicado);
+
+            // 0% sobe ao mínimo de 10: não há percentual a escalar, fica o da regra.
+            regra = new RegraPoliticaDespesa() { ValorMinimo = 10, PercentualAplicado = 0.5, TipoEdicaoVlrTela = CalcUtil.TipoIntervaloDespesa.Percentual };
+            Assert.Equal(10, Calcular(Operacao(), new CalcValorPercentualSobre(0, CalcUtil.ComponentesCalc.RequestedValue, regra)));
+            Assert.Equal(0.5, regra.PercentualAplicado);
         }
 
         [Theory]

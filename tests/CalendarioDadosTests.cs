@@ -46,6 +46,19 @@ namespace IXTEREN.Calculos.Tests
             Assert.Equal(pPorte, porte);
         }
 
+        [Fact]
+        public void ObterAlicotaIOC_BNDESSemAliquotasNaoMudaAComum()
+        {
+            var porte = CalculoIOC.PmEmpr.Normal;
+            AliqIoc bndes = CalculoIOC.ObterAlicotaIOC(CalculoIOC.ClFJ.Fisica, D("2031-04-15"), 1000, "", ref porte, new ParamIoc(), CalculoIOC.ClTpOper.BNDES);
+            AliqIoc comum = CalculoIOC.ObterAlicotaIOC(CalculoIOC.ClFJ.Fisica, D("2031-04-15"), 1000, "", ref porte, new ParamIoc());
+
+            Assert.Equal(new[] { 0.0, 0.0, 0.0 }, new[] { bndes.Flat, bndes.Dia, bndes.Ano });
+            Assert.Equal(0.0038, comum.Flat, 12);
+            Assert.Equal(0.000082, comum.Dia, 12);
+            Assert.Equal(0.03, comum.Ano, 12);
+        }
+
         // Sem linha para a data: faixas do código.
         [Theory]
         [InlineData(CalculoIOC.ClFJ.Fisica, "2010-06-01", 0.000041, 0.014965, "2008-12-11", "2011-04-08", CalculoIOC.PmEmpr.Normal)]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using IXTEREN.Calculos.BLL;
 using IXTEREN.Calculos.BLL.Despesas;
 using IXTEREN.Calculos.DML;
@@ -28,6 +29,11 @@ namespace IXTEREN.Calculos.Tests
             public void Despesas(PoliticaDespesa pPolitica, ParametrosRegraTac pRegraTac)
             {
                 ParametrizarDespesas(pPolitica, new Produto(), new TabelaFinanciamento(), null, new DespesasBase(), null, pRegraTac, 0);
+            }
+
+            public Simulacao Resultado(CondicoesFinanciamento pCondicoes, TabelaFinanciamento pTabela)
+            {
+                return PreencheResultado(objCalcOper, pCondicoes, pTabela, null);
             }
         }
 
@@ -100,6 +106,31 @@ namespace IXTEREN.Calculos.Tests
             Assert.All(simulacao.Despesas, x => Assert.Equal(7, x.Codigo));
             Assert.Equal(new[] { true, false, true, false, false, false }, simulacao.Despesas.Select(x => x.Financia));
             Assert.Equal(new[] { true, true, false, true, true, true }, simulacao.Despesas.Select(x => x.Debita));
+        }
+
+        [Fact]
+        public void Job1_TaxaSobreOBrutoPorPrazo()
+        {
+            // 0,1% do bruto (12 × 965,50 = 11.586,00) × 12 parcelas, debitada do líquido.
+            Simulacao simulacao = Calcular(Politica(Item(1, TC.TxVlrBrutoPrazo, 0.1, false, true)));
+
+            AssertDespesas(simulacao, 10000, 10000 - 139.03, 139.03);
+        }
+
+        [Fact]
+        public void Job1_LeasingComFluxoMenorQueAsParcelas()
+        {
+            // Só a 1ª parcela no fluxo informado, digitada; as outras 11 ficam calculadas.
+            CondicoesFinanciamento condicoes = NovasCondicoes();
+            Calculadora calculadora = new Calculadora();
+            Calcular(new PoliticaDespesa(), condicoes, pBo: calculadora);
+            condicoes.FluxoParcelas.Add(new Parcela { Numero = 1, TipoDeParcela = TipoParcela.Digitada });
+
+            Simulacao simulacao = calculadora.Resultado(condicoes, new TabelaFinanciamento { TipoCalculo = TipoCalculoTabFin.Leasing });
+
+            Assert.Equal(12, simulacao.Parcelas.Count);
+            Assert.Equal(TipoParcela.Digitada, simulacao.Parcelas[0].TipoDeParcela);
+            Assert.All(simulacao.Parcelas.Skip(1), x => Assert.Equal(TipoParcela.Calculada, x.TipoDeParcela));
         }
 
         [Theory]
@@ -257,6 +288,10 @@ namespace IXTEREN.Calculos.Tests
         [InlineData(new double[] { 12000, 500 }, new[] { 0, 1 }, new double[] { 9350, 500 })]
         [InlineData(new double[] { 5000, 3000, 500 }, new[] { 0, 1, 2 }, new double[] { 5000, 4350, 500 })]
         [InlineData(new double[] { 5000, 4850 }, new[] { 0, 1 }, new double[] { 5000, 4850 })]
+        // Sobra maior que a liberação acima do total: ela zera e o resto sai do fim.
+        [InlineData(new double[] { 10000, 7000, 7000, 7000 }, new[] { 0, 1, 1, 1 }, new double[] { 0, 7000, 2850, 0 })]
+        // Duas acima do total: uma por vez.
+        [InlineData(new double[] { 10000, 12000 }, new[] { 0, 1 }, new double[] { 0, 9850 })]
         public void Job4_DistribuirValores_SobraEFalta(double[] pValores, int[] pTipos, double[] pEsperados)
         {
             Liberacoes liberacoes = new Liberacoes();
@@ -265,17 +300,17 @@ namespace IXTEREN.Calculos.Tests
                 liberacoes.Add(Liberacao("H", "TED", pValores[i], (TipoBeneficiario)pTipos[i]));
             }
 
-            // Sobra: sai do fim, ou a que passa do total fica em |valor − sobra|. Falta: à última
-            // positiva que não é de Outros.
-            bool ajustado;
-            new BoLiberacao().DistribuirValores(liberacoes, 9850, out ajustado);
+            // Sobra: sai do fim, ou a que passa do total fica em valor − sobra (no mínimo zero).
+            // Falta: à última positiva que não é de Outros.
+            bool ajustado = false;
+            Assert.True(Task.Run(() => new BoLiberacao().DistribuirValores(liberacoes, 9850, out ajustado)).Wait(10000));
 
             Assert.Equal(pEsperados, liberacoes.Select(x => x.Valor));
             Assert.Equal(pValores.Sum() != 9850, ajustado);
         }
 
         [Fact]
-        public void Job4_DistribuirValores_SemLiberacaoQueAbsorvaASobra()
+        public void Job4_DistribuirValores_SobraSoNasLiberacoesLivres()
         {
             Liberacoes liberacoes = new Liberacoes { Liberacao("H1", "TED", 7000), Liberacao("H2", "TED", 3000), Liberacao("H3", "TED", 100) };
             liberacoes.ForEach(x => x.Numero = liberacoes.IndexOf(x) + 1);
@@ -285,6 +320,11 @@ namespace IXTEREN.Calculos.Tests
             bool ajustado;
             ErroAutException erro = Assert.Throws<ErroAutException>(() => new BoLiberacao().DistribuirValores(liberacoes, 9850, tipos, out ajustado));
             Assert.Equal(90500642, erro.Codigo);
+
+            // Livre a primeira (7.000): a sobra sai dela, não das de compra e refinanciamento do fim.
+            tipos = new Dictionary<int, TipoLiberacaoRefinReneg> { { 2, TipoLiberacaoRefinReneg.Compra }, { 3, TipoLiberacaoRefinReneg.Refinanciamento } };
+            new BoLiberacao().DistribuirValores(liberacoes, 9850, tipos, out ajustado);
+            Assert.Equal(new double[] { 6750, 3000, 100 }, liberacoes.Select(x => x.Valor));
         }
 
         [Fact]

@@ -158,6 +158,21 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
+        public void SemDataBase_ContaOsDiasDaDataBaseAPartirDeHoje()
+        {
+            Regra regra = NovaRegra(TiposMetodoParaCalculo.CarenciaVariavel_TaxaFixa);
+            regra.Principal.DiasDataBase = 2;
+            CondicoesFinanciamento condicoes = Condicoes(10000, 0, 2);
+            condicoes.DataBase = DateTime.MinValue;
+
+            Simulacao s = Calcular(ValorMeta.ValorParcela, regra, condicoes);
+
+            // Dois dias úteis depois do dia útil de hoje (ou do seguinte).
+            Assert.Equal(DiaUtil.L_SomaDUC(DiaUtil.L_PUC(DateTime.Today), 2), condicoes.DataBase);
+            Assert.Equal(condicoes.DataBase.AddMonths(1), s.Parcelas[0].DataVencimento);
+        }
+
+        [Fact]
         public void MetaTaxa_DevolveATaxaDoCliente()
         {
             // A taxa do cliente é a TIR de 30 em 30 dias (IOC de 207,15 nesse prazo): 2,005331%;

@@ -71,6 +71,7 @@ namespace IXTEREN.Calculos.Tests
         [InlineData(1, 3)]     // abaixo de todas: início da faixa mais baixa
         [InlineData(8, 8)]     // dentro de uma faixa: a própria quantidade
         [InlineData(13, 24)]   // entre faixas: a faixa de valor único acima
+        [InlineData(24, 24)]   // a própria faixa de valor único
         [InlineData(30, -1)]   // acima de todas
         public void TaxasRegra_RetornarQtdMinimaParcelaPossivel(int pedida, int esperada)
         {
@@ -148,6 +149,8 @@ namespace IXTEREN.Calculos.Tests
         [Theory]
         [InlineData("P;T;F;L", 3, TipoFiltroComissao.ValorFinanciado)]
         [InlineData("P;Q;F", 2, TipoFiltroComissao.SemFiltro)]
+        [InlineData("P;T;F", 3, TipoFiltroComissao.ValorFinanciado)]
+        [InlineData("P;T;F", 4, TipoFiltroComissao.SemFiltro)]
         public void RegraComissao_RetornarTipoFiltroComissao(string filtro, int indice, TipoFiltroComissao esperado)
         {
             Assert.Equal(esperado, RegraComissao.RetornarTipoFiltroComissao(filtro, indice));

@@ -275,7 +275,7 @@ namespace IXTEREN.Calculos.BLL
                                 despesa.addCalcDesp(new CalcValorFixoLimitadoA(pPoliticaDespesas.Itens[i].Valor, CalcUtil.ComponentesCalc.RequestedValue, regraPoliticaDespesa.ValorLimitadoInicial, regraPoliticaDespesa.ValorLimitadoFinal, regraPoliticaDespesa));
                                 break;
                             case JDEnum.TipoCalculoDespesa.TxVlrBrutoPrazo:
-                                despesa.addCalcDesp(new CalcTxVlrFinxQtdParc(despesa.DadosCalc, pPoliticaDespesas.Itens[i].Valor, regraPoliticaDespesa));
+                                despesa.addCalcDesp(new CalcTxVlrBrutoxQtdParc(despesa.DadosCalc, pPoliticaDespesas.Itens[i].Valor, regraPoliticaDespesa));
                                 break;
                             case JDEnum.TipoCalculoDespesa.TxVlrBrtxPrazo:
                                 despesa.addCalcDesp(new CalcTxVlrBrtxPrazo(despesa.DadosCalc, pPoliticaDespesas.Itens[i].Valor, regraPoliticaDespesa));
@@ -1030,10 +1030,10 @@ namespace IXTEREN.Calculos.BLL
                 pSimulacao.Parcelas.Add(new IXTEREN.Calculos.DML.Parcela(i + 1, pCalcOper.IOC.VtIoc[i], pCalcOper.VtDtVcto[i], pCalcOper.VtDtVcto[i].Subtract(pCalcOper.DtBase).Days, pCalcOper.VtVlrPrincParc[i], pCalcOper.VtVlrJurParc[i], pCalcOper.VtVlrParc[i], (temPriceVariavel == false || i <= 0) ? pCalcOper.DtBase : pCalcOper.VtDtVcto[i - 1], pCalcOper.VtDtVcto[i], TipoParcela.Calculada, pProduto == null ? JDEnum.TiposFormaRecebimento.NaoConsiderado : pProduto.Recebimento.FormaRecebimento));
 
                 // In leasing tables, an installment typed by the user keeps the Digitada type when
-                // its number matches the same position in the entered flow. This assumes
-                // FluxoParcelas has at least one entry per installment.
+                // its number matches the same position in the entered flow. Installments past the
+                // end of the entered flow stay Calculada.
                 if (pTabelaFinanciamento != null && pTabelaFinanciamento.TipoCalculo == TipoCalculoTabFin.Leasing
-                    && (pCondicoesFinanciamento.FluxoParcelas.Count > 0)
+                    && (pCondicoesFinanciamento.FluxoParcelas.Count > i)
                     && pCondicoesFinanciamento.FluxoParcelas[i] != null
                     && pCondicoesFinanciamento.FluxoParcelas[i].Numero == pSimulacao.Parcelas[i].Numero
                     && pCondicoesFinanciamento.FluxoParcelas[i].TipoDeParcela == TipoParcela.Digitada)

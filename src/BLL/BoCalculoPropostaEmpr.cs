@@ -269,11 +269,12 @@ namespace IXTEREN.Calculos.BLL
                     this.objCalcOper.TxJurosCL = pCondicoesFinanciamento.TaxaCliente;
                 }
 
-                // On the first pass with a maximum-rate commission, this captures the original
-                // requested value, installment, releases and commission that
-                // CalcularComissaoTaxaMaxima later scales against.
+                // On the first pass with a maximum-rate commission, a second pass is set up, and
+                // this captures the original requested value, installment, releases and
+                // commission that CalcularComissaoTaxaMaxima later scales against.
                 if (i == 1 && pCondicoesFinanciamento.VariacaoComissao.PossuiComissaoTaxaMaxima)
                 {
+                    nLoop = 2;
                     pCondicoesFinanciamento.VariacaoComissao.ValorSolicitadoOriginal = this.objCalcOper.VlrSol;
                     pCondicoesFinanciamento.VariacaoComissao.ValorParcelaOriginal = this.objCalcOper.VlrParc;
 
@@ -588,11 +589,12 @@ namespace IXTEREN.Calculos.BLL
                 }
             }
 
-            // An unset base date is replaced by a business-day shift of DiasDataBase from the
-            // adjusted date.
+            // An unset base date is replaced by a business-day shift of DiasDataBase from today,
+            // adjusted to a business day.
             if (pCondicoesFinanciamento.DataBase == DateTime.MinValue)
             {
-                pCondicoesFinanciamento.DataBase = DiaUtil.L_SomaDUC(DiaUtil.L_PUC(pCondicoesFinanciamento.DataBase), pRegra.Principal.DiasDataBase);
+                pCondicoesFinanciamento.DataBase = DiaUtil.L_SomaDUC(DiaUtil.L_PUC(DateTime.Today), pRegra.Principal.DiasDataBase);
+                this.objCalcOper.DtBase = pCondicoesFinanciamento.DataBase;
             }
 
             Int32 i;

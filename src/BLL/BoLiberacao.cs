@@ -95,10 +95,11 @@ namespace IXTEREN.Calculos.BLL
 
                 for (int i = 0; i < pLiberacoes.Count; i++)
                 {
-                    // Entries that on their own exceed the approved total are zeroed. The first
-                    // such entry is then set to |its old value - excess|. For example, with a
-                    // total of 100, an entry of 150 and an excess of 60, it becomes 90.
-                    if (pLiberacoes[i].Valor > pValorTotalLiberado)
+                    // The first entry that on its own exceeds the approved total is lowered by
+                    // the excess, to no less than zero; any other is taken on a later pass. For
+                    // example, with a total of 100, an entry of 150 and an excess of 60, it
+                    // becomes 90.
+                    if (pLiberacoes[i].Valor > pValorTotalLiberado && nTmpLiberacoesAlteradas.Count == 0)
                     {
                         nTmpLiberacoesAlteradas.Add(pLiberacoes[i]);
                     }
@@ -106,11 +107,18 @@ namespace IXTEREN.Calculos.BLL
 
                 if (nTmpLiberacoesAlteradas.Count == 0)
                 {
-                    // Otherwise the excess is taken from the end of the list. Entries smaller than
-                    // the excess are zeroed and the excess shrinks, until one entry can absorb
-                    // what is left.
+                    // Otherwise the excess is taken from the end of the list, skipping the entries
+                    // mapped to Compra or Refinanciamento. Entries smaller than the excess are
+                    // zeroed and the excess shrinks, until one entry can absorb what is left.
                     for (int i = pLiberacoes.Count - 1; i >= 0; i--)
                     {
+                        if (pTiposLiberacaoRefinReneg != null && pTiposLiberacaoRefinReneg.ContainsKey(pLiberacoes[i].Numero)
+                            && (pTiposLiberacaoRefinReneg[pLiberacoes[i].Numero] == TipoLiberacaoRefinReneg.Compra
+                                || pTiposLiberacaoRefinReneg[pLiberacoes[i].Numero] == TipoLiberacaoRefinReneg.Refinanciamento))
+                        {
+                            continue;
+                        }
+
                         if (pLiberacoes[i].Valor >= nTmpValorDiferenca)
                         {
                             pLiberacoes[i].Valor = IXTEREN.Util.Matemati.L_Round(pLiberacoes[i].Valor - nTmpValorDiferenca, 2);
@@ -137,7 +145,7 @@ namespace IXTEREN.Calculos.BLL
                         nTmpLiberacoesAlteradas[i].Valor = 0;
                     }
 
-                    nTmpLiberacoesAlteradas[0].Valor = IXTEREN.Util.Matemati.L_Round(Math.Abs(nTmpMenorValorLiberado - nTmpValorDiferenca), 2);
+                    nTmpLiberacoesAlteradas[0].Valor = IXTEREN.Util.Matemati.L_Round(Math.Max(0, nTmpMenorValorLiberado - nTmpValorDiferenca), 2);
                 }
 
                 nTmpValorDiferenca = IXTEREN.Util.Matemati.L_Round(IXTEREN.Util.Matemati.L_Round(pLiberacoes.RetornarSomaValorLiberado(), 2) - pValorTotalLiberado, 2);

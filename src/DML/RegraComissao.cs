@@ -227,9 +227,9 @@ namespace IXTEREN.Calculos.DML
         {
             string[] filtrofaixa = tipofiltrocomissao.Split(';');
 
-            // Example: for "P;T;F", index 2 passes (3 > 2) and reads "T", giving ValorTac. Index 3
+            // Example: for "P;T;F", index 2 passes (3 >= 2) and reads "T", giving ValorTac. Index 4
             // fails the check and gives SemFiltro.
-            if (filtrofaixa.Length > (indexfaixa))
+            if (filtrofaixa.Length >= (indexfaixa))
             {
                 // Matching is exact and case-sensitive. Any unlisted or empty entry falls to
                 // SemFiltro.

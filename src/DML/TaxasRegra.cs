@@ -290,11 +290,11 @@ namespace IXTEREN.Calculos.DML
             {
                 int parcCurrent = -1;
 
-                // A single-value range only counts when it lies above the request; an exact match
-                // such as 12 for 12 is skipped here.
+                // A single-value range only counts when it lies at or above the request, so 12
+                // for 12 is an exact match.
                 if (faixaParcela[i].Inicial == faixaParcela[i].Final)
                 {
-                    if (pQtdParcela < faixaParcela[i].Inicial)
+                    if (pQtdParcela <= faixaParcela[i].Inicial)
                     {
                         parcCurrent = faixaParcela[i].Inicial;
                     }
