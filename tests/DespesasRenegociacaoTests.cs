@@ -292,7 +292,7 @@ namespace IXTEREN.Calculos.Tests
         [InlineData(new double[] { 10000, 7000, 7000, 7000 }, new[] { 0, 1, 1, 1 }, new double[] { 0, 7000, 2850, 0 })]
         // Duas acima do total: uma por vez.
         [InlineData(new double[] { 10000, 12000 }, new[] { 0, 1 }, new double[] { 0, 9850 })]
-        public void Job4_DistribuirValores_SobraEFalta(double[] pValores, int[] pTipos, double[] pEsperados)
+        public async Task Job4_DistribuirValores_SobraEFalta(double[] pValores, int[] pTipos, double[] pEsperados)
         {
             Liberacoes liberacoes = new Liberacoes();
             for (int i = 0; i < pValores.Length; i++)
@@ -303,7 +303,8 @@ namespace IXTEREN.Calculos.Tests
             // Sobra: sai do fim, ou a que passa do total fica em valor − sobra (no mínimo zero).
             // Falta: à última positiva que não é de Outros.
             bool ajustado = false;
-            Assert.True(Task.Run(() => new BoLiberacao().DistribuirValores(liberacoes, 9850, out ajustado)).Wait(10000));
+            Task distribuir = Task.Run(() => new BoLiberacao().DistribuirValores(liberacoes, 9850, out ajustado));
+            Assert.Same(distribuir, await Task.WhenAny(distribuir, Task.Delay(10000)));
 
             Assert.Equal(pEsperados, liberacoes.Select(x => x.Valor));
             Assert.Equal(pValores.Sum() != 9850, ajustado);
