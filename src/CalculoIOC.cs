@@ -113,7 +113,7 @@ namespace IXTEREN.Calculos
 			{
 				IDALDados iDALDados = FactoryDados.CreateDALDados(Ambiente.SistemaPadrao);
 				object[] parametros = new object[0];
-				return iDALDados.GetDataSet("JD_SP_ALIQUOTAIOC_CONSULTAR", ref parametros);
+				return iDALDados.GetDataSet(INT_CONSULTA_ALIQUOTA_IOC, ref parametros);
 			}
 		}
 
@@ -194,12 +194,12 @@ namespace IXTEREN.Calculos
 		/// </summary>
 		private static double ObterValorLimiteOperacaoReduzida(double pVlrLimManual, double pVlrLimAliq)
 		{
-			double num = pVlrLimManual;
-			if (num == 0.0)
+			double vlrLimite = pVlrLimManual;
+			if (vlrLimite == 0.0)
 			{
-				num = pVlrLimAliq;
+				vlrLimite = pVlrLimAliq;
 			}
-			return num;
+			return vlrLimite;
 		}
 
 		/// <summary>
@@ -216,7 +216,6 @@ namespace IXTEREN.Calculos
 			result.Flat = 0.0;
 			result.Dia = 0.0;
 			result.Ano = 0.0;
-			ClFJ cLFJ = TpFJ;
 			// The rate table is loaded once per process and operation type, and kept in a static
 			// list shared by every instance. Rows added to the stored table later are not seen
 			// until restart. Any type other than Comum leaves the flat, daily and annual columns at
@@ -258,7 +257,7 @@ namespace IXTEREN.Calculos
 			int count = AliquotasIOC.Count;
 			if (count > 0)
 			{
-				switch (cLFJ)
+				switch (TpFJ)
 				{
 				case ClFJ.Fisica:
 				{
@@ -291,12 +290,12 @@ namespace IXTEREN.Calculos
 							result.AliqSC = AliquotasIOC[i].Juridica.AliqSC;
 							result.Flat = AliquotasIOC[i].Juridica.Flat / 100.0;
 							result.LimiteOperacaoReduzida = AliquotasIOC[i].Juridica.LimiteOperacaoReduzida;
-							double pVlrLimAliq = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
+							double vlrLimAliq = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
 							// The reduced rate applies when the operation value is within the
 							// limit and either the client group is listed or the company is
 							// already small. The ref argument is then rewritten, so the caller
 							// learns which rate was used.
-							if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, pVlrLimAliq, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
+							if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, vlrLimAliq, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
 							{
 								result.Dia = AliquotasIOC[i].Juridica.Reduzida / 100.0;
 								// The annual reduced rate is the daily one times 365.
@@ -323,7 +322,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = DateTime.MinValue;
 				result.DtFim = ConstIoc.C_10071998.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0;
 					result.Dia = 0.000411;
@@ -343,7 +342,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_10071998;
 				result.DtFim = ConstIoc.C_24011999.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0;
 					result.Dia = 0.000164;
@@ -361,7 +360,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_24011999;
 				result.DtFim = ConstIoc.C_15031999.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0;
 					result.Dia = 0.000175;
@@ -379,7 +378,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_15031999;
 				result.DtFim = ConstIoc.C_17061999.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0038;
 					result.Dia = 0.000164;
@@ -397,7 +396,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_17061999;
 				result.DtFim = ConstIoc.C_18101999.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0;
 					result.Dia = 0.000164;
@@ -415,7 +414,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_18101999;
 				result.DtFim = ConstIoc.C_03012008.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0;
 					result.Dia = 4.1E-05;
@@ -433,7 +432,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_03012008;
 				result.DtFim = ConstIoc.C_11122008.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0038;
 					result.Dia = 8.2E-05;
@@ -451,7 +450,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_11122008;
 				result.DtFim = ConstIoc.C_09042011.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0038;
 					result.Dia = 4.1E-05;
@@ -469,7 +468,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_09042011;
 				result.DtFim = ConstIoc.C_02122011.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0038;
 					result.Dia = 8.2E-05;
@@ -481,8 +480,8 @@ namespace IXTEREN.Calculos
 					// The fixed limit is only used when the parameters give no manual limit, i.e.
 					// when the manual limit is zero.
 					result.LimiteOperacaoReduzida = 30000.0;
-					double pVlrLimAliq2 = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
-					if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, pVlrLimAliq2, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
+					double vlrLimAliq = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
+					if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, vlrLimAliq, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
 					{
 						result.Dia = 1.37E-05;
 						result.Ano = 0.0050005;
@@ -501,7 +500,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_02122011;
 				result.DtFim = ConstIoc.C_23052012.AddDays(-1.0);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0038;
 					result.Dia = 6.8E-05;
@@ -511,8 +510,8 @@ namespace IXTEREN.Calculos
 				{
 					result.Flat = 0.0038;
 					result.LimiteOperacaoReduzida = 30000.0;
-					double pVlrLimAliq3 = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
-					if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, pVlrLimAliq3, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
+					double vlrLimAliq = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
+					if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, vlrLimAliq, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
 					{
 						result.Dia = 1.37E-05;
 						result.Ano = 0.0050005;
@@ -531,7 +530,7 @@ namespace IXTEREN.Calculos
 				result.DtIni = ConstIoc.C_23052012;
 				result.DtFim = ((!(Ai_RegAliq.DtValIoc == DateTime.MinValue)) ? Ai_RegAliq.DtValIoc.AddDays(-1.0) : DateTime.MaxValue);
 				result.AliqSC = AliqIoc.TpLiq.Simples;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.Flat = 0.0038;
 					result.Dia = 8.2E-05;
@@ -541,8 +540,8 @@ namespace IXTEREN.Calculos
 				{
 					result.Flat = 0.0038;
 					result.LimiteOperacaoReduzida = 30000.0;
-					double pVlrLimAliq4 = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
-					if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, pVlrLimAliq4, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
+					double vlrLimAliq = ObterValorLimiteOperacaoReduzida(Ai_RegAliq.LmtIocRd, result.LimiteOperacaoReduzida);
+					if (PermitirAliquotaReduzidaIOC(Ai_VlrOper, vlrLimAliq, Ai_GrpCli, Ai_RegAliq.GrpIocRd, Ai_PmEmpr))
 					{
 						result.Dia = 1.37E-05;
 						result.Ano = 0.0050005;
@@ -568,7 +567,7 @@ namespace IXTEREN.Calculos
 				// parameters without the built-in fallback.
 				result.DtIni = Ai_RegAliq.DtValIoc;
 				result.DtFim = DateTime.MaxValue;
-				if (cLFJ == ClFJ.Fisica)
+				if (TpFJ == ClFJ.Fisica)
 				{
 					result.AliqSC = Ai_RegAliq.AliqF.AliqSC;
 					result.Flat = Ai_RegAliq.AliqF.Flat / 100.0;
@@ -619,27 +618,25 @@ namespace IXTEREN.Calculos
 
 		public double Calc_IocD2219B(double Io_VlrOper, int Io_QtddParc, DateTime Io_DtRef, DateTime[] Io_VtVcto, double[] Io_VtPrinc, Juros Io_Juros, double Io_TxJurosCL, double[] Io_VtParc, ClPrincParc Io_ClPrinc, ref double[] Io_VtIoc, ref double[] Io_VtIocFlat)
 		{
-			// num collects earlier per-instalment charges. num2 is the running total, starting
-			// with the flat part.
-			double num = 0.0;
-			double num2;
+			double vlrIocAnterior = 0.0;
+			double vlrIocTotal;
 			// With an additional exempt amount, the flat part only applies to the value above it.
 			// When earlier charges are to be considered, the amounts already in the per-instalment
 			// array are summed before it is overwritten.
 			if (Matemati.L_Round(PrIsentoIocAdic, 2) > 0.0)
 			{
-				num2 = (Io_VlrOper - PrIsentoIocAdic) * aliqIoc.Flat;
+				vlrIocTotal = (Io_VlrOper - PrIsentoIocAdic) * aliqIoc.Flat;
 				if (ConsideraIOFAnterior)
 				{
 					for (int i = 0; i < Io_QtddParc; i++)
 					{
-						num += Io_VtIoc[i];
+						vlrIocAnterior += Io_VtIoc[i];
 					}
 				}
 			}
 			else
 			{
-				num2 = Io_VlrOper * aliqIoc.Flat;
+				vlrIocTotal = Io_VlrOper * aliqIoc.Flat;
 			}
 			double[] Io_VtPrinc2;
 			if (Io_ClPrinc == ClPrincParc.SldDevInclJrCar)
@@ -663,173 +660,171 @@ namespace IXTEREN.Calculos
 			}
 			if (Io_ClPrinc == ClPrincParc.VRG_Jr_Igual)
 			{
-				double num3 = 0.0;
+				double somaIocDiario = 0.0;
 				// Days before the first due date beyond the usual 30, clamped at zero so an early
 				// first instalment never shortens the term.
-				double num4 = Io_VtVcto[0].Subtract(Io_DtRef).TotalDays - 30.0;
-				if (num4 < 0.0)
+				double diasAlemDoPrimeiroPeriodo = Io_VtVcto[0].Subtract(Io_DtRef).TotalDays - 30.0;
+				if (diasAlemDoPrimeiroPeriodo < 0.0)
 				{
-					num4 = 0.0;
+					diasAlemDoPrimeiroPeriodo = 0.0;
 				}
 				for (int j = 0; j < Io_QtddParc; j++)
 				{
 					// Each instalment is counted as 30 days more than the previous one, plus the
 					// extra days before the first due date, and is capped at 365.
-					int num5 = j * 30 + 30 + Convert.ToInt32(num4);
-					if (num5 > 365)
+					int dias = j * 30 + 30 + Convert.ToInt32(diasAlemDoPrimeiroPeriodo);
+					if (dias > 365)
 					{
-						num5 = 365;
+						dias = 365;
 					}
-					Io_VtIoc[j] = Math.Round(Io_VtPrinc2[j] * aliqIoc.Dia * (double)num5, 2);
+					Io_VtIoc[j] = Math.Round(Io_VtPrinc2[j] * aliqIoc.Dia * dias, 2);
 					Io_VtIocFlat[j] = Math.Round(Io_VtPrinc2[j] * aliqIoc.Flat, 2);
-					num3 += Math.Round(Io_VtIoc[j], 2);
+					somaIocDiario += Math.Round(Io_VtIoc[j], 2);
 				}
-				double num6 = num3 / Io_VlrOper;
+				double fatorIoc = somaIocDiario / Io_VlrOper;
 				// Converts the summed daily charge into a gross-up factor on the operation value.
 				// For a sum of 150 on 10000 the ratio is 0.015, and 1/(1-0.015)-1 rounds to
 				// 0.015228, adding 152.28 to the total.
-				num6 = Math.Round(1.0 / (1.0 - num6) - 1.0, 6);
-				num2 += Math.Round(Io_VlrOper * num6, 2);
+				fatorIoc = Math.Round(1.0 / (1.0 - fatorIoc) - 1.0, 6);
+				vlrIocTotal += Math.Round(Io_VlrOper * fatorIoc, 2);
 				// Carries the total forward by the days beyond the first 30 before the first due
 				// date, using the contract rate compounded per 30-day period. For 60 such days the
 				// exponent is 2.
-				num2 = Math.Round(num2 * Matemati.L_Pot(Matemati.L_Fin(Io_TxJurosCL, Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalSemPercentual, 1.0), num4 / 30.0), 2);
+				vlrIocTotal = Math.Round(vlrIocTotal * Matemati.L_Pot(Matemati.L_Fin(Io_TxJurosCL, Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalSemPercentual, 1.0), diasAlemDoPrimeiroPeriodo / 30.0), 2);
 			}
 			else if (PrIsentoIoc > 0.0)
 			{
-				double[] array = new double[Io_QtddParc];
-				// A flat charge is only deducted when earlier charges were summed. Otherwise num7
-				// is 0 and the instalment scaling below uses only the exempt principal.
-				double num7 = ((num > 0.0) ? ((Io_VlrOper - num - PrIsentoIocAdic) * aliqIoc.Flat) : 0.0);
+				double[] vtParcNaoIsenta = new double[Io_QtddParc];
+				// A flat charge is only deducted when earlier charges were summed. Otherwise
+				// vlrIocFlat is 0 and the instalment scaling below uses only the exempt principal.
+				double vlrIocFlat = ((vlrIocAnterior > 0.0) ? ((Io_VlrOper - vlrIocAnterior - PrIsentoIocAdic) * aliqIoc.Flat) : 0.0);
 				// Every instalment gets the first instalment scaled by the share of the value that
 				// is not exempt, which assumes equal instalments.
-				array[0] = Matemati.L_Round(Io_VtParc[0] * (Io_VlrOper - num - num7 - PrIsentoIoc) / (Io_VlrOper - num - num7), 2);
+				vtParcNaoIsenta[0] = Matemati.L_Round(Io_VtParc[0] * (Io_VlrOper - vlrIocAnterior - vlrIocFlat - PrIsentoIoc) / (Io_VlrOper - vlrIocAnterior - vlrIocFlat), 2);
 				for (int k = 0; k < Io_QtddParc; k++)
 				{
-					array[k] = array[0];
+					vtParcNaoIsenta[k] = vtParcNaoIsenta[0];
 				}
-				double num8 = Io_VlrOper - PrIsentoIoc;
-				CalcUtil.L_PrinsParc(Io_ClPrinc, ClParcela.ProprioVtParc, num8, Io_QtddParc, Io_DtRef, array, Io_Juros, Matemati.L_Fin(CalculoIRR.Calc_Irr(TpJrSC.Simples, ClFmJuros.C_PorDentro, num8, Io_DtRef, array, Io_VtVcto, 0.0, Juros.ConverterBaseClcJr(Io_Juros.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, string.Empty), Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalComPercentual, CalcUtil.GetPeriodDays(Io_Juros.BaseClc, Io_Juros.TpPer) / Juros.ConverterBaseClcJr(Io_Juros.BaseClc)), Io_VtVcto, out Io_VtPrinc2);
-				double num9 = 0.0;
+				double vlrOperNaoIsento = Io_VlrOper - PrIsentoIoc;
+				CalcUtil.L_PrinsParc(Io_ClPrinc, ClParcela.ProprioVtParc, vlrOperNaoIsento, Io_QtddParc, Io_DtRef, vtParcNaoIsenta, Io_Juros, Matemati.L_Fin(CalculoIRR.Calc_Irr(TpJrSC.Simples, ClFmJuros.C_PorDentro, vlrOperNaoIsento, Io_DtRef, vtParcNaoIsenta, Io_VtVcto, 0.0, Juros.ConverterBaseClcJr(Io_Juros.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, string.Empty), Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalComPercentual, CalcUtil.GetPeriodDays(Io_Juros.BaseClc, Io_Juros.TpPer) / Juros.ConverterBaseClcJr(Io_Juros.BaseClc)), Io_VtVcto, out Io_VtPrinc2);
+				double residuo = 0.0;
 				for (int l = 0; l < Io_QtddParc; l++)
 				{
-					int num10 = Convert.ToInt32(Io_VtVcto[l].Subtract(Io_DtRef).TotalDays);
+					int dias = Convert.ToInt32(Io_VtVcto[l].Subtract(Io_DtRef).TotalDays);
 					// Up to 365 days the daily rate applies per day. Beyond that the annual rate
 					// replaces it, so the charge stops growing with the term.
-					Io_VtIoc[l] = ((num10 <= 365) ? (Io_VtPrinc2[l] * aliqIoc.Dia * (double)num10) : (Io_VtPrinc2[l] * aliqIoc.Ano));
-					Io_VtIoc[l] += num9;
+					Io_VtIoc[l] = ((dias <= 365) ? (Io_VtPrinc2[l] * aliqIoc.Dia * dias) : (Io_VtPrinc2[l] * aliqIoc.Ano));
+					Io_VtIoc[l] += residuo;
 					// Carries the fraction removed by rounding into the next instalment, so the
 					// rounded instalments add up to the rounded total with no drift. For example,
 					// 10.004 becomes 10.00 and 0.004 moves to the next one.
-					num9 = Io_VtIoc[l] - Matemati.L_Round(Io_VtIoc[l], 2);
+					residuo = Io_VtIoc[l] - Matemati.L_Round(Io_VtIoc[l], 2);
 					Io_VtIoc[l] = Matemati.L_Round(Io_VtIoc[l], 2);
-					num2 += Io_VtIoc[l];
+					vlrIocTotal += Io_VtIoc[l];
 					Io_VtIocFlat[l] = Io_VtPrinc2[l] * aliqIoc.Flat;
 				}
 			}
 			else if (DtBaseOrig == DateTime.MinValue)
 			{
-				double num11 = 0.0;
+				double residuo = 0.0;
 				for (int m = 0; m < Io_QtddParc; m++)
 				{
-					int num12 = Convert.ToInt32(Io_VtVcto[m].Subtract(Io_DtRef).TotalDays);
-					Io_VtIoc[m] = ((num12 <= 365) ? (Io_VtPrinc2[m] * aliqIoc.Dia * (double)num12) : (Io_VtPrinc2[m] * aliqIoc.Ano));
-					Io_VtIoc[m] += num11;
-					num11 = Io_VtIoc[m] - Matemati.L_Round(Io_VtIoc[m], 2);
+					int dias = Convert.ToInt32(Io_VtVcto[m].Subtract(Io_DtRef).TotalDays);
+					Io_VtIoc[m] = ((dias <= 365) ? (Io_VtPrinc2[m] * aliqIoc.Dia * dias) : (Io_VtPrinc2[m] * aliqIoc.Ano));
+					Io_VtIoc[m] += residuo;
+					residuo = Io_VtIoc[m] - Matemati.L_Round(Io_VtIoc[m], 2);
 					Io_VtIoc[m] = Matemati.L_Round(Io_VtIoc[m], 2);
-					num2 += Io_VtIoc[m];
+					vlrIocTotal += Io_VtIoc[m];
 					Io_VtIocFlat[m] = Io_VtPrinc2[m] * aliqIoc.Flat;
 				}
 			}
 			else if (PrincOrig == 0.0)
 			{
-				DateTime t = DtBaseOrig;
-				double num14 = 0.0;
-				double pVlrOper = 0.0;
-				double num15 = 0.0;
+				double fatorReducao = 0.0;
+				double vlrIocRecalculado = 0.0;
+				double residuo = 0.0;
 				for (int n = 0; n < Io_QtddParc; n++)
 				{
-					int num16 = Convert.ToInt32(Io_VtVcto[n].Subtract(t).TotalDays);
-					Io_VtIoc[n] = ((num16 <= 365) ? (Io_VtPrinc2[n] * aliqIoc.Dia * (double)num16) : (Io_VtPrinc2[n] * aliqIoc.Ano));
-					num2 += Io_VtIoc[n];
+					int dias = Convert.ToInt32(Io_VtVcto[n].Subtract(DtBaseOrig).TotalDays);
+					Io_VtIoc[n] = ((dias <= 365) ? (Io_VtPrinc2[n] * aliqIoc.Dia * dias) : (Io_VtPrinc2[n] * aliqIoc.Ano));
+					vlrIocTotal += Io_VtIoc[n];
 					Io_VtIocFlat[n] = Io_VtPrinc2[n] * aliqIoc.Flat;
 				}
-				pVlrOper = Matemati.L_Round(num2, 2);
+				vlrIocRecalculado = Matemati.L_Round(vlrIocTotal, 2);
 				// Scales the recomputed charge down by the part already paid on the original
 				// operation. If the new total is zero the factor is 1. If the original charge
 				// exceeds the new total the factor is 0, so nothing negative is charged again.
-				num14 = ((pVlrOper != 0.0) ? ((!((pVlrOper - IocOrig) >= 0.0)) ? 0.0 : ((pVlrOper - IocOrig) / pVlrOper)) : 1.0);
-				num15 = 0.0;
-				num2 = 0.0;
-				for (int num17 = 0; num17 < Io_QtddParc; num17++)
+				fatorReducao = ((vlrIocRecalculado != 0.0) ? ((!((vlrIocRecalculado - IocOrig) >= 0.0)) ? 0.0 : ((vlrIocRecalculado - IocOrig) / vlrIocRecalculado)) : 1.0);
+				residuo = 0.0;
+				vlrIocTotal = 0.0;
+				for (int i = 0; i < Io_QtddParc; i++)
 				{
-					Io_VtIoc[num17] = Io_VtIoc[num17] * num14 + num15;
-					num15 = Io_VtIoc[num17] - Matemati.L_Round(Io_VtIoc[num17], 2);
-					Io_VtIoc[num17] = Matemati.L_Round(Io_VtIoc[num17], 2);
-					num2 += Io_VtIoc[num17];
+					Io_VtIoc[i] = Io_VtIoc[i] * fatorReducao + residuo;
+					residuo = Io_VtIoc[i] - Matemati.L_Round(Io_VtIoc[i], 2);
+					Io_VtIoc[i] = Matemati.L_Round(Io_VtIoc[i], 2);
+					vlrIocTotal += Io_VtIoc[i];
 				}
 			}
 			else
 			{
-				DateTime t2 = DtBaseOrig;
-				double[] array2 = new double[Io_QtddParc];
-				CalcUtil.L_PrinsParc(Io_ClPrinc, ClParcela.ProprioVtParc, PrincOrig, Io_QtddParc, Io_DtRef, Io_VtParc, Io_Juros, Matemati.L_Fin(CalculoIRR.Calc_Irr(TpJrSC.Simples, ClFmJuros.C_PorDentro, PrincOrig, Io_DtRef, Io_VtParc, Io_VtVcto, 0.0, Juros.ConverterBaseClcJr(Io_Juros.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, string.Empty), Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalComPercentual, CalcUtil.GetPeriodDays(Io_Juros.BaseClc, Io_Juros.TpPer) / Juros.ConverterBaseClcJr(Io_Juros.BaseClc)), Io_VtVcto, out array2);
-				for (int num18 = 0; num18 < Io_QtddParc; num18++)
+				double[] vtPrincOrig;
+				CalcUtil.L_PrinsParc(Io_ClPrinc, ClParcela.ProprioVtParc, PrincOrig, Io_QtddParc, Io_DtRef, Io_VtParc, Io_Juros, Matemati.L_Fin(CalculoIRR.Calc_Irr(TpJrSC.Simples, ClFmJuros.C_PorDentro, PrincOrig, Io_DtRef, Io_VtParc, Io_VtVcto, 0.0, Juros.ConverterBaseClcJr(Io_Juros.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, string.Empty), Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalComPercentual, CalcUtil.GetPeriodDays(Io_Juros.BaseClc, Io_Juros.TpPer) / Juros.ConverterBaseClcJr(Io_Juros.BaseClc)), Io_VtVcto, out vtPrincOrig);
+				for (int i = 0; i < Io_QtddParc; i++)
 				{
 					// Days are counted from the original base date, unlike the balance step, which
 					// counts from the reference date.
-					int num19 = (Io_VtVcto[num18] - t2).Days;
-					Io_VtIoc[num18] = ((num19 <= 365) ? (array2[num18] * aliqIoc.Dia * (double)num19) : (array2[num18] * aliqIoc.Ano));
-					num2 += Io_VtIoc[num18];
+					int dias = (Io_VtVcto[i] - DtBaseOrig).Days;
+					Io_VtIoc[i] = ((dias <= 365) ? (vtPrincOrig[i] * aliqIoc.Dia * dias) : (vtPrincOrig[i] * aliqIoc.Ano));
+					vlrIocTotal += Io_VtIoc[i];
 				}
-				double num20 = 0.0;
+				double fatorReducao = 0.0;
 				// A difference of half a cent or less counts as nothing left to charge: the factor
 				// stays 0 and every instalment becomes zero before the balance step adds back its
 				// part.
-				if (num2 - IocOrig > 0.005)
+				if (vlrIocTotal - IocOrig > 0.005)
 				{
-					num20 = (num2 - IocOrig) / num2;
+					fatorReducao = (vlrIocTotal - IocOrig) / vlrIocTotal;
 				}
-				for (int num21 = 0; num21 < Io_QtddParc; num21++)
+				for (int i = 0; i < Io_QtddParc; i++)
 				{
-					Io_VtIoc[num21] = Io_VtIoc[num21] * num20;
+					Io_VtIoc[i] = Io_VtIoc[i] * fatorReducao;
 				}
-				double[] array3 = new double[Io_QtddParc];
-				double num22 = 0.0;
-				num2 = 0.0;
+				double[] vtPrincExcedente = new double[Io_QtddParc];
+				double difNegativa = 0.0;
+				vlrIocTotal = 0.0;
 				if (SldResid > 0.0)
 				{
-					CalcUtil.L_PrinsParc(Io_ClPrinc, ClParcela.ProprioVtParc, SldResid, Io_QtddParc, Io_DtRef, Io_VtParc, Io_Juros, Matemati.L_Fin(CalculoIRR.Calc_Irr(TpJrSC.Simples, ClFmJuros.C_PorDentro, SldResid, Io_DtRef, Io_VtParc, Io_VtVcto, 0.0, Juros.ConverterBaseClcJr(Io_Juros.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, string.Empty), Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalComPercentual, CalcUtil.GetPeriodDays(Io_Juros.BaseClc, Io_Juros.TpPer) / Juros.ConverterBaseClcJr(Io_Juros.BaseClc)), Io_VtVcto, out array3);
+					CalcUtil.L_PrinsParc(Io_ClPrinc, ClParcela.ProprioVtParc, SldResid, Io_QtddParc, Io_DtRef, Io_VtParc, Io_Juros, Matemati.L_Fin(CalculoIRR.Calc_Irr(TpJrSC.Simples, ClFmJuros.C_PorDentro, SldResid, Io_DtRef, Io_VtParc, Io_VtVcto, 0.0, Juros.ConverterBaseClcJr(Io_Juros.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, string.Empty), Matemati.TpRetFin.DecimalComPercentual, Io_Juros.TpSC, Matemati.TpRetFin.DecimalComPercentual, CalcUtil.GetPeriodDays(Io_Juros.BaseClc, Io_Juros.TpPer) / Juros.ConverterBaseClcJr(Io_Juros.BaseClc)), Io_VtVcto, out vtPrincExcedente);
 				}
 				// Walks backwards so that a negative difference on a later instalment is pushed
 				// onto the earlier ones, and no instalment base ends up below zero.
-				for (int num23 = Io_QtddParc - 1; num23 >= 0; num23--)
+				for (int i = Io_QtddParc - 1; i >= 0; i--)
 				{
-					array3[num23] = Io_VtPrinc2[num23] - array3[num23] + num22;
-					num22 = 0.0;
-					if (array3[num23] < 0.0)
+					vtPrincExcedente[i] = Io_VtPrinc2[i] - vtPrincExcedente[i] + difNegativa;
+					difNegativa = 0.0;
+					if (vtPrincExcedente[i] < 0.0)
 					{
-						num22 = array3[num23];
-						array3[num23] = 0.0;
+						difNegativa = vtPrincExcedente[i];
+						vtPrincExcedente[i] = 0.0;
 					}
 				}
-				double num24 = 0.0;
-				for (int num25 = 0; num25 < Io_QtddParc; num25++)
+				double residuo = 0.0;
+				for (int i = 0; i < Io_QtddParc; i++)
 				{
-					int num26 = (Io_VtVcto[num25] - Io_DtRef).Days;
+					int dias = (Io_VtVcto[i] - Io_DtRef).Days;
 					// Adds the charge on the principal that exceeds the residual balance, counted
 					// from the reference date rather than from the original base date.
-					Io_VtIoc[num25] = ((num26 <= 365) ? (Io_VtIoc[num25] + array3[num25] * aliqIoc.Dia * (double)num26) : (Io_VtIoc[num25] + array3[num25] * aliqIoc.Ano));
-					Io_VtIoc[num25] += num24;
-					num24 = Io_VtIoc[num25] - Matemati.L_Round(Io_VtIoc[num25], 2);
-					Io_VtIoc[num25] = Matemati.L_Round(Io_VtIoc[num25], 2);
-					num2 += Io_VtIoc[num25];
+					Io_VtIoc[i] = ((dias <= 365) ? (Io_VtIoc[i] + vtPrincExcedente[i] * aliqIoc.Dia * dias) : (Io_VtIoc[i] + vtPrincExcedente[i] * aliqIoc.Ano));
+					Io_VtIoc[i] += residuo;
+					residuo = Io_VtIoc[i] - Matemati.L_Round(Io_VtIoc[i], 2);
+					Io_VtIoc[i] = Matemati.L_Round(Io_VtIoc[i], 2);
+					vlrIocTotal += Io_VtIoc[i];
 				}
 			}
-			// Copies into the instance array. The two overloads of this method pass arrays of the
-			// instance or caller, so the caller array must be no longer than the instance array.
+			// Copies into the instance array. Calcular passes the instance arrays and other callers
+			// their own, so the caller array must be no longer than the instance array.
 			Io_VtIoc.CopyTo(VtIoc, 0);
-			return num2;
+			return vlrIocTotal;
 		}
 
 		public double Calc_IocD6655B(double Io_VlrOper)
@@ -841,19 +836,19 @@ namespace IXTEREN.Calculos
 		{
 			// Separate tax due dates take precedence over the instalment due dates when any are
 			// given.
-			DateTime[] pVtDtVctoIoc = ((Despesa.DadosCalc.VtDtVctoIOC.Length == 0) ? Despesa.DadosCalc.VtDtVcto : Despesa.DadosCalc.VtDtVctoIOC);
+			DateTime[] vtDtVctoIoc = ((Despesa.DadosCalc.VtDtVctoIOC.Length == 0) ? Despesa.DadosCalc.VtDtVcto : Despesa.DadosCalc.VtDtVctoIOC);
 			// The value tested against the reduced-rate limit falls back to the requested value,
 			// then to the option value, when the previous one is zero.
-			double num = ValorOperAliqIOFRd;
-			if (num == 0.0)
+			double vlrOperLmtApurIOFRed = ValorOperAliqIOFRd;
+			if (vlrOperLmtApurIOFRed == 0.0)
 			{
-				num = Despesa.DadosCalc.VlrSol;
+				vlrOperLmtApurIOFRed = Despesa.DadosCalc.VlrSol;
 			}
-			if (num == 0.0)
+			if (vlrOperLmtApurIOFRed == 0.0)
 			{
-				num = Despesa.DadosCalc.VlrOpcz;
+				vlrOperLmtApurIOFRed = Despesa.DadosCalc.VlrOpcz;
 			}
-			Calcular(Despesa.DadosCalc.DtBase, Despesa.DadosCalc.QtdParc, Despesa.DadosCalc.VlrSol, Despesa.DadosCalc.VlrOpcz, Despesa.DadosCalc.TxJurosCL, Despesa.DadosCalc.TpJr, pVtDtVctoIoc, Despesa.DadosCalc.VtVlrParc, Despesa.DadosCalc.VtVlrPrincParc, num);
+			Calcular(Despesa.DadosCalc.DtBase, Despesa.DadosCalc.QtdParc, Despesa.DadosCalc.VlrSol, Despesa.DadosCalc.VlrOpcz, Despesa.DadosCalc.TxJurosCL, Despesa.DadosCalc.TpJr, vtDtVctoIoc, Despesa.DadosCalc.VtVlrParc, Despesa.DadosCalc.VtVlrPrincParc, vlrOperLmtApurIOFRed);
 		}
 
 		public void Calcular(DateTime pDatabase, int pQtdParcela, double pValorOpcz, double pTxJurosCL, Juros pTpJr, DateTime[] pVtDtVctoIoc, double[] pVtVlrParc, double[] pVtVlrPrincParc)
