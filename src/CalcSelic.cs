@@ -12,8 +12,8 @@ namespace IXTEREN.Calculos
 	{
 		private string PROC_COTACAO_CONSULTAR = "JD_SP_COTACAO_CONSULTAR";
 		
-		private double pTaxa;
-		private string pTpTx;
+		private double FTaxa;
+		private string FTpTx;
 		private DateTime FDtVctoOper = new DateTime(2079,02,02);
 		private DateTime FDtBaseOper = new DateTime(2079,02,02);
 		private string FTpTxCalc = string.Empty;
@@ -31,11 +31,11 @@ namespace IXTEREN.Calculos
 		{
 			get
 			{
-				return pTaxa;
+				return FTaxa;
 			}
 			set
 			{
-				pTaxa = value;
+				FTaxa = value;
 			}
 		}
 		
@@ -43,11 +43,11 @@ namespace IXTEREN.Calculos
 		{
 			get
 			{
-				return pTpTx;
+				return FTpTx;
 			}
 			set
 			{
-				pTpTx = value;
+				FTpTx = value;
 			}
 		}
 		
@@ -209,7 +209,7 @@ namespace IXTEREN.Calculos
 			// When the amortization date is within PrzADecMes months of maturity, or within
 			// PrzDecorDia days of the base date, the plain operation rate is used with no
 			// benchmark lookup.
-			if (Datas.Dt_ClcMeses(DtAmortizacao, DtVctoOper) <= PrzADecMes || DtAmortizacao.Subtract(DtBaseOper).TotalDays <= Convert.ToDouble(PrzDecorDia))
+			if (Datas.Dt_ClcMeses(DtAmortizacao, DtVctoOper) <= PrzADecMes || DtAmortizacao.Subtract(DtBaseOper).TotalDays <= PrzDecorDia)
 			{
 				Taxa = Matemati.L_Fin(TxCalculo, Matemati.TpRetFin.retTaxaPeriodo, TpJrSC.Composto, Matemati.TpRetFin.retTaxaPeriodo, 1);
 

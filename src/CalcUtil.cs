@@ -97,16 +97,16 @@ namespace IXTEREN.Calculos
         {
             if (TpPer == ClPerJr.C_JrAnual)
                 if (pBaseCalcJuros == ClBaseClcJr.C_365)
-                    return ((double)365);
+                    return 365.0;
                 else
-                    return ((double)360);
+                    return 360.0;
             else if (TpPer == ClPerJr.C_JrMensal)
                 if (pBaseCalcJuros == ClBaseClcJr.C_365)
-                    return Math.Round((double)365 / (double)12, 8);
+                    return Math.Round(365.0 / 12.0, 8);
                 else
-                    return (double)30;
+                    return 30.0;
             else
-                return ((double)1);
+                return 1.0;
         }
 
         public static void L_PrinsParc(ClPrincParc Pp_TpPrinc, ClParcela Ct_TpClcParc, double Pp_VlrOper, int Pp_QtddParc, DateTime Pp_DtBase, double[] Pp_VtParc, Juros Pp_Juros, double Pp_TxJuros, DateTime[] Pp_DtVcto, out double[] Pp_VtPrinc)
@@ -117,7 +117,6 @@ namespace IXTEREN.Calculos
         {
             int i;
             double lr_VlrPrinc;
-            double lr_VlrPrinc_Prox_Par;
             double ld_VlrPerJrs;
 
             Pp_VtPrinc = new double[Pp_QtddParc];
@@ -133,11 +132,11 @@ namespace IXTEREN.Calculos
                     if ((Pp_Juros.FmJuros != ClFmJuros.C_PorFora) || (Pp_Juros.TpSC != TpJrSC.Simples))
                         Pp_VtPrinc[i] = Matemati.L_Round(Pp_VtParc[i] / Matemati.L_Fin(Pp_TxJuros,
                                         Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial,
-                                        ((double)Pp_DtVcto[i].Subtract(Pp_DtBase).TotalDays) / ld_VlrPerJrs), 2);
+                                        Pp_DtVcto[i].Subtract(Pp_DtBase).TotalDays / ld_VlrPerJrs), 2);
                     else                                                        // Juros por fora, multiplica o pagamento pelo Fator
                         Pp_VtPrinc[i] = Matemati.L_Round(Pp_VtParc[i] * (2 - Matemati.L_Fin(Pp_TxJuros,
                                         Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial,
-                                        ((double)Pp_DtVcto[i].Subtract(Pp_DtBase).TotalDays) / ld_VlrPerJrs)), 2);
+                                        Pp_DtVcto[i].Subtract(Pp_DtBase).TotalDays / ld_VlrPerJrs)), 2);
 
                     lr_VlrPrinc += (Pp_VtPrinc[i]);
                 }
@@ -150,7 +149,7 @@ namespace IXTEREN.Calculos
                 if (ldif == 0) return;
                 else
                 {
-                    // Primeiro par. c/ pag. maior que 0.
+                    // Última par. c/ pag. diferente de 0.
                     for (i = (Pp_QtddParc - 1); i >= 0; i--)
                         if (Matemati.L_Round(Pp_VtParc[i]) != 0)
                         {
@@ -170,14 +169,14 @@ namespace IXTEREN.Calculos
             }
             else if (Ct_TpClcParc == ClParcela.ParcelaVRGFinal)
             {
-                double[] fatorInd = new double[Pp_QtddParc];
-                double[] amortinst = new double[Pp_QtddParc];
+                double[] ldSldCorr = new double[Pp_QtddParc];
+                double[] ldSldDev = new double[Pp_QtddParc];
                 double[] ldRmParc = new double[Pp_QtddParc];
 
                 // Only the first instalment may carry extra days beyond 30. If it falls due 45
                 // days after the base date, the exponent becomes (15 + 30) / 30 = 1.5. A first due
                 // date inside 30 days is treated as a full 30 days, never less.
-                double ld_DiaPrim = ((double)Pp_DtVcto[0].Subtract(Pp_DtBase).TotalDays) - 30;
+                double ld_DiaPrim = Pp_DtVcto[0].Subtract(Pp_DtBase).TotalDays - 30;
                 if (ld_DiaPrim < 0) ld_DiaPrim = 0;
 
                 for (i = 0; i < Pp_VtPrinc.Length; i++)
@@ -187,22 +186,22 @@ namespace IXTEREN.Calculos
                     // Each step grows a balance by one period of interest. From the second
                     // instalment on, this value is replaced below by the previous balance times
                     // the one-period factor.
-                    fatorInd[i] = Math.Round(Pp_VlrOper * Matemati.L_Pot(Matemati.L_Fin(Pp_TxJuros, Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial, 1), (ld_DiaPrim + 30) / 30), 2);
+                    ldSldCorr[i] = Math.Round(Pp_VlrOper * Matemati.L_Pot(Matemati.L_Fin(Pp_TxJuros, Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial, 1), (ld_DiaPrim + 30) / 30), 2);
 
                     if (i == 0)
                     {
-                        fatorInd[i] = Math.Round(fatorInd[i] - Pp_VtParc[i], 2);
-                        amortinst[i] = fatorInd[i];
+                        ldSldCorr[i] = Math.Round(ldSldCorr[i] - Pp_VtParc[i], 2);
+                        ldSldDev[i] = ldSldCorr[i];
                         // Principal here equals the drop in balance, that is, the previous balance
                         // minus the new one. The remainder of the payment is treated as interest.
-                        ldRmParc[i] = Math.Round(Pp_VtParc[i] - (Pp_VlrOper - amortinst[i]), 2);
+                        ldRmParc[i] = Math.Round(Pp_VtParc[i] - (Pp_VlrOper - ldSldDev[i]), 2);
                         Pp_VtPrinc[i] = Math.Round(Pp_VtParc[i] - ldRmParc[i], 2);
                     }
                     else
                     {
-                        fatorInd[i] = Math.Round((amortinst[i - 1] * Matemati.L_Fin(Pp_TxJuros, Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial, 1)), 2);
-                        amortinst[i] = Math.Round(fatorInd[i] - Pp_VtParc[i], 2);
-                        ldRmParc[i] = Math.Round(Pp_VtParc[i] - (amortinst[i - 1] - amortinst[i]), 2);
+                        ldSldCorr[i] = Math.Round((ldSldDev[i - 1] * Matemati.L_Fin(Pp_TxJuros, Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial, 1)), 2);
+                        ldSldDev[i] = Math.Round(ldSldCorr[i] - Pp_VtParc[i], 2);
+                        ldRmParc[i] = Math.Round(Pp_VtParc[i] - (ldSldDev[i - 1] - ldSldDev[i]), 2);
                         Pp_VtPrinc[i] = Math.Round(Pp_VtParc[i] - ldRmParc[i], 2);
 
                     }
@@ -223,7 +222,7 @@ namespace IXTEREN.Calculos
                     if (pBaseClc != null && pBaseClc == ClBaseClcJr.C_252)
                         lr_VlrJuro = Matemati.L_Round((Pp_VlrOper + vlrJurosAmortizados - lr_VlrPrinc) * (Matemati.L_Fin(Pp_TxJuros, Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial, DiaUtil.L_DUC(DtIni, Pp_DtVcto[i]) / ld_VlrPerJrs) - 1), 2);
                     else
-                        lr_VlrJuro = Matemati.L_Round((Pp_VlrOper + vlrJurosAmortizados - lr_VlrPrinc) * (Matemati.L_Fin(Pp_TxJuros, Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial, ((double)Pp_DtVcto[i].Subtract(DtIni).TotalDays) / ld_VlrPerJrs) - 1), 2);
+                        lr_VlrJuro = Matemati.L_Round((Pp_VlrOper + vlrJurosAmortizados - lr_VlrPrinc) * (Matemati.L_Fin(Pp_TxJuros, Matemati.TpRetFin.VlrFinanc, Pp_Juros.TpSC, Matemati.TpRetFin.Exponencial, Pp_DtVcto[i].Subtract(DtIni).TotalDays / ld_VlrPerJrs) - 1), 2);
                     //calculo do restante da amortização
                     if (Pp_TpPrinc == ClPrincParc.SaldoDevedor)
                     {
@@ -349,23 +348,23 @@ namespace IXTEREN.Calculos
             set { limitarA = value; }
         }
 
-        public CalcValorFixoLimitadoA(double pValorFixoCalc, CalcUtil.ComponentesCalc pLimitarA, double pValorlimiteIni, double pValorLimiteFim, IRegraPoliticaDespesa pRegraPoliticaDespesa)
+        public CalcValorFixoLimitadoA(double pValorFixoCalc, CalcUtil.ComponentesCalc pLimitarA, double pValorLimiteIni, double pValorLimiteFim, IRegraPoliticaDespesa pRegraPoliticaDespesa)
         {
             limitarA = pLimitarA;
             valorlimiteFim = pValorLimiteFim;
-            valorlimiteIni = pValorlimiteIni;
+            valorlimiteIni = pValorLimiteIni;
             valorFixoCalc = pValorFixoCalc;
             regraPoliticaDespesa = pRegraPoliticaDespesa;
         }
 
         public void Calcular()
         {
-            double lr_VlrOpcao = CalcUtil.RecuperaValorCalc(limitarA, Despesa.DadosCalc);
+            double lr_VlrLimitarA = CalcUtil.RecuperaValorCalc(limitarA, Despesa.DadosCalc);
 
             // Both limits are inclusive. Outside the band the fee is zero, not clamped to a limit.
-            if ((valorlimiteIni <= lr_VlrOpcao) && (lr_VlrOpcao <= valorlimiteFim))
+            if ((valorlimiteIni <= lr_VlrLimitarA) && (lr_VlrLimitarA <= valorlimiteFim))
                 valor = valorFixoCalc;
-            else valor = (double)0;
+            else valor = 0;
         }
 
         public void AlterarValorCalculado(double valorDespesa)
@@ -464,11 +463,11 @@ namespace IXTEREN.Calculos
 
         public override void Calcular()
         {
-            double lr_VlrOpcao = CalcUtil.RecuperaValorCalc(limitarA, Despesa.DadosCalc);
+            double lr_VlrLimitarA = CalcUtil.RecuperaValorCalc(limitarA, Despesa.DadosCalc);
 
             // Outside the inclusive band the percentage fee is zero; inside it, the plain
             // percentage calculation applies.
-            if ((valorlimiteIni <= lr_VlrOpcao) && (lr_VlrOpcao <= ValorLimiteFim))
+            if ((valorlimiteIni <= lr_VlrLimitarA) && (lr_VlrLimitarA <= ValorLimiteFim))
                 base.Calcular();
             else
                 valor = 0;
@@ -812,7 +811,6 @@ namespace IXTEREN.Calculos
                 if (DadosCalc.QtdParc > 12) qtdParcelaRetorno = 12;
 
                 vlrCalcRetorno = Matemati.L_Round(DadosCalc.VlrSol * qtdParcelaRetorno * txRetorno1 / 100, 2);
-                double vlrRet = Matemati.L_Round(txRetorno2, 2);
             }
             else if (tpClcRt == "9")
             {

@@ -15,8 +15,8 @@ namespace IXTEREN.Calculos
 		private static void SomaBrutoEPrazo(out double pBruto, ref double[] pPerDias, double[] pVlrParc, DateTime pDtBase, DateTime[] pDtVcto, DayCountBasis pDUDC, string pCodPrc)
 		{
 			pBruto = 0.0;
-			foreach (double i in pVlrParc)
-				pBruto += i;
+			foreach (double vlrParc in pVlrParc)
+				pBruto += vlrParc;
 
 			if (pDUDC == DayCountBasis.CalendarDays)
 				for (int i = 0; i < pDtVcto.Length; i++)
@@ -50,12 +50,12 @@ namespace IXTEREN.Calculos
 			// the given rate.
 			if (Ir_VlrPres == 0)
 			{
-				double L_Irr = 0;
+				double L_VlrDesc = 0;
 
 				for (int i = 0; i < L_NroParc; i++)
-					L_Irr += (Ir_VlrParc[i] / (Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_COMPOSTO, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc)));
+					L_VlrDesc += (Ir_VlrParc[i] / (Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_COMPOSTO, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc)));
 
-				return L_Irr;
+				return L_VlrDesc;
 			}
 
 			// A zero rate means the rate is wanted; gross and last term must be nonzero so the
@@ -108,15 +108,15 @@ namespace IXTEREN.Calculos
 				// otherwise this returns 0.
 				if (Ir_VlrParc[0] != 0) return 0;
 
-				double L_Irr = 0;
+				double L_PMVAnt = 0;
 				double L_PMV = Ir_VlrPres / L_NroParc;
 				int cont = 0;
 
 				// Each pass sets the candidate instalment to the previous estimate and takes a
 				// Newton step; the loop stops once two estimates differ by 0.001 or less.
-				while (Math.Abs(L_Irr - L_PMV) > 0.001)
+				while (Math.Abs(L_PMVAnt - L_PMV) > 0.001)
 				{
-					L_Irr = L_PMV;
+					L_PMVAnt = L_PMV;
 					double L_Frt = 0;
 					double L_Frt1 = 0;
 
@@ -124,7 +124,7 @@ namespace IXTEREN.Calculos
 					{
 						double L_Eq = 1 / (Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_COMPOSTO, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc));
 
-						L_Frt += L_Irr * L_Eq;
+						L_Frt += L_PMVAnt * L_Eq;
 						L_Frt1 += L_Eq;
 					}
 
@@ -150,24 +150,24 @@ namespace IXTEREN.Calculos
 
 			if (Ir_VlrPres == 0)
 			{
-				double L_Irr = 0;
+				double L_VlrDesc = 0;
 				if (Ir_FmJuros == ClFmJuros.C_PorDentro)
 					for (int i = 0; i < L_NroParc; i++)
-						L_Irr += (Ir_VlrParc[i] / Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_SIMPLES, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc));
+						L_VlrDesc += (Ir_VlrParc[i] / Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_SIMPLES, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc));
 				else for (int i = 0; i < L_NroParc; i++)
 						//Soma do Valor a Receber
-						L_Irr += Ir_VlrParc[i] * (2 - Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_SIMPLES, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc));
-				return L_Irr;
+						L_VlrDesc += Ir_VlrParc[i] * (2 - Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_SIMPLES, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc));
+				return L_VlrDesc;
 			}
 
 			// A zero first instalment asks for the level instalment; with simple interest it is
 			// the present value divided by the summed discount factors.
 			if (Ir_VlrParc[0] == 0)
 			{
-				double prazos = 0.0;
+				double L_SomaFatores = 0.0;
 				for (int i = 0; i < L_NroParc; i++)
-					prazos += (1 / (Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_SIMPLES, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc)));
-				return Ir_VlrPres / prazos;
+					L_SomaFatores += (1 / (Matemati.L_Fin(Ir_TxEfet, Matemati.TpRetFin.T_FINFATOR, TpJrSC.T_SIMPLES, Matemati.TpRetFin.T_FINVALOR, L_Prazo[i] / Ir_BaseClc)));
+				return Ir_VlrPres / L_SomaFatores;
 			}
 
 			// The rate search runs only when no rate is given and the last term is nonzero.
@@ -239,7 +239,7 @@ namespace IXTEREN.Calculos
 				{
 					Fv_NroParc[i] = j;
 					i += 1;
-					// Under FluxoVarCEmb, a kept instalment also keeps its date in the compound
+					// Under FluxoVarCEmb, a kept instalment also keeps its date in the solving
 					// schedule.
 					execzero = (pTpCalculo.TpClcParc == ClParcela.FluxoVarCEmb);
 				}
@@ -264,8 +264,8 @@ namespace IXTEREN.Calculos
 			for (int j = 0; j < i; j++)
 			{
 				TimeSpan Sp_Span = FV_DataClc[Fv_NroParc[j]].Subtract(pCalcOper.DtBase);
-				double valMatemati = Matemati.L_Fin(Fv_TxJurosCL, Matemati.TpRetFin.T_FINFATOR, pCalcOper.TpJr.TpSC, Matemati.TpRetFin.T_FINVALOR, Sp_Span.Days / CalcUtil.GetPeriodDays(pCalcOper.TpJr.BaseClc, pCalcOper.TpJr.TpPer));
-				Fv_VlrOpcz = Fv_VlrOpcz - (pCalcOper.VtVlrParc[Fv_NroParc[j]] / valMatemati);
+				double Fv_Fator = Matemati.L_Fin(Fv_TxJurosCL, Matemati.TpRetFin.T_FINFATOR, pCalcOper.TpJr.TpSC, Matemati.TpRetFin.T_FINVALOR, Sp_Span.Days / CalcUtil.GetPeriodDays(pCalcOper.TpJr.BaseClc, pCalcOper.TpJr.TpPer));
+				Fv_VlrOpcz = Fv_VlrOpcz - (pCalcOper.VtVlrParc[Fv_NroParc[j]] / Fv_Fator);
 			}
 
 			Fv_VlrOpczAux = 0;

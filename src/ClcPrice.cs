@@ -16,10 +16,10 @@ namespace IXTEREN.Calculos
             // Pp_DtBase  = data atual
             //*****************************************************
             DateTime[] Ct_DtVcto = new DateTime[Pp_QtddPar];
-            double[] Cf_VtParc = new double[Pp_QtddPar];         // Data de vencimento da parcela e Valor da parcela
-            double[] Cf_VtPrinc = new double[Pp_QtddPar];        // Data de vencimento da parcela e Valor principal
-            double[] Cf_VtSldDev = new double[Pp_QtddPar];       // Parametro para calcular a taxa correta em IOC_2219 Federal (28/11/02)
-            double[] Cf_VtJrPri = new double[Pp_QtddPar];        // Parametro para calcular a taxa correta em IOC_2219 Federal (28/11/02)
+            double[] Cf_VtParc = new double[Pp_QtddPar];         // Valor da parcela
+            double[] Cf_VtPrinc;                                 // Valor principal
+            double[] Cf_VtIoc = new double[Pp_QtddPar];          // IOC de cada parcela, calculado em IOC_2219 Federal (28/11/02)
+            double[] Cf_VtIocFlat = new double[Pp_QtddPar];      // IOC fixo de cada parcela, calculado em IOC_2219 Federal (28/11/02)
             DateTime Cdt_ParDtFim; Cdt_ParDtFim = default(DateTime);                               // Data do último vencimentos
             RegParamVcto Ct_Param = new
             RegParamVcto(RegParamVcto.ClVcto.C_Vari1Vcto, RegParamVcto.ClPeriodo.C_Mensal, RegParamVcto.ClDUDC.C_DC, RegParamVcto.ClAjustDU.C_NaoAjusta, "", Pp_DiasCar, 0, 0, 0, Pp_NMesCar, "");
@@ -40,15 +40,15 @@ namespace IXTEREN.Calculos
             // The principal split uses the internal rate of return of the level payments on the
             // notional operation, so that the principals are consistent with the generated due
             // dates.
-            CalcUtil.L_PrinsParc(ClPrincParc.Amortizacao, ClParcela.ProprioVtParc, (double)1000000, Pp_QtddPar, Pp_DtBase, Cf_VtParc, JurosBanco, CalculoIRR.Calc_IrrC((double)1000000, Pp_DtBase, Cf_VtParc, Ct_DtVcto, (double)0, Juros.ConverterBaseClcJr(JurosBanco.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, ""), Ct_DtVcto, out Cf_VtPrinc);
+            CalcUtil.L_PrinsParc(ClPrincParc.Amortizacao, ClParcela.ProprioVtParc, 1000000.0, Pp_QtddPar, Pp_DtBase, Cf_VtParc, JurosBanco, CalculoIRR.Calc_IrrC(1000000.0, Pp_DtBase, Cf_VtParc, Ct_DtVcto, 0.0, Juros.ConverterBaseClcJr(JurosBanco.BaseClc), CalculoIRR.DayCountBasis.CalendarDays, ""), Ct_DtVcto, out Cf_VtPrinc);
             CalculoIOC Ct_CalcIOC = new CalculoIOC(ClIoc.Ioc2219);
             CalculoIOC.PmEmpr Cm_TPEmpr = CalculoIOC.PmEmpr.Normal;
-            Ct_CalcIOC.aliqIoc = CalculoIOC.ObterAlicotaIOC(CalculoIOC.ClFJ.Fisica, Pp_DtBase, (double)0, "", ref Cm_TPEmpr, Ct_CalcIOC.ParamIoc);
+            Ct_CalcIOC.aliqIoc = CalculoIOC.ObterAlicotaIOC(CalculoIOC.ClFJ.Fisica, Pp_DtBase, 0.0, "", ref Cm_TPEmpr, Ct_CalcIOC.ParamIoc);
             // The IOC vector is resized to one slot per instalment and zeroed before the
             // calculation fills it.
             Array.Resize(ref Ct_CalcIOC.Ci_VtIOC, Pp_QtddPar);
             Array.Clear(Ct_CalcIOC.Ci_VtIOC, 0, Ct_CalcIOC.Ci_VtIOC.Length);
-            double Cfl_VlIOC = Ct_CalcIOC.Calc_IocD2219B(1000000, Pp_QtddPar, Pp_DtBase, Ct_DtVcto, Cf_VtPrinc, JurosBanco, Pp_TxClcAM, Cf_VtParc, ClPrincParc.Amortizacao, ref Cf_VtSldDev, ref Cf_VtJrPri);
+            double Cfl_VlIOC = Ct_CalcIOC.Calc_IocD2219B(1000000, Pp_QtddPar, Pp_DtBase, Ct_DtVcto, Cf_VtPrinc, JurosBanco, Pp_TxClcAM, Cf_VtParc, ClPrincParc.Amortizacao, ref Cf_VtIoc, ref Cf_VtIocFlat);
             // This grosses up the instalment so that the IOC is financed inside it. Example: an
             // IOC of 30,000 on 1,000,000 multiplies the factor by 1 + 30,000/970,000, about
             // 1.0309.
