@@ -68,7 +68,7 @@ namespace IXTEREN.Calculos.BLL
         /// <param name="pCliente">Objeto com informações do cliente.</param>
         /// <param name="pCondicoesFinanciamento">Condições de financiamento.</param>
         /// <param name="pPoliticaDespesas">Série de despesas e comissões que serão cobradas.</param>
-        /// <param name="pLiberacaoes">Liberações que serão realizadas.</param>
+        /// <param name="pLiberacoes">Liberações que serão realizadas.</param>
         /// <param name="pTipoCalculoTxCet">Tipo do cálculo da Taxa de Efetiva.</param>
         /// <param name="pBaseCalcJuros">Base para cálculo dos juros.</param>
         /// <returns>
@@ -81,7 +81,7 @@ namespace IXTEREN.Calculos.BLL
             Cliente pCliente,
             CondicoesFinanciamento pCondicoesFinanciamento,
             PoliticaDespesa pPoliticaDespesas,
-            Liberacoes pLiberacaoes,
+            Liberacoes pLiberacoes,
             TiposCalculoTxCetAm pTipoCalculoTxCet,
             ClBaseClcJr pBaseCalcJuros)
         {
@@ -92,7 +92,7 @@ namespace IXTEREN.Calculos.BLL
                 pCliente,
                 pCondicoesFinanciamento,
                 pPoliticaDespesas,
-                pLiberacaoes,
+                pLiberacoes,
                 pTipoCalculoTxCet,
                 pBaseCalcJuros);
         }
@@ -104,7 +104,7 @@ namespace IXTEREN.Calculos.BLL
             Cliente pCliente,
             CondicoesFinanciamento pCondicoesFinanciamento,
             PoliticaDespesa pPoliticaDespesas,
-            Liberacoes pLiberacaoes,
+            Liberacoes pLiberacoes,
             TiposCalculoTxCetAm pTipoCalculoTxCet,
             ClBaseClcJr pBaseCalcJuros)
         {
@@ -143,11 +143,11 @@ namespace IXTEREN.Calculos.BLL
                     ClPerJr.C_JrMensal);
 
                 this.ParametrizarIOC(pRegra.TaxaPrazos.Iof, vTipoPessoa, pCondicoesFinanciamento.ValorIOC, pCondicoesFinanciamento.ValorIocIsento, pCondicoesFinanciamento.ValorIocIsentoAdicional);
-                this.ParametrizarRegraFinaciamento(pValorMeta, pRegra, pCondicoesFinanciamento);
+                this.ParametrizarRegraFinanciamento(pValorMeta, pRegra, pCondicoesFinanciamento);
                 this.ParametrizarCET(pTipoCalculoTxCet);
                 TabelaFinanciamento vTabela = new TabelaFinanciamento();
-                this.ParametrizarDespesas(pPoliticaDespesas, pProduto, vTabela, pLiberacaoes, pCondicoesFinanciamento.Despesas, pCliente, pRegra.Despesas.Tac, 0);                
-                this.ParametrizarLiberacoes(pLiberacaoes, pCondicoesFinanciamento.TipoRegraOperacao == TipoRegraOperacao.Refinancimento);
+                this.ParametrizarDespesas(pPoliticaDespesas, pProduto, vTabela, pLiberacoes, pCondicoesFinanciamento.Despesas, pCliente, pRegra.Despesas.Tac, 0);                
+                this.ParametrizarLiberacoes(pLiberacoes, pCondicoesFinanciamento.TipoRegraOperacao == TipoRegraOperacao.Refinancimento);
                 
                 if (i == 1)
                 {
@@ -172,11 +172,11 @@ namespace IXTEREN.Calculos.BLL
                     this.objCalcOper.Calcular();
                     this.objCalcOper.ParamVcto.TpPer = tpPerBackUp;
 
-                    var tmp = this.objCalcOper.TxJurosAP;
+                    var txJurosAP30Dias = this.objCalcOper.TxJurosAP;
                     this.objCalcOper.Calcular();
                     // The second Calcular overwrites the rates, so the 30-day rate from the first
                     // pass is written back as TxJurosCL afterwards.
-                    this.objCalcOper.TxJurosCL = tmp;
+                    this.objCalcOper.TxJurosCL = txJurosAP30Dias;
                 }
                 else
                 {
@@ -194,7 +194,7 @@ namespace IXTEREN.Calculos.BLL
                     this.boIocCompl365.CalcularIOCComplementar();
 
                     // The principal total for the complementary IOC is computed with an
-                    // installment-value setup. The goal-specific setup is restored at 187 before
+                    // installment-value setup. The goal-specific setup is restored below before
                     // recalculating with the new IOC value.
                     this.parametrizarFormaDeCalculoCalcularFatorPrice(ValorMeta.ValorParcela, pRegra, pCondicoesFinanciamento, vCalcIocRenegRefin365);
                     this.boIocCompl365.CalcularIOCPrincipalTotal(this.objCalcOper.VlrOpcz, this.objCalcOper);
@@ -202,7 +202,7 @@ namespace IXTEREN.Calculos.BLL
                     // IOC after this method returns.
                     pCondicoesFinanciamento.ValorIOC = this.boIocCompl365.ObterValorIOC();
                     // IOC is parameterized again with the value returned by boIocCompl365, so the
-                    // recalculation at 188 uses the complementary amount instead of the one
+                    // recalculation below uses the complementary amount instead of the one
                     // received in pCondicoesFinanciamento.
                     this.ParametrizarIOC(pRegra.TaxaPrazos.Iof, vTipoPessoa, pCondicoesFinanciamento.ValorIOC, pCondicoesFinanciamento.ValorIocIsento, pCondicoesFinanciamento.ValorIocIsentoAdicional);
                     this.parametrizarFormaDeCalculoCalcularFatorPrice(pValorMeta, pRegra, pCondicoesFinanciamento, vCalcIocRenegRefin365);
@@ -218,7 +218,7 @@ namespace IXTEREN.Calculos.BLL
                         pPoliticaDespesas,
                         pProduto,
                         vTabela,
-                        pLiberacaoes,
+                        pLiberacoes,
                         pCondicoesFinanciamento.Despesas,
                         pCliente,
                         pRegra.Despesas.Tac,
@@ -229,19 +229,19 @@ namespace IXTEREN.Calculos.BLL
                         BoLiberacao vBoLiber = new BoLiberacao();
 
                         // Values are distributed over the releases only when the net value is
-                        // positive. The discount flag returned is not used here.
+                        // positive. The adjusted-value flag returned is not used here.
                         if (this.objCalcOper.VlrLiq > 0)
                         {
-                            Boolean vDescontoDespesasViaFinanciamento;
+                            Boolean vValorAjustado;
                             vBoLiber.DistribuirValores(
-                                pLiberacaoes,
+                                pLiberacoes,
                                 this.objCalcOper.VlrLiq,
-                                out vDescontoDespesasViaFinanciamento);
+                                out vValorAjustado);
                         }
                     }
 
                     ParametrizarLiberacoes(
-                        pLiberacaoes,
+                        pLiberacoes,
                         (pCondicoesFinanciamento.TipoRegraOperacao == TipoRegraOperacao.Refinancimento));
 
                     if (i == 2 && pCondicoesFinanciamento.VariacaoComissao.PossuiComissaoTaxaMaxima)
@@ -573,7 +573,7 @@ namespace IXTEREN.Calculos.BLL
         /// <param name="pValorMeta">Valor alvo na simulação.</param>
         /// <param name="pRegra">Regra a ser usada.</param>
         /// <param name="pCondicoesFinanciamento">Condições do financiamento.</param>
-        private void ParametrizarRegraFinaciamento(ValorMeta pValorMeta, Regra pRegra, CondicoesFinanciamento pCondicoesFinanciamento)
+        private void ParametrizarRegraFinanciamento(ValorMeta pValorMeta, Regra pRegra, CondicoesFinanciamento pCondicoesFinanciamento)
         {
             // For fixed or externally obtained rate methods, a zero client rate is filled with the
             // table's default rate.
@@ -651,7 +651,7 @@ namespace IXTEREN.Calculos.BLL
         /// <summary>
         /// Obtém valor da comissão de taxa máxima.
         /// </summary>
-        /// <param name="pCalcOper">Lista de comissões do cálculo de operação.</param>
+        /// <param name="pCalcOper">Cálculo da operação.</param>
         /// <returns>
         /// O valor da comissão de taxa máxima.
         /// </returns>
@@ -663,13 +663,13 @@ namespace IXTEREN.Calculos.BLL
             {
                 for (int i = 0; i < pCalcOper.Comissao.CountCalcDesp; i++)
                 {
-                    TpDspCms descricao = (TpDspCms)pCalcOper.Comissao[i];
+                    TpDspCms comissao = (TpDspCms)pCalcOper.Comissao[i];
                     // Only calculated commissions marked as a percentage of the release tied to
                     // the maximum rate are summed. Zero is returned for a null operation or
                     // commission list.
-                    if (descricao.Calculado && descricao.RegDesp.TipoPercVlrLibConfTxMax)
+                    if (comissao.Calculado && comissao.RegDesp.TipoPercVlrLibConfTxMax)
                     {
-                        valor += descricao.ValorCalculado;
+                        valor += comissao.ValorCalculado;
                     }
                 }
             }
@@ -797,8 +797,8 @@ namespace IXTEREN.Calculos.BLL
                 // commission into the original installment. The outer call takes the present value
                 // of the current installment at that rate, and subtracting the original requested
                 // value leaves the current commission.
-                Double taxa = CalculaIrrComposto(0, this.objCalcOper.VlrParc, CalculaIrrComposto(pVariacaoComissao.ValorSolicitadoOriginal + pVariacaoComissao.ValorComissaoOriginal, pVariacaoComissao.ValorParcelaOriginal, 0, this.objCalcOper.QtdParc, this.objCalcOper.DtBase, Juros.ConverterBaseClcJr(this.objCalcOper.TpJr.BaseClc)), this.objCalcOper.QtdParc, this.objCalcOper.DtBase, Juros.ConverterBaseClcJr(this.objCalcOper.TpJr.BaseClc));
-                pVariacaoComissao.ValorComissaoAtual = taxa - pVariacaoComissao.ValorSolicitadoOriginal;
+                Double valorPresente = CalculaIrrComposto(0, this.objCalcOper.VlrParc, CalculaIrrComposto(pVariacaoComissao.ValorSolicitadoOriginal + pVariacaoComissao.ValorComissaoOriginal, pVariacaoComissao.ValorParcelaOriginal, 0, this.objCalcOper.QtdParc, this.objCalcOper.DtBase, Juros.ConverterBaseClcJr(this.objCalcOper.TpJr.BaseClc)), this.objCalcOper.QtdParc, this.objCalcOper.DtBase, Juros.ConverterBaseClcJr(this.objCalcOper.TpJr.BaseClc));
+                pVariacaoComissao.ValorComissaoAtual = valorPresente - pVariacaoComissao.ValorSolicitadoOriginal;
             }
             else if (pValorMeta == ValorMeta.ValorSolicitado)
             {
@@ -1008,12 +1008,12 @@ namespace IXTEREN.Calculos.BLL
         /// <summary>
         /// Altera o valor do percentual da comissão para taxa máxima.
         /// </summary>
-        /// <param name="pCalcOper">Lista de cálculo de operação.</param>
+        /// <param name="pCalcOper">Cálculo da operação.</param>
         /// <param name="pVariacaoComissao">Objeto com informações para cálculo da variação da comissão.</param>
         /// <param name="pMeta">Tipo do cálculo.</param>
         private void AjustarPercentualComissaoTaxaMaxima(CalculoOperacao pCalcOper, VariacaoComissao pVariacaoComissao, ValorMeta pMeta)
         {
-            double percentual = 0;
+            double proporcaoComissao = 0;
             // A negative commission raises an error before any percentage is applied.
             if (pVariacaoComissao.ValorComissaoAtual < 0)
             {
@@ -1025,7 +1025,7 @@ namespace IXTEREN.Calculos.BLL
             // percentage is zeroed.
             if (pVariacaoComissao.ValorComissaoOriginal > 0)
             {
-                percentual = (pVariacaoComissao.ValorComissaoAtual / pVariacaoComissao.ValorComissaoOriginal);
+                proporcaoComissao = (pVariacaoComissao.ValorComissaoAtual / pVariacaoComissao.ValorComissaoOriginal);
             }
 
             for (int i = 0; i < pCalcOper.Comissao.CountCalcDesp; i++)
@@ -1035,7 +1035,7 @@ namespace IXTEREN.Calculos.BLL
                 // are scaled.
                 if (comissao.RegDesp.TipoPercVlrLibConfTxMax && comissao.RegDesp.Faixa.Length != 0 && pCalcOper.QtdParc >= comissao.RegDesp.Faixa[0].FxIni && pCalcOper.QtdParc <= comissao.RegDesp.Faixa[0].FxFim)
                 {
-                    comissao.RegDesp.VlrPrc *= percentual;
+                    comissao.RegDesp.VlrPrc *= proporcaoComissao;
 
                     // For a requested-value goal the commission base is switched to its new-value
                     // variant. Any base other than the two listed becomes C_BVlrLibNovo.

@@ -185,9 +185,9 @@ namespace IXTEREN.Calculos.BLL
             Calculos.DML.Parcelas nTmpParcelas;
             Calculos.DML.Parcela nTmpParcela;
 
-            double nTmpValorIocTotalAssoliutoPrincMenor365;
+            double nTmpValorIocTotalPrazo;
             double nTmpValorPrincipalTotal;
-            double nTmpValorIocTotalAssoliutoPrincMenor365_365;
+            double nTmpValorIocTotal365;
 
             prazos = new Dictionary<string, Dictionary<int, int>>();
             valoresIocPrazo = new Dictionary<string, Dictionary<int, double>>();
@@ -201,8 +201,8 @@ namespace IXTEREN.Calculos.BLL
                 int nTmpPrazo;
 
                 nTmpValorPrincipalTotal = 0;
-                nTmpValorIocTotalAssoliutoPrincMenor365 = 0;
-                nTmpValorIocTotalAssoliutoPrincMenor365_365 = 0;
+                nTmpValorIocTotalPrazo = 0;
+                nTmpValorIocTotal365 = 0;
 
                 nTmpParcelas = new Calculos.DML.Parcelas();
 
@@ -269,17 +269,17 @@ namespace IXTEREN.Calculos.BLL
 
                 foreach (KeyValuePair<int, double> item in nTmpIocsCalculados)
                 {
-                    nTmpValorIocTotalAssoliutoPrincMenor365 += item.Value;
+                    nTmpValorIocTotalPrazo += item.Value;
                 }
 
                 foreach (KeyValuePair<int, double> item in nTmpIocCalculados365)
                 {
-                    nTmpValorIocTotalAssoliutoPrincMenor365_365 += item.Value;
+                    nTmpValorIocTotal365 += item.Value;
                 }
 
                 // Complement = IOC at 365 days minus IOC at the real terms. For example, 120.00 at
                 // 365 days against 80.00 at the real terms gives 40.00.
-                operacoes[i].ValorIocComplementar365 = nTmpValorIocTotalAssoliutoPrincMenor365_365 - nTmpValorIocTotalAssoliutoPrincMenor365;
+                operacoes[i].ValorIocComplementar365 = nTmpValorIocTotal365 - nTmpValorIocTotalPrazo;
 
                 // Add throws if two operations share a NumeroOperacao and both have qualifying
                 // instalments.
@@ -301,13 +301,13 @@ namespace IXTEREN.Calculos.BLL
             double nTmpValorParcela = pObjCalculo.VlrParc;
             double nTmpPrIsentoIoc = pObjCalculo.IOC.PrIsentoIoc;
             double nTmpPrIsentoIocAdic = pObjCalculo.IOC.PrIsentoIocAdic;
-            double nTmpValorParcSADJLOG;
+            double nTmpValorPrincipalParcReneg;
             
-            nTmpValorParcSADJLOG = operacoes.SomarValorPrincipalParcelas();
+            nTmpValorPrincipalParcReneg = operacoes.SomarValorPrincipalParcelas();
 
             // For example, a total of 10000 with 3000 already in renegotiated instalments
             // calculates on 7000.
-            pObjCalculo.VlrSol = pValorPrincipalTotal - nTmpValorParcSADJLOG;
+            pObjCalculo.VlrSol = pValorPrincipalTotal - nTmpValorPrincipalParcReneg;
             pObjCalculo.VlrParc = 0;
             pObjCalculo.IOC.PrIsentoIoc = 0;
             pObjCalculo.IOC.PrIsentoIocAdic = 0;
@@ -325,8 +325,9 @@ namespace IXTEREN.Calculos.BLL
             vtDtVctoCalc = pObjCalculo.VtDtVcto;
 
             databaseCalc = pObjCalculo.DtBase;
-            // The base captured here is later passed to CalcularIOCComplementar. It stays null
-            // until this method has run, so calling this first changes the complementary result.
+            // The base captured here is later passed to CalcularIOCComplementar. It keeps its
+            // default until this method has run, so calling this first changes the complementary
+            // result.
             baseCalculoJuros = pObjCalculo.TpJr.BaseClc;
 
             qtdParcCalc = pObjCalculo.QtdParc;
@@ -335,7 +336,7 @@ namespace IXTEREN.Calculos.BLL
 
             vlrParcCalc = pObjCalculo.VlrParc;
             vlrSolCalc = pObjCalculo.VlrSol;
-            vlrPrincParcRenegCalc = nTmpValorParcSADJLOG;
+            vlrPrincParcRenegCalc = nTmpValorPrincipalParcReneg;
             vlrOpczCalc = pObjCalculo.VlrOpcz;
 
             vlrPrincTotal = pValorPrincipalTotal;
@@ -361,8 +362,7 @@ namespace IXTEREN.Calculos.BLL
 
         public void AtribuirOperacoes(Calculos.DML.OperacoesOriginaisRenegociacao pOperacoes)
         {
-            IXTEREN.Calculos.DML.OperacoesOriginaisRenegociacao nTmpOperacoes = pOperacoes;
-            operacoes = nTmpOperacoes;
+            operacoes = pOperacoes;
         }
 
         public Calculos.DML.OperacoesOriginaisRenegociacao RetornarOperacoes()

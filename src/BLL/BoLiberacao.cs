@@ -62,7 +62,6 @@ namespace IXTEREN.Calculos.BLL
                                 IXTEREN.Util.Matemati.L_Round(pLiberacoes[i].Valor, 2) > 0)
                             {
                                 pLiberacoes[i].Valor += nTmpValorDiferenca;
-                                double nTmpTotalLiberado = pLiberacoes.RetornarSomaValorLiberado();
 
                                 break;
                             }
