@@ -200,11 +200,11 @@ namespace IXTEREN.Calculos.BLL
                     objCalcOper.Despesa[indice].RegraPolitica.Codigo = pDespesas[i].Codigo;
                     objCalcOper.Despesa[indice].RegraPolitica.Item = pDespesas[i].Item;
                     objCalcOper.Despesa[indice].RegraPolitica.Grupo = pDespesas[i].Grupo;
-                    objCalcOper.Despesa[indice].RegraPolitica.ItemControle = ((DespesaPadrao)pDespesas[i]).ItemControle;
+                    objCalcOper.Despesa[indice].RegraPolitica.ItemControle = pDespesas[i].ItemControle;
                     objCalcOper.Despesa[indice].RegraPolitica.Tipo = pDespesas[i].TipoDespesa.Codigo;
-                    objCalcOper.Despesa[indice].RegraPolitica.TipoCalculo = JDEnum.ConverterTipoCalculo(((DespesaPadrao)pDespesas[i]).TipoCalculo);
-                    objCalcOper.Despesa[indice].RegraPolitica.TipoCalculoOriginal = JDEnum.ConverterTipoCalculo(((DespesaPadrao)pDespesas[i]).TipoCalculoOriginal);
-                    objCalcOper.Despesa[indice].RegraPolitica.TipoIntervaloCobranca = (int)((DespesaPadrao)pDespesas[i]).TipoIntervaloCobranca;
+                    objCalcOper.Despesa[indice].RegraPolitica.TipoCalculo = JDEnum.ConverterTipoCalculo(pDespesas[i].TipoCalculo);
+                    objCalcOper.Despesa[indice].RegraPolitica.TipoCalculoOriginal = JDEnum.ConverterTipoCalculo(pDespesas[i].TipoCalculoOriginal);
+                    objCalcOper.Despesa[indice].RegraPolitica.TipoIntervaloCobranca = (int)pDespesas[i].TipoIntervaloCobranca;
                 }
             }
             else
@@ -318,22 +318,15 @@ namespace IXTEREN.Calculos.BLL
                                 // adds nothing.
                                 if (pLiberacoes != null && pPoliticaDespesas.Itens[i].Elegibilidade.UtilizaTipoLiberacao)
                                 {
-                                    // The collected release histories are reset when the item
-                                    // number changes from the last liquidated one. Consecutive
-                                    // items with the same number share the list, which shrinks by
-                                    // one entry each time.
+                                    // historicosFinanceiros is created anew for each policy item,
+                                    // so it is empty here and the releases are always scanned.
                                     if (liberacaoLiquidadaAnterior == 0 || liberacaoLiquidadaAnterior != regraPoliticaDespesa.Item)
                                     {
                                         historicosFinanceiros.Clear();
                                     }
 
-                                    // When histories remain from the previous item with the same
-                                    // number, the expense is added at zero without rescanning the
-                                    // releases.
                                     if (historicosFinanceiros.Count == 0)
                                     {
-                                        double valor;
-
                                         for (int j = 0; j < pLiberacoes.Count; j++)
                                         {
                                             if (pPoliticaDespesas.Itens[i].Elegibilidade.Liberacao == pLiberacoes[j].HistoricoFinanceiro.TipoDocumento)
@@ -342,15 +335,7 @@ namespace IXTEREN.Calculos.BLL
                                             }
                                         }
 
-                                        HistoricosFinanceiros historicoOriginalDeducao = new HistoricosFinanceiros();
-
-                                        if (historicosFinanceiros.Count > 0)
-                                        {
-                                            historicoOriginalDeducao.Add(historicosFinanceiros[0]);
-                                        }
-
-                                        valor = 0;
-                                        despesa.addCalcDesp(new CalcValorFixo(valor, regraPoliticaDespesa));
+                                        despesa.addCalcDesp(new CalcValorFixo(0, regraPoliticaDespesa));
 
                                         if (historicosFinanceiros.Count > 0)
                                         {
@@ -435,12 +420,12 @@ namespace IXTEREN.Calculos.BLL
                 // Only the first TC-type expense in the incoming list goes through the TC rules,
                 // because ApenasUmaCobrancaTC is set once it is handled. Any later TC entries drop
                 // to the else branch and keep their own value as a fixed amount.
-                if (VerificaTipoDespesaTC(((DespesaPadrao)pDespesas[i]).TipoCalculo) && ApenasUmaCobrancaTC == -1)
+                if (VerificaTipoDespesaTC(pDespesas[i].TipoCalculo) && ApenasUmaCobrancaTC == -1)
                 {
 
                     if (indiceDespesaTC >= 0)
                     {
-                        if (!ValidarCobrancaDespesa(((DespesaPadrao)pDespesas[i]).TipoCalculo))
+                        if (!ValidarCobrancaDespesa(pDespesas[i].TipoCalculo))
                         {
                             // A positive TC value that can no longer be charged is zeroed here.
                             // Its index and amount are kept so the result can report the amount to
@@ -508,11 +493,11 @@ namespace IXTEREN.Calculos.BLL
                 objCalcOper.Despesa[indice].RegraPolitica.Codigo = pDespesas[i].Codigo;
                 objCalcOper.Despesa[indice].RegraPolitica.Item = pDespesas[i].Item;
                 objCalcOper.Despesa[indice].RegraPolitica.Grupo = pDespesas[i].Grupo;
-                objCalcOper.Despesa[indice].RegraPolitica.ItemControle = ((DespesaPadrao)pDespesas[i]).ItemControle;
+                objCalcOper.Despesa[indice].RegraPolitica.ItemControle = pDespesas[i].ItemControle;
                 objCalcOper.Despesa[indice].RegraPolitica.Tipo = pDespesas[i].TipoDespesa.Codigo;
-                objCalcOper.Despesa[indice].RegraPolitica.TipoCalculo = JDEnum.ConverterTipoCalculo(((DespesaPadrao)pDespesas[i]).TipoCalculo);
-                objCalcOper.Despesa[indice].RegraPolitica.TipoCalculoOriginal = JDEnum.ConverterTipoCalculo(((DespesaPadrao)pDespesas[i]).TipoCalculoOriginal);
-                objCalcOper.Despesa[indice].RegraPolitica.TipoIntervaloCobranca = (int)((DespesaPadrao)pDespesas[i]).TipoIntervaloCobranca;
+                objCalcOper.Despesa[indice].RegraPolitica.TipoCalculo = JDEnum.ConverterTipoCalculo(pDespesas[i].TipoCalculo);
+                objCalcOper.Despesa[indice].RegraPolitica.TipoCalculoOriginal = JDEnum.ConverterTipoCalculo(pDespesas[i].TipoCalculoOriginal);
+                objCalcOper.Despesa[indice].RegraPolitica.TipoIntervaloCobranca = (int)pDespesas[i].TipoIntervaloCobranca;
             }
             // When the policy defines a TC item but the incoming list had none, a TC expense is
             // appended at the end. Its position is recorded in indiceDespesaTCIncluida so the
@@ -874,54 +859,54 @@ namespace IXTEREN.Calculos.BLL
 
         protected Simulacao PreencheResultado(CalculoOperacao pCalcOper, CondicoesFinanciamento pCondicoesFinanciamento, TabelaFinanciamento pTabelaFinanciamento, PoliticaDespesa pPoliticaDespesa, Produto pProduto)
         {
-            Simulacao pSimulacao = new Simulacao();
+            Simulacao simulacao = new Simulacao();
 
-            pSimulacao.DataBase = pCalcOper.DtBase;
-            pSimulacao.QuantidadeParcelas = pCalcOper.QtdParc;
-            pSimulacao.TaxaCliente = pCalcOper.TxJurosCL;
-            pSimulacao.ValorFinanciado = pCalcOper.VlrSol;
-            pSimulacao.ValorEntrada = pCondicoesFinanciamento.ValorEntrada;
-            pSimulacao.ValorParcela = pCalcOper.VlrParc;
+            simulacao.DataBase = pCalcOper.DtBase;
+            simulacao.QuantidadeParcelas = pCalcOper.QtdParc;
+            simulacao.TaxaCliente = pCalcOper.TxJurosCL;
+            simulacao.ValorFinanciado = pCalcOper.VlrSol;
+            simulacao.ValorEntrada = pCondicoesFinanciamento.ValorEntrada;
+            simulacao.ValorParcela = pCalcOper.VlrParc;
 
-            pSimulacao.Taxa.Cl.Mes = pCalcOper.TxJurosCL;
-            // The annual rate compounds the monthly rate over 12 periods on a 360-day base, or
-            // over 365 / 30 ≈ 12.1667 periods on a 365-day base.
-            pSimulacao.Taxa.Cl.Ano = pCalcOper.TpJr.BaseClc == ClBaseClcJr.C_365 ? Matemati.L_Fin(pCalcOper.TxJurosCL, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0) : Matemati.L_Fin(pCalcOper.TxJurosCL, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12);
+            simulacao.Taxa.Cl.Mes = pCalcOper.TxJurosCL;
+            // The annual rate compounds the monthly rate over 365 / 30 ≈ 12.1667 periods on a
+            // 365-day base, and over 12 periods on any other base.
+            simulacao.Taxa.Cl.Ano = pCalcOper.TpJr.BaseClc == ClBaseClcJr.C_365 ? Matemati.L_Fin(pCalcOper.TxJurosCL, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0) : Matemati.L_Fin(pCalcOper.TxJurosCL, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12);
 
-            pSimulacao.Taxa.Ap.Mes = pCalcOper.TxJurosAP;
-            pSimulacao.TaxaTir = pCalcOper.TxJurosAP;
-            pSimulacao.Taxa.Ap.Ano = pCalcOper.TpJr.BaseClc == ClBaseClcJr.C_365 ? Matemati.L_Fin(pCalcOper.TxJurosAP, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0) : Matemati.L_Fin(pCalcOper.TxJurosAP, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12);
+            simulacao.Taxa.Ap.Mes = pCalcOper.TxJurosAP;
+            simulacao.TaxaTir = pCalcOper.TxJurosAP;
+            simulacao.Taxa.Ap.Ano = pCalcOper.TpJr.BaseClc == ClBaseClcJr.C_365 ? Matemati.L_Fin(pCalcOper.TxJurosAP, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0) : Matemati.L_Fin(pCalcOper.TxJurosAP, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12);
             
-            pSimulacao.Taxa.Cet.Mes = pCalcOper.TxJurosCET;
+            simulacao.Taxa.Cet.Mes = pCalcOper.TxJurosCET;
             // The CET test is reversed relative to the other rates: it checks for the 360-day
             // base, so any base other than C_360 uses the 365 / 30 period count.
-            pSimulacao.Taxa.Cet.Ano = pCalcOper.BaseClcCET == ClBaseClcJr.C_360 ? Matemati.L_Fin(pCalcOper.TxJurosCET, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12) : Matemati.L_Fin(pCalcOper.TxJurosCET, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0);
+            simulacao.Taxa.Cet.Ano = pCalcOper.BaseClcCET == ClBaseClcJr.C_360 ? Matemati.L_Fin(pCalcOper.TxJurosCET, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12) : Matemati.L_Fin(pCalcOper.TxJurosCET, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0);
 
-            pSimulacao.Taxa.Nominal.Mes = pCalcOper.TxJurosNominal;
-            pSimulacao.Taxa.Nominal.Ano = pCalcOper.TpJr.BaseClc == ClBaseClcJr.C_365 ? Matemati.L_Fin(pCalcOper.TxJurosNominal, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0) : Matemati.L_Fin(pCalcOper.TxJurosNominal, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12);
+            simulacao.Taxa.Nominal.Mes = pCalcOper.TxJurosNominal;
+            simulacao.Taxa.Nominal.Ano = pCalcOper.TpJr.BaseClc == ClBaseClcJr.C_365 ? Matemati.L_Fin(pCalcOper.TxJurosNominal, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 365 / 30.0) : Matemati.L_Fin(pCalcOper.TxJurosNominal, Matemati.TpRetFin.Ano, TpJrSC.C_Simples, Matemati.TpRetFin.Ano, 12);
 
             if (pTabelaFinanciamento != null)
             {
                 if (TiposCalculo.VerificaSeTipoCalcRebate(pTabelaFinanciamento.TipoCalculo))
                 {
-                    pSimulacao.Taxa.Rebate.Mes = pTabelaFinanciamento.TaxaCliente.Mes;
-                    pSimulacao.Taxa.Rebate.Ano = pTabelaFinanciamento.TaxaCliente.Ano;
+                    simulacao.Taxa.Rebate.Mes = pTabelaFinanciamento.TaxaCliente.Mes;
+                    simulacao.Taxa.Rebate.Ano = pTabelaFinanciamento.TaxaCliente.Ano;
                 }
             }
 
-            pSimulacao.IOC.Valor = pCalcOper.IOC.ValorCalculado;
-            pSimulacao.IOC.Financia = pCalcOper.IOC.Financiar == Financia.Sim;
-            pSimulacao.IOC.Debita = pCalcOper.IOC.Debitar == Debita.Sim;
-            pSimulacao.Vencimento1oData = pCalcOper.Dt1Vcto;
-            pSimulacao.VencimentoUltimoData = pCalcOper.DtUVcto;
-            pSimulacao.ValorPrincipal = pCalcOper.VlrOpcz;
-            pSimulacao.ValorBruto = pCalcOper.VlrBruto;
-            pSimulacao.ValorLiquido = pCalcOper.VlrLiq;
-            pSimulacao.FatorPrice = pCalcOper.Price.price;
-            pSimulacao.Vencimento1oTipo = pCondicoesFinanciamento.Vencimento1oTipo;
-            pSimulacao.Periodicidade = pCondicoesFinanciamento.Periodicidade;
-            pSimulacao.TaxaRetorno = pCondicoesFinanciamento.TaxaRetorno;
-            pSimulacao.Carencia = Datas.Dt_ClcCarencia(pCalcOper.DtBase, pCalcOper.Dt1Vcto, false, R_3060ANIV);
+            simulacao.IOC.Valor = pCalcOper.IOC.ValorCalculado;
+            simulacao.IOC.Financia = pCalcOper.IOC.Financiar == Financia.Sim;
+            simulacao.IOC.Debita = pCalcOper.IOC.Debitar == Debita.Sim;
+            simulacao.Vencimento1oData = pCalcOper.Dt1Vcto;
+            simulacao.VencimentoUltimoData = pCalcOper.DtUVcto;
+            simulacao.ValorPrincipal = pCalcOper.VlrOpcz;
+            simulacao.ValorBruto = pCalcOper.VlrBruto;
+            simulacao.ValorLiquido = pCalcOper.VlrLiq;
+            simulacao.FatorPrice = pCalcOper.Price.price;
+            simulacao.Vencimento1oTipo = pCondicoesFinanciamento.Vencimento1oTipo;
+            simulacao.Periodicidade = pCondicoesFinanciamento.Periodicidade;
+            simulacao.TaxaRetorno = pCondicoesFinanciamento.TaxaRetorno;
+            simulacao.Carencia = Datas.Dt_ClcCarencia(pCalcOper.DtBase, pCalcOper.Dt1Vcto, false, R_3060ANIV);
 
             // Sequence numbers are shared by commissions and expenses. Commissions are numbered
             // first from 1, and expenses continue from the next number.
@@ -933,47 +918,47 @@ namespace IXTEREN.Calculos.BLL
                 // sequence number.
                 if (((TpDspCms)pCalcOper.Comissao[i]).Calculado)
                 {
-                    IXTEREN.Calculos.DML.Comissao pComissao = new DML.Comissao();
-                    pComissao.Codigo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Codigo;
-                    pComissao.Grupo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Grupo;
-                    pComissao.Item = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Item;
-                    pComissao.ItemControle = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.ItemControle;
-                    pComissao.Financia = ((TpDspCms)pCalcOper.Comissao[i]).Despesa.Financiar == Financia.Sim ? true : false;
-                    pComissao.Debita = ((TpDspCms)pCalcOper.Comissao[i]).Despesa.Debitar == Debita.Sim ? true : false;
-                    pComissao.Data = this.objCalcOper.DtBase;
-                    pComissao.Valor = ((TpDspCms)pCalcOper.Comissao[i]).ValorCalculado;
-                    pComissao.TipoCalculo = JDEnum.TipoCalculoDespesa.Isento;
-                    pComissao.TipoCalculoOriginal = JDEnum.TipoCalculoDespesa.Isento;
-                    pComissao.Exibe = (JDEnum.TipoExibeDespesa)((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Exibe;
-                    pComissao.AlteraDespesa = (JDEnum.TipoAlteraDespesa)((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.AlteraDespesa;
-                    pComissao.ValorMinimo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.ValorMinimo;
-                    pComissao.ValorMaximo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.ValorMaximo;
-                    pComissao.BaseCalculo = ((TpDspCms)pCalcOper.Comissao[i]).VlrBase;
-                    pComissao.TipoCalculoComissao = JDEnum.ConverterTipoCalculoComissao(((TpDspCms)pCalcOper.Comissao[i]).RegDesp.SiglaTpClcCms);
+                    IXTEREN.Calculos.DML.Comissao comissao = new DML.Comissao();
+                    comissao.Codigo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Codigo;
+                    comissao.Grupo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Grupo;
+                    comissao.Item = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Item;
+                    comissao.ItemControle = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.ItemControle;
+                    comissao.Financia = ((TpDspCms)pCalcOper.Comissao[i]).Despesa.Financiar == Financia.Sim ? true : false;
+                    comissao.Debita = ((TpDspCms)pCalcOper.Comissao[i]).Despesa.Debitar == Debita.Sim ? true : false;
+                    comissao.Data = this.objCalcOper.DtBase;
+                    comissao.Valor = ((TpDspCms)pCalcOper.Comissao[i]).ValorCalculado;
+                    comissao.TipoCalculo = JDEnum.TipoCalculoDespesa.Isento;
+                    comissao.TipoCalculoOriginal = JDEnum.TipoCalculoDespesa.Isento;
+                    comissao.Exibe = (JDEnum.TipoExibeDespesa)((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Exibe;
+                    comissao.AlteraDespesa = (JDEnum.TipoAlteraDespesa)((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.AlteraDespesa;
+                    comissao.ValorMinimo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.ValorMinimo;
+                    comissao.ValorMaximo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.ValorMaximo;
+                    comissao.BaseCalculo = ((TpDspCms)pCalcOper.Comissao[i]).VlrBase;
+                    comissao.TipoCalculoComissao = JDEnum.ConverterTipoCalculoComissao(((TpDspCms)pCalcOper.Comissao[i]).RegDesp.SiglaTpClcCms);
 
-                    pComissao.CodigoBackoffice = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CodigoBackOffice;
-                    pComissao.TipoDespesa.Codigo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Tipo;
-                    pComissao.TipoDespesa.Descricao = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Descricao;
+                    comissao.CodigoBackoffice = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CodigoBackOffice;
+                    comissao.TipoDespesa.Codigo = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Tipo;
+                    comissao.TipoDespesa.Descricao = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.Descricao;
 
-                    pComissao.CodigoComissao = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CodCms;
-                    pComissao.CodigoComissionado = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CodCom;
-                    pComissao.ControleComissao = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CtrlCms;
-                    pComissao.ItemComissao = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.ItemCms;
+                    comissao.CodigoComissao = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CodCms;
+                    comissao.CodigoComissionado = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CodCom;
+                    comissao.ControleComissao = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.CtrlCms;
+                    comissao.ItemComissao = ((TpDspCms)pCalcOper.Comissao[i]).RegDesp.ItemCms;
 
-                    pComissao.Sequencia = indice;
-                    pComissao.Isentar = ((TpDspCms)pCalcOper.Comissao[i]).Despesa.Isentar;
-                    pComissao.PermiteIsentar = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.PermiteIsentar;
+                    comissao.Sequencia = indice;
+                    comissao.Isentar = ((TpDspCms)pCalcOper.Comissao[i]).Despesa.Isentar;
+                    comissao.PermiteIsentar = ((TpDspCms)pCalcOper.Comissao[i]).RegraPoliticaDespesa.PermiteIsentar;
                     indice++;
 
-                    pComissao.Valor = ((TpDspCms)pCalcOper.Comissao[i]).ValorCalculado;
+                    comissao.Valor = ((TpDspCms)pCalcOper.Comissao[i]).ValorCalculado;
 
-                    pSimulacao.Comissoes.Add(pComissao);
+                    simulacao.Comissoes.Add(comissao);
                 }
             }
 
-            pSimulacao.Despesas.IndiceDespesaTCAlterada = indiceDespesaTCAlterada;
-            pSimulacao.Despesas.IndiceDespesaTCIncluida = indiceDespesaTCIncluida;
-            pSimulacao.Despesas.ValorTCASerDevolvido = valorTCASerDevolvido;
+            simulacao.Despesas.IndiceDespesaTCAlterada = indiceDespesaTCAlterada;
+            simulacao.Despesas.IndiceDespesaTCIncluida = indiceDespesaTCIncluida;
+            simulacao.Despesas.ValorTCASerDevolvido = valorTCASerDevolvido;
 
             for (int i = 0; i < pCalcOper.Despesa.Count; i++)
             {
@@ -1007,7 +992,7 @@ namespace IXTEREN.Calculos.BLL
 
 
                 // The commissioned type is looked up by item number only in a first calculation.
-                // Recalculations keep whatever the expense already carries.
+                // In a recalculation it keeps its default.
                 if(pPoliticaDespesa != null && despesaCalculada.TipoCalculo == JDEnum.TipoCalculoDespesa.Tipo_Comissionado && pCondicoesFinanciamento.Recalculo == false)
                 {
                     ItemPoliticaDespesa politicaDespesaAtual = pPoliticaDespesa.Itens.Find(x => x.Item == despesaCalculada.Item);
@@ -1016,18 +1001,18 @@ namespace IXTEREN.Calculos.BLL
                 
                 indice++;
 
-                pSimulacao.Despesas.Add(despesaCalculada);
+                simulacao.Despesas.Add(despesaCalculada);
             }
 
             // With principal-at-end price schedules, each installment's period starts at the
             // previous due date instead of the base date.
-            bool temPriceVariavel = pCalcOper.TpCalculo.TpClcParc == ClParcela.PrincipalFinal || pCalcOper.TpCalculo.TpClcParc == ClParcela.PrincipalFinalVariavel;
+            bool temPrincipalFinal = pCalcOper.TpCalculo.TpClcParc == ClParcela.PrincipalFinal || pCalcOper.TpCalculo.TpClcParc == ClParcela.PrincipalFinalVariavel;
 
             // The IOC, date, principal, interest and installment arrays are assumed to hold at
             // least QtdParc entries after the calculation.
             for (int i = 0; i < pCalcOper.QtdParc; i++)
             {
-                pSimulacao.Parcelas.Add(new IXTEREN.Calculos.DML.Parcela(i + 1, pCalcOper.IOC.VtIoc[i], pCalcOper.VtDtVcto[i], pCalcOper.VtDtVcto[i].Subtract(pCalcOper.DtBase).Days, pCalcOper.VtVlrPrincParc[i], pCalcOper.VtVlrJurParc[i], pCalcOper.VtVlrParc[i], (temPriceVariavel == false || i <= 0) ? pCalcOper.DtBase : pCalcOper.VtDtVcto[i - 1], pCalcOper.VtDtVcto[i], TipoParcela.Calculada, pProduto == null ? JDEnum.TiposFormaRecebimento.NaoConsiderado : pProduto.Recebimento.FormaRecebimento));
+                simulacao.Parcelas.Add(new IXTEREN.Calculos.DML.Parcela(i + 1, pCalcOper.IOC.VtIoc[i], pCalcOper.VtDtVcto[i], pCalcOper.VtDtVcto[i].Subtract(pCalcOper.DtBase).Days, pCalcOper.VtVlrPrincParc[i], pCalcOper.VtVlrJurParc[i], pCalcOper.VtVlrParc[i], (temPrincipalFinal == false || i <= 0) ? pCalcOper.DtBase : pCalcOper.VtDtVcto[i - 1], pCalcOper.VtDtVcto[i], TipoParcela.Calculada, pProduto == null ? JDEnum.TiposFormaRecebimento.NaoConsiderado : pProduto.Recebimento.FormaRecebimento));
 
                 // In leasing tables, an installment typed by the user keeps the Digitada type when
                 // its number matches the same position in the entered flow. Installments past the
@@ -1035,10 +1020,10 @@ namespace IXTEREN.Calculos.BLL
                 if (pTabelaFinanciamento != null && pTabelaFinanciamento.TipoCalculo == TipoCalculoTabFin.Leasing
                     && (pCondicoesFinanciamento.FluxoParcelas.Count > i)
                     && pCondicoesFinanciamento.FluxoParcelas[i] != null
-                    && pCondicoesFinanciamento.FluxoParcelas[i].Numero == pSimulacao.Parcelas[i].Numero
+                    && pCondicoesFinanciamento.FluxoParcelas[i].Numero == simulacao.Parcelas[i].Numero
                     && pCondicoesFinanciamento.FluxoParcelas[i].TipoDeParcela == TipoParcela.Digitada)
                 {
-                    pSimulacao.Parcelas[i].TipoDeParcela = TipoParcela.Digitada;
+                    simulacao.Parcelas[i].TipoDeParcela = TipoParcela.Digitada;
                 }
             }
 
@@ -1059,11 +1044,11 @@ namespace IXTEREN.Calculos.BLL
                         item.Parcelas.Add(new ParcelaOriginalRenegociacao { DataVencimento = pCondicoesFinanciamento.OperacoesOriginaisRenegociacao[i].Parcelas[j].DataVencimento, NumeroParcela = pCondicoesFinanciamento.OperacoesOriginaisRenegociacao[i].Parcelas[j].NumeroParcela, ValorParcela = pCondicoesFinanciamento.OperacoesOriginaisRenegociacao[i].Parcelas[j].ValorParcela, ValorPrincipal = pCondicoesFinanciamento.OperacoesOriginaisRenegociacao[i].Parcelas[j].ValorPrincipal });     
                     }
 
-                    pSimulacao.OperacoesOriginaisRenegociacao.Add(item);
+                    simulacao.OperacoesOriginaisRenegociacao.Add(item);
                 }
             }
 
-            return pSimulacao;
+            return simulacao;
         }
 
         protected TaxaMesAno CalcularTaxaJuroMora(ProdutoCondicoes pCondicoes, double pTaxaAPaa, double pTaxaCLaa)
@@ -1180,7 +1165,7 @@ namespace IXTEREN.Calculos.BLL
                 }
                 calcIOC.PorteEmpresa = TpPmEmpr;
 
-                Juros pJurosCalculo = ParametrizarTipoJuros(pBaseCalcJuros, ClFmJuros.C_PorDentro, TpJrSC.C_Simples, ClPerJr.C_JrAnual);
+                Juros jurosCalculo = ParametrizarTipoJuros(pBaseCalcJuros, ClFmJuros.C_PorDentro, TpJrSC.C_Simples, ClPerJr.C_JrAnual);
 
                 
                 DateTime[] VtVctos = new DateTime[numeroParcelas];
@@ -1204,7 +1189,7 @@ namespace IXTEREN.Calculos.BLL
                     calcIOC.DtRefAliqIoc = pDataCadastro;
                 }
 
-                calcIOC.Calcular(pDatabase, numeroParcelas, pValorPrincipal, pTaxaCL, pJurosCalculo, VtVctos, VtVlrParc, VtVlrPrincParc);
+                calcIOC.Calcular(pDatabase, numeroParcelas, pValorPrincipal, pTaxaCL, jurosCalculo, VtVctos, VtVlrParc, VtVlrPrincParc);
 
                 for (i = 0; i < numeroParcelas; i++)
                 {
@@ -1248,7 +1233,7 @@ namespace IXTEREN.Calculos.BLL
                     ErroAut.GerarErroAut(90500044);
                     break;
             }
-            // This is reached only after error 90500044 has been raised for an unmapped type.
+            // Never reached: GerarErroAut always throws. This return only satisfies the compiler.
             return ClIoc.Ioc2219;
         }
     }
