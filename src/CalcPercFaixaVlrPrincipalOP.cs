@@ -34,11 +34,11 @@ namespace IXTEREN.Calculos
 				return valor;
 			}
 		}
-		public CalcPercFaixaVlrPrincipalOP(IDadosCalc pDadosCalc, double pValorPerc, double pValorlimiteIni, double pValorLimiteFim)
+		public CalcPercFaixaVlrPrincipalOP(IDadosCalc pDadosCalc, double pValorPerc, double pValorLimiteIni, double pValorLimiteFim)
 		{
 			valorperc = pValorPerc;
 			DadosCalc = pDadosCalc;
-			valorlimiteIni = pValorlimiteIni;
+			valorlimiteIni = pValorLimiteIni;
 			valorlimiteFim = pValorLimiteFim;
 		}
 		public void Calcular()

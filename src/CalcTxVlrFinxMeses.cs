@@ -10,7 +10,7 @@ namespace IXTEREN.Calculos
 	{
 		protected double valor;
         public IDespesa despesa; 
-		private double valorfixo;
+		private double valorpercent;
 		
 		public IDespesa Despesa
 		{
@@ -30,15 +30,15 @@ namespace IXTEREN.Calculos
 				return valor;
 			}
 		}
-		public CalcTxVlrFinxMeses(double pValorFixo)
+		public CalcTxVlrFinxMeses(double pValorPercent)
 		{
-			valorfixo = pValorFixo;
+			valorpercent = pValorPercent;
 		}
 		public void Calcular()
 		{
             // Base = (released + TAC) × months from base date to last maturity, so 1000 plus 50
             // over 12 months gives 12600.
-            valor = Matemati.L_TaxaSobreValor((this.Despesa.DadosCalc.VlrSol + this.Despesa.DadosCalc.TAC.ValorCalculado) * Datas.Dt_ClcMeses(this.Despesa.DadosCalc.DtBase, this.Despesa.DadosCalc.DtUVcto), valorfixo, Financia.Integral);
+            valor = Matemati.L_TaxaSobreValor((this.Despesa.DadosCalc.VlrSol + this.Despesa.DadosCalc.TAC.ValorCalculado) * Datas.Dt_ClcMeses(this.Despesa.DadosCalc.DtBase, this.Despesa.DadosCalc.DtUVcto), valorpercent, Financia.Integral);
 		}
 	}
 }

@@ -9,7 +9,7 @@ namespace IXTEREN.Calculos
 	public class CalcTxVlrFinxQtdParc : ICalcDespesaPolitica
 	{
 		private IRegraPoliticaDespesa regraPoliticaDespesa;
-		private double valorfixoCalc;
+		private double valorpercent;
 		
 		protected double valor;
 		protected IDadosCalc DadosCalc;
@@ -56,9 +56,9 @@ namespace IXTEREN.Calculos
 				valorFixo = value;
 			}
 		}
-		public CalcTxVlrFinxQtdParc(IDadosCalc pDadosCalc, double pValorFixoCalc, IRegraPoliticaDespesa pRegraPoliticaDespesa)
+		public CalcTxVlrFinxQtdParc(IDadosCalc pDadosCalc, double pValorPercent, IRegraPoliticaDespesa pRegraPoliticaDespesa)
 		{
-			valorfixoCalc = pValorFixoCalc;
+			valorpercent = pValorPercent;
 			DadosCalc = pDadosCalc;
 			regraPoliticaDespesa = pRegraPoliticaDespesa;
 		}
@@ -66,7 +66,7 @@ namespace IXTEREN.Calculos
 		{
 			// TAC must be calculated first; with 1000 plus 50 over 10 installments the base is
 			// 10500.
-			valor = Matemati.L_TaxaSobreValor((DadosCalc.VlrSol + DadosCalc.TAC.ValorCalculado) * DadosCalc.QtdParc, valorfixoCalc, Financia.Integral);
+			valor = Matemati.L_TaxaSobreValor((DadosCalc.VlrSol + DadosCalc.TAC.ValorCalculado) * DadosCalc.QtdParc, valorpercent, Financia.Integral);
 		}
 		public void AlterarValorCalculado(double valorDespesa)
 		{

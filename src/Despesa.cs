@@ -219,16 +219,16 @@ namespace IXTEREN.Calculos
 
             // Only when the screen edits the value as a percentage is PercentualAplicado written
             // back to the rule, so that it matches the clamped amount.
-            var tipoIntervalorEdita = calcDespesaPolitica.RegraPoliticaDespesa.TipoEdicaoVlrTela == CalcUtil.TipoIntervaloDespesa.Percentual;
+            var edicaoPercentual = calcDespesaPolitica.RegraPoliticaDespesa.TipoEdicaoVlrTela == CalcUtil.TipoIntervaloDespesa.Percentual;
 
             // A maximum of zero means there is no ceiling. The minimum has no such guard, so a
             // minimum of zero never raises a non-negative value. The maximum is tested first, so
             // when min exceeds max the ceiling wins.
             if (valorMaximoCalculado != 0 && pDespesa.ValorCalculado > valorMaximoCalculado)
             {
-                if (tipoIntervalorEdita)
+                if (edicaoPercentual)
                 {
-                    calcDespesaPolitica.RegraPoliticaDespesa.PercentualAplicado = this.RetornarPercentualAplicado(calculaPercentual, tipoIntervalorEdita, valorMaximoCalculado, pDespesa);
+                    calcDespesaPolitica.RegraPoliticaDespesa.PercentualAplicado = this.RetornarPercentualAplicado(calculaPercentual, edicaoPercentual, valorMaximoCalculado, pDespesa);
                 }
 
                 calcDespesaPolitica.AlterarValorCalculado(valorMaximoCalculado);
@@ -236,9 +236,9 @@ namespace IXTEREN.Calculos
             else if (pDespesa.ValorCalculado < valorMinimoCalculado)
             {
                 // A computed value of zero gives no percentage to scale, so the rule keeps its own.
-                if (tipoIntervalorEdita && pDespesa.ValorCalculado != 0)
+                if (edicaoPercentual && pDespesa.ValorCalculado != 0)
                 {
-                    calcDespesaPolitica.RegraPoliticaDespesa.PercentualAplicado = this.RetornarPercentualAplicado(calculaPercentual, tipoIntervalorEdita, valorMinimoCalculado, pDespesa);
+                    calcDespesaPolitica.RegraPoliticaDespesa.PercentualAplicado = this.RetornarPercentualAplicado(calculaPercentual, edicaoPercentual, valorMinimoCalculado, pDespesa);
                 }
 
                 calcDespesaPolitica.AlterarValorCalculado(valorMinimoCalculado);
@@ -251,13 +251,13 @@ namespace IXTEREN.Calculos
         /// own EmQualValor. Other policy rules choose the base from TipoCalculoOriginal. A type
         /// that is not listed keeps RequestedValue.
         /// </summary>
-        private double CalcularLimitador(double pvlrCalc, ICalcDespesa pDespesa)
+        private double CalcularLimitador(double pPercentualLimite, ICalcDespesa pDespesa)
         {
-            var pTipoLimitador = CalcUtil.ComponentesCalc.RequestedValue;
+            var tipoLimitador = CalcUtil.ComponentesCalc.RequestedValue;
 
             if (pDespesa is ICalcDespesaPoliticaPercentual)
             {
-                pTipoLimitador = ((ICalcDespesaPoliticaPercentual)pDespesa).EmQualValor;
+                tipoLimitador = ((ICalcDespesaPoliticaPercentual)pDespesa).EmQualValor;
             }
             else if (pDespesa is ICalcDespesaPolitica)
             {
@@ -265,23 +265,23 @@ namespace IXTEREN.Calculos
                 {
                     case JDEnum.TipoCalculoDespesa.TCSDPorBruto:
                     case JDEnum.TipoCalculoDespesa.TCSDPorVlrOper:
-                        pTipoLimitador = CalcUtil.ComponentesCalc.VlrBruto;
+                        tipoLimitador = CalcUtil.ComponentesCalc.VlrBruto;
                         break;
                     case JDEnum.TipoCalculoDespesa.TCSDPorGirUpFront:
-                        pTipoLimitador = CalcUtil.ComponentesCalc.OptionalCharge;
+                        tipoLimitador = CalcUtil.ComponentesCalc.OptionalCharge;
                         break;
                     case JDEnum.TipoCalculoDespesa.TCSDPorVlrTela:
-                        pTipoLimitador = CalcUtil.ComponentesCalc.RequestedValue;
+                        tipoLimitador = CalcUtil.ComponentesCalc.RequestedValue;
                         break;
                     case JDEnum.TipoCalculoDespesa.TCSDPraticadaEmRelacao:
-                        pTipoLimitador = CalcUtil.ComponentesCalc.RequestedValue;
+                        tipoLimitador = CalcUtil.ComponentesCalc.RequestedValue;
                         break;
                 }
             }
 
             // A temporary calculator gives the amount. It is bound to the same Despesa so that it
             // reads the same calculation data. It is never added to ListCalc.
-            var limitadorCalc = new CalcValorPercentualSobre(pvlrCalc, pTipoLimitador, ((ICalcDespesaPolitica)pDespesa).RegraPoliticaDespesa)
+            var limitadorCalc = new CalcValorPercentualSobre(pPercentualLimite, tipoLimitador, ((ICalcDespesaPolitica)pDespesa).RegraPoliticaDespesa)
             {
                 Despesa = pDespesa.Despesa
             };
@@ -291,7 +291,7 @@ namespace IXTEREN.Calculos
             return limitadorCalc.ValorCalculado;
         }
 
-        private double RetornarPercentualAplicado(bool pCalculaPercentual, bool pTpIntervaloPercentual, double pValor, ICalcDespesa pDespesa)
+        private double RetornarPercentualAplicado(bool pCalculaPercentual, bool pEdicaoPercentual, double pValor, ICalcDespesa pDespesa)
         {
             double vlrTotalPercentPolitica = 1;
             if (pDespesa is ICalcDespesaPoliticaPercentual)
@@ -301,11 +301,11 @@ namespace IXTEREN.Calculos
 
             double vlrPercentualAplicado = 0;
 
-            if (pCalculaPercentual && !pTpIntervaloPercentual)
+            if (pCalculaPercentual && !pEdicaoPercentual)
             {
                 vlrPercentualAplicado = pValor;
             }
-            else if (pTpIntervaloPercentual)
+            else if (pEdicaoPercentual)
             {
                 // This recomputes the percentage from the clamp limit and the value before
                 // clamping. For example, a 2% rule that computed 50 and is capped at 30 gives 30 *

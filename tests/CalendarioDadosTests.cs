@@ -104,7 +104,7 @@ namespace IXTEREN.Calculos.Tests
             Assert.Equal(D("2030-12-01"), terca.PrimeiroDiaDoMes(-4));
         }
 
-        // pDt1Vcto "" = não informado. Dia 31 continua 31 depois de fevereiro; MesesPular salta julho.
+        // pDt1 "" = não informado. Dia 31 continua 31 depois de fevereiro; MesesPular salta julho.
         [Theory]
         [InlineData(RegParamVcto.ClPeriodo.C_Mensal, "2031-01-31", "", 0, 0, 0, 1, "", "2031-02-28;2031-03-31;2031-04-30")]
         [InlineData(RegParamVcto.ClPeriodo.C_Mensal, "2031-01-10", "", 0, 3, 0, 1, "", "2031-04-10;2031-05-10;2031-06-10")]

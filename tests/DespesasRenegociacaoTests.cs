@@ -85,7 +85,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job1_PoliticaDeDespesas_FinanciadasNoPrincipalDebitadasForaDoLiquido()
+        public void PoliticaDeDespesas_FinanciadasNoPrincipalDebitadasForaDoLiquido()
         {
             PoliticaDespesa politica = Politica(
                 Item(1, TC.ValorFixo, 500, true, true, 0, 1e9),
@@ -109,7 +109,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job1_TaxaSobreOBrutoPorPrazo()
+        public void TaxaSobreOBrutoPorPrazo()
         {
             // 0,1% do bruto (12 × 965,50 = 11.586,00) × 12 parcelas, debitada do líquido.
             Simulacao simulacao = Calcular(Politica(Item(1, TC.TxVlrBrutoPrazo, 0.1, false, true)));
@@ -118,7 +118,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job1_LeasingComFluxoMenorQueAsParcelas()
+        public void LeasingComFluxoMenorQueAsParcelas()
         {
             // Só a 1ª parcela no fluxo informado, digitada; as outras 11 ficam calculadas.
             CondicoesFinanciamento condicoes = NovasCondicoes();
@@ -139,7 +139,7 @@ namespace IXTEREN.Calculos.Tests
         [InlineData(TiposTAC.Percentual_Financiamento, 3, 300)]
         [InlineData(TiposTAC.FaixaDeValor_tpPessoaDif_Fixo, 300, 0)]
         [InlineData(TiposTAC.FaixaDeValor_tpPessoaDif_ValorPercentual, 0, 200)]
-        public void Job2_TacPorcentual_ConformeTipoDoProduto(TiposTAC pTipo, double pValorTac, double pEsperado)
+        public void TacPorcentual_ConformeTipoDoProduto(TiposTAC pTipo, double pValorTac, double pEsperado)
         {
             Produto produto = new Produto();
             produto.Condicoes.TipoTAC = pTipo;
@@ -158,7 +158,7 @@ namespace IXTEREN.Calculos.Tests
         [InlineData(4000, 120)]
         [InlineData(10000, 130)]
         [InlineData(30000, 0)]
-        public void Job2_TacValor_PelasFaixasDaRegra(double pValorFinanciado, double pEsperado)
+        public void TacValor_PelasFaixasDaRegra(double pValorFinanciado, double pEsperado)
         {
             Regra regra = NovaRegra();
             regra.Despesas.Tac.Add(new ParametroRegraTac { Tipo = TiposTac.Valor, ValorTac = 120, ValorSolicitadoInicial = 0, ValorSolicitadoFinal = 5000 });
@@ -172,7 +172,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job2_Erros_SemRegraDeTacETipoDeCalculoDesconhecido()
+        public void Erros_SemRegraDeTacETipoDeCalculoDesconhecido()
         {
             ErroAutException semRegra = Assert.Throws<ErroAutException>(() => new Calculadora().Despesas(Politica(Item(1, TC.ConformeRegraTACValor, 0)), null));
             Assert.Equal(90500435, semRegra.Codigo);
@@ -183,7 +183,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job2_DespesaInformada_SubstituiAPoliticaOuIgnoraTodaAPolitica()
+        public void DespesaInformada_SubstituiAPoliticaOuIgnoraTodaAPolitica()
         {
             PoliticaDespesa politica = Politica(Item(2, TC.PercentualVlrFinanciado, 1.5, true, true, 0, 1e9), Item(3, TC.ValorFixo_x_QtdParcelas, 10));
             CondicoesFinanciamento condicoes = NovasCondicoes();
@@ -210,7 +210,7 @@ namespace IXTEREN.Calculos.Tests
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
-        public void Job2_RecalculoValidacaoTC_DevolveOuIncluiATC(bool pComTC)
+        public void RecalculoValidacaoTC_DevolveOuIncluiATC(bool pComTC)
         {
             Produto produto = new Produto();
             produto.Condicoes.TipoTAC = TiposTAC.ValorInformado_tpPessoaDif;
@@ -243,7 +243,7 @@ namespace IXTEREN.Calculos.Tests
         [Theory]
         [InlineData(TipoRegraOperacao.Normal, null)]
         [InlineData(TipoRegraOperacao.Refinancimento, "BC")]
-        public void Job3_LiberacaoDocumento_ELiberacoesDaOperacao(TipoRegraOperacao pTipo, string pBeneficiario)
+        public void LiberacaoDocumento_ELiberacoesDaOperacao(TipoRegraOperacao pTipo, string pBeneficiario)
         {
             PoliticaDespesa politica = Politica(Item(5, TC.LibDocumento, 40), Item(6, TC.LibDocumento, 40), Item(7, TC.LibDocumento, 40));
             politica.Itens[0].Elegibilidade = new Elegibilidade { UtilizaTipoLiberacao = true, Liberacao = "TED" };
@@ -265,7 +265,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job4_TaxaContemComissao_DistribuiOLiquidoNasLiberacoes()
+        public void TaxaContemComissao_DistribuiOLiquidoNasLiberacoes()
         {
             Regra regra = NovaRegra();
             regra.TaxaPrazos.TaxaJurosContemComissao = true;
@@ -292,7 +292,7 @@ namespace IXTEREN.Calculos.Tests
         [InlineData(new double[] { 10000, 7000, 7000, 7000 }, new[] { 0, 1, 1, 1 }, new double[] { 0, 7000, 2850, 0 })]
         // Duas acima do total: uma por vez.
         [InlineData(new double[] { 10000, 12000 }, new[] { 0, 1 }, new double[] { 0, 9850 })]
-        public async Task Job4_DistribuirValores_SobraEFalta(double[] pValores, int[] pTipos, double[] pEsperados)
+        public async Task DistribuirValores_SobraEFalta(double[] pValores, int[] pTipos, double[] pEsperados)
         {
             Liberacoes liberacoes = new Liberacoes();
             for (int i = 0; i < pValores.Length; i++)
@@ -311,7 +311,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job4_DistribuirValores_SobraSoNasLiberacoesLivres()
+        public void DistribuirValores_SobraSoNasLiberacoesLivres()
         {
             Liberacoes liberacoes = new Liberacoes { Liberacao("H1", "TED", 7000), Liberacao("H2", "TED", 3000), Liberacao("H3", "TED", 100) };
             liberacoes.ForEach(x => x.Numero = liberacoes.IndexOf(x) + 1);
@@ -329,7 +329,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job5_Renegociacao_IocComplementar365()
+        public void Renegociacao_IocComplementar365()
         {
             CondicoesFinanciamento condicoes = NovasCondicoes();
             condicoes.TipoRegraOperacao = TipoRegraOperacao.Renegociacao;
@@ -365,7 +365,7 @@ namespace IXTEREN.Calculos.Tests
         }
 
         [Fact]
-        public void Job6_BoIOCCompl365_PorSiSo()
+        public void BoIOCCompl365_PorSiSo()
         {
             DateTime database = new DateTime(2024, 1, 1);
             BoIOCCompl365 bo = new BoIOCCompl365 { TipoIOC = TipoIOC.Regulamentar2219, TipoPessoa = TipoPessoa.F, TaxaJuros = 2 };

@@ -52,7 +52,7 @@ namespace IXTEREN.Calculos.Tests
             return (pBo ?? new BoCalculoPropostaEmpr()).Calcular(pMeta, pProduto, pRegra, pCliente, pCondicoes, new PoliticaDespesa(), new Liberacoes(), TiposCalculoTxCetAm.Base365, ClBaseClcJr.C_360);
         }
 
-        private static Simulacao Job1()
+        private static Simulacao PropostaMetaParcelaPadrao()
         {
             return Calcular(ValorMeta.ValorParcela, NovaRegra(TiposMetodoParaCalculo.CarenciaVariavel_TaxaFixa), Condicoes(10000, 0, 2));
         }
@@ -60,7 +60,7 @@ namespace IXTEREN.Calculos.Tests
         [Fact]
         public void MetaParcela_PessoaFisica_IocFinanciado()
         {
-            Simulacao s = Job1();
+            Simulacao s = PropostaMetaParcelaPadrao();
 
             Assert.Equal(10000, s.ValorFinanciado);
             Assert.Equal(210.45, s.ValorIOC);

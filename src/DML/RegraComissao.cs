@@ -310,11 +310,11 @@ namespace IXTEREN.Calculos.DML
             // Unknown or null codes give NaoDefinido, so callers must check for it.
             switch (tipooperacao)
             {
-                case "N":
+                case RegraComissao.C_COMISSAO_TIPO_OPERACAO_NORMAL:
                     return TipoOperacaoComissao.Normal;
-                case "F":
+                case RegraComissao.C_COMISSAO_TIPO_OPERACAO_REFIN:
                     return TipoOperacaoComissao.Refinanciamento;
-                case "G":
+                case RegraComissao.C_COMISSAO_TIPO_OPERACAO_RENEG:
                     return TipoOperacaoComissao.Renegociacao;
                 default:
                     return TipoOperacaoComissao.NaoDefinido;
@@ -328,8 +328,8 @@ namespace IXTEREN.Calculos.DML
         /// <returns>N=Normal;F=Refinanciamento;G=Renegociação</returns>
         public static string RetornarTipoOperacaoComissao(Util.DML.TipoDeOperacaoProposta pTipoOperacao)
         {
-            // Several proposal types share one commission code. OpCICad counts as Normal, and all
-            // TC or TAC refinancing types count as "F". Unmapped types give an empty string.
+            // Several proposal types share one commission code. OpCICad counts as Normal, and
+            // OpTACRefin, OpTCCad and OpTCRefin count as "F". Unmapped types give an empty string.
             switch (pTipoOperacao)
             {
                 case Util.DML.TipoDeOperacaoProposta.OpNormal:

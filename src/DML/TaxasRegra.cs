@@ -91,17 +91,17 @@ namespace IXTEREN.Calculos.DML
         /// baseado nos valores de uma Faixa de parcelas (Parcela Inicial e Parcela Final)
         /// e o index da Faixa de Parcela Relacionada através do parâmetro out
         /// </summary>        
-        public int RetornarIndiceFaixa(int pParcela, out int pIndiceFaixaParcelas)
+        public int RetornarIndiceFaixa(int pParcela, out int pIndiceRegraIgnorada)
         {
             for (int i = 0; i < this.Count; i++)
             {
                 // The out value is overwritten on each pass, so on a match it holds the range
                 // index inside rule i, and otherwise it ends at -1.
-                pIndiceFaixaParcelas = this[i].FaixaParcela.RetornarIndiceParcela(pParcela);
-                if (pIndiceFaixaParcelas > -1)
+                pIndiceRegraIgnorada = this[i].FaixaParcela.RetornarIndiceParcela(pParcela);
+                if (pIndiceRegraIgnorada > -1)
                     return i;
             }
-            pIndiceFaixaParcelas = -1;
+            pIndiceRegraIgnorada = -1;
             return -1;
         }
 
@@ -111,13 +111,13 @@ namespace IXTEREN.Calculos.DML
         ///Obs: Sempre chamar este método verificando se a mesma retora -1
         ///Pois se retornar acima significa que a parcela já foi cadastrada
         ///</summary>
-        public int ParcelaJaInformada(int pParcela, int pIndiceFaixaParcelas)
+        public int ParcelaJaInformada(int pParcela, int pIndiceRegraIgnorada)
         {
             // The second argument is a rule index to skip, not a range index, so a rule is never
             // reported as clashing with itself.
             for (int i = 0; i < this.Count; i++)
             {
-                if (pIndiceFaixaParcelas != i)
+                if (pIndiceRegraIgnorada != i)
                 {
                     if (this[i].FaixaParcela.RetornarIndiceParcela(pParcela) > -1)
                         return i;
@@ -162,8 +162,8 @@ namespace IXTEREN.Calculos.DML
 
         /// <summary>
         /// Método que retorna em um parâmetro out o índice da Faixa de Taxa
-        /// baseado nos valores de uma Faixa de parcelas (Taxa Inicial e Taxa Final)
-        /// e o index da Faixa de Parcela Relacionada através do parâmetro out
+        /// baseado nos valores de uma Faixa de taxas (Taxa Inicial e Taxa Final)
+        /// e o index da Faixa de Taxa Relacionada através do parâmetro out
         /// </summary>        
         public int RetornarIndiceFaixa(double pTaxa, out int pIndiceFaixaTaxa)
         {
@@ -211,7 +211,7 @@ namespace IXTEREN.Calculos.DML
             // Returns 1 when no rule yields a range. Otherwise the first range found seeds the
             // minimum, so a first Inicial of 6 replaces the default of 1.
             int menorParcela = 1;
-            bool menorParcelaInicializado = true;
+            bool primeiraFaixa = true;
 
             for (int i = 0; i < this.Count; i++)
             {
@@ -220,10 +220,10 @@ namespace IXTEREN.Calculos.DML
                     int indiceMenor = this[i].FaixaParcela.RetornarIndiceMenorParcela();
                     if (indiceMenor != -1)
                     {
-                        if (menorParcelaInicializado)
+                        if (primeiraFaixa)
                         {
                             menorParcela = this[i].FaixaParcela[indiceMenor].Inicial;
-                            menorParcelaInicializado = false;
+                            primeiraFaixa = false;
                         }
 
                         if (menorParcela > this[i].FaixaParcela[indiceMenor].Inicial)
@@ -288,7 +288,7 @@ namespace IXTEREN.Calculos.DML
 
             for (int i = 0; i < faixaParcela.Count; i++)
             {
-                int parcCurrent = -1;
+                int parcelaAtual = -1;
 
                 // A single-value range only counts when it lies at or above the request, so 12
                 // for 12 is an exact match.
@@ -296,29 +296,29 @@ namespace IXTEREN.Calculos.DML
                 {
                     if (pQtdParcela <= faixaParcela[i].Inicial)
                     {
-                        parcCurrent = faixaParcela[i].Inicial;
+                        parcelaAtual = faixaParcela[i].Inicial;
                     }
 
                 }
                 else if (pQtdParcela < faixaParcela[i].Inicial)
                 {
-                    parcCurrent = faixaParcela[i].Inicial;
+                    parcelaAtual = faixaParcela[i].Inicial;
                 }
                 else if (pQtdParcela >= faixaParcela[i].Inicial && pQtdParcela <= faixaParcela[i].Final)
                 {
-                    parcCurrent = pQtdParcela;
+                    parcelaAtual = pQtdParcela;
                 }
 
-                if (parcCurrent > -1)
+                if (parcelaAtual > -1)
                 {
-                    if (qtdMinima == -1 || parcCurrent < qtdMinima)
+                    if (qtdMinima == -1 || parcelaAtual < qtdMinima)
                     {
-                        qtdMinima = parcCurrent;
+                        qtdMinima = parcelaAtual;
                     }
                 }
             }
 
-            // -1 means no range starts at or above the request.
+            // -1 means no range contains the request or lies above it.
             return qtdMinima;
         }
 

@@ -66,15 +66,15 @@ namespace IXTEREN.Dados
 
 		private static NpgsqlConnection AbrirConexao()
 		{
-			string texto = Environment.GetEnvironmentVariable(VARIAVEL_CONEXAO);
-			if (string.IsNullOrWhiteSpace(texto))
+			string stringConexao = Environment.GetEnvironmentVariable(VARIAVEL_CONEXAO);
+			if (string.IsNullOrWhiteSpace(stringConexao))
 			{
 				throw new InvalidOperationException("A variável de ambiente " + VARIAVEL_CONEXAO + " (string de conexão do banco) não está definida.");
 			}
 			NpgsqlConnection conexao = null;
 			try
 			{
-				conexao = new NpgsqlConnection(texto);
+				conexao = new NpgsqlConnection(stringConexao);
 				conexao.Open();
 			}
 			catch (Exception ex)

@@ -71,14 +71,14 @@ namespace System
                 return DiaUtil.L_SomaDUC(pData.Date, pQuantidadeDias, pPraca);
             else
             {
-                var lDtUteis = DiaUtilAnterior(pData.Date, pPraca);
+                var lDtUtil = DiaUtilAnterior(pData.Date, pPraca);
                 // With a count of -2 from a Wednesday with no holidays, this stops on Monday,
                 // assuming L_DUC counts Monday to Wednesday as 2.
-                while (DiaUtil.L_DUC(lDtUteis, pData.Date, pPraca) != Math.Abs(pQuantidadeDias))
+                while (DiaUtil.L_DUC(lDtUtil, pData.Date, pPraca) != Math.Abs(pQuantidadeDias))
                 {
-                    lDtUteis = DiaUtilAnterior(lDtUteis, pPraca);
+                    lDtUtil = DiaUtilAnterior(lDtUtil, pPraca);
                 }
-                return lDtUteis;
+                return lDtUtil;
             }
         }
 

@@ -60,7 +60,7 @@ namespace IXTEREN.Util
         }
 
         /// <summary>
-        /// pPercentual por cento de pBase, em centavos.
+        /// pPercentual por cento de pBase, arredondado ao centavo.
         /// </summary>
         public static double L_TaxaSobreValor(double pBase, double pPercentual, Financia pFinancia)
         {
