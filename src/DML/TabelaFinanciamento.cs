@@ -6,8 +6,8 @@ namespace IXTEREN.Calculos.DML
 {
     /// <summary>
     /// Financing table record for the credit calculation, holding grace, installment and rate
-    /// ranges, validity dates, commission, return and periodicity settings; every member is a plain
-    /// get/set field with no validation of ranges or dates.
+    /// ranges, validity dates, commission, return and periodicity settings; members are plain
+    /// get/set fields (a few created on first read) with no validation of ranges or dates.
     /// </summary>
     public class TabelaFinanciamento
     {

@@ -9,7 +9,7 @@ namespace IXTEREN.Calculos.DML
 	public class TaxasPorValidade : List<TaxaPorValidade>
 	{
         /// <summary>
-        /// Nothing in this class sets or checks this index; it is not kept in step with Count or
+        /// Only the property below reads or sets this index; it is not kept in step with Count or
         /// with Ordenar.
         /// </summary>
         private int indice;
