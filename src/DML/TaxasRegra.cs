@@ -91,17 +91,17 @@ namespace IXTEREN.Calculos.DML
         /// baseado nos valores de uma Faixa de parcelas (Parcela Inicial e Parcela Final)
         /// e o index da Faixa de Parcela Relacionada através do parâmetro out
         /// </summary>        
-        public int RetornarIndiceFaixa(int pParcela, out int pIndiceRegraIgnorada)
+        public int RetornarIndiceFaixa(int pParcela, out int pIndiceFaixaParcelas)
         {
             for (int i = 0; i < this.Count; i++)
             {
                 // The out value is overwritten on each pass, so on a match it holds the range
                 // index inside rule i, and otherwise it ends at -1.
-                pIndiceRegraIgnorada = this[i].FaixaParcela.RetornarIndiceParcela(pParcela);
-                if (pIndiceRegraIgnorada > -1)
+                pIndiceFaixaParcelas = this[i].FaixaParcela.RetornarIndiceParcela(pParcela);
+                if (pIndiceFaixaParcelas > -1)
                     return i;
             }
-            pIndiceRegraIgnorada = -1;
+            pIndiceFaixaParcelas = -1;
             return -1;
         }
 
